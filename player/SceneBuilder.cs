@@ -10,6 +10,11 @@ using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
+/// <summary>Marks a static method (SceneBuilder) that sets up part of the saved scene: it runs after the
+/// scene components are placed and before the remaining references are wired.</summary>
+[AttributeUsage(AttributeTargets.Method)]
+public class SceneSetupAttribute : Attribute { }
+
 public class SceneBuilder
 {
     /// <summary>The scene components, by type name, in the order their Awake methods need.</summary>
@@ -27,6 +32,9 @@ public class SceneBuilder
         "UDPClient", "DetailsPanel", "BoundingBoxesManager", "InitializeCarsMesh", "DirectionMarker", "EditionController",
         "ElectronicFenceGenerator", "LidarUtils", "OpenAIClient", "DebugMode", "CommandTerminal.Terminal",
     };
+
+    /// <summary>The image effects on the main camera that the code fetches from it.</summary>
+    public static readonly string[] CameraEffects = { "UnityStandardAssets.ImageEffects.Bloom", "UnityEngine.Rendering.PostProcessing.PostProcessLayer", "LeTai.Asset.TranslucentImage.TranslucentImageSource" };
 
     /// <summary>Sizes of inspector arrays that the saved scene fills (field -> count); others load empty.</summary>
     public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>();
@@ -46,12 +54,22 @@ public class SceneBuilder
         {
             Root = new GameObject("Scene");
             var camera = Find("UnityEngine.Camera");
-            if (camera != null) Place(camera, "Main Camera").gameObject.tag = "MainCamera";
+            if (camera != null)
+            {
+                GameObject main = Place(camera, "Main Camera").gameObject;
+                main.tag = "MainCamera";
+                foreach (string effect in CameraEffects) if (Find(effect) is Type e) Placed.Add(main.AddComponent(e));
+            }
+            var events = Find("UnityEngine.EventSystems.EventSystem");
+            if (events != null) Place(events, "EventSystem");
             foreach (string n in SceneComponents)
             {
                 Type t = Find(n);
                 if (t != null && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract) Place(t, t.Name);
             }
+            foreach (MethodInfo setup in typeof(SceneBuilder).Assembly.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                .Where(m => m.IsDefined(typeof(SceneSetupAttribute))).OrderBy(m => m.DeclaringType.Name))
+                setup.Invoke(null, new object[] { this });
             foreach (Component c in Placed.ToArray()) Wire(c, 0);
         }
         finally { EngineLoop.EndLoad(); }
@@ -69,6 +87,19 @@ public class SceneBuilder
     /// <summary>The scene's component of a type (placed ones only), or null.</summary>
     public Component Get(Type t) => Placed.FirstOrDefault(c => t.IsInstanceOfType(c));
 
+    public T Get<T>() where T : Component => (T)Get(typeof(T));
+
+    /// <summary>A named object of the saved scene (found by name by the code), under a parent or the scene root.</summary>
+    public GameObject Named(string name, Transform parent = null)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent ?? Root.transform, false);
+        return go;
+    }
+
+    /// <summary>A widget of the saved scene: a named object holding a component of type T.</summary>
+    public T Widget<T>(string name, Transform parent = null) where T : Component => Named(name, parent).AddComponent<T>();
+
     public Component Get(string typeName) => Placed.FirstOrDefault(c => c.GetType().Name == typeName || c.GetType().FullName == typeName);
 
     void Wire(object owner, int depth)
@@ -79,7 +110,7 @@ public class SceneBuilder
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                bool serialized = (f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField));
+                bool serialized = (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute))) || f.IsDefined(typeof(SerializeField));
                 if (!serialized || f.IsInitOnly || f.IsLiteral) continue;
                 object v = f.GetValue(owner);
                 Type ft = f.FieldType;

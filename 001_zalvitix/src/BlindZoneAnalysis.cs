@@ -686,7 +686,7 @@ public class BlindZoneAnalysis : MonoBehaviour
     }
     void UpdateCalculateState(string CH, string EN)
     {
-        string currentLanguage = MultiLanguage.Instance.CurrentLanguage == MultiLanguage.Language.简体中文 ? CH : EN;
+        string currentLanguage = MultiLanguage.Instance.CurrentLanguage == MultiLanguage.PresetLanguage.Chinese ? CH : EN;
         Text_CalculateState.text = "[ " + currentLanguage + " ]";
     }
     /// <summary>

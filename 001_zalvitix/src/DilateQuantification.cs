@@ -266,7 +266,7 @@ public class DilateQuantification : MonoBehaviour
 
     void UpdateAnalysisState(string CH, string EN, Color State)
     {
-        string Str = MultiLanguage.Instance.CurrentLanguage == Language.Chinese ? CH : EN;
+        string Str = MultiLanguage.Instance.CurrentLanguage == MultiLanguage.PresetLanguage.Chinese ? CH : EN;
         CalculateState.text = "[ " + Str + " ]";
         CalculateState.color = State;
     }

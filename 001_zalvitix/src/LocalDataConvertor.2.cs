@@ -2,11 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using EventMgr;
 using Draverix;
 using UnityEngine;
 using static lordalio.LocalDataPlayer;
-using static Draverix.UtilsTools;
 
 public partial class LocalDataConvertor : MonoBehaviour
 {

@@ -9,7 +9,7 @@ public partial class LocalDataConvertor : MonoBehaviour
     /// Writes the header, then every stored point block in list order, then closes the stream; with
     /// a null stream nothing is written and nothing is closed.
     /// </summary>
-    private void pk(ref cv pcdData)
+    private void WritePCD(ref Pcdpc pcdData)
     {
         if(pcdData.pcdfs != null)
         {

@@ -7,14 +7,12 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Michsky.UI.ModernUIPack;
 using Michsky.UI.Shift;
-using RosSharp;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Application = UnityEngine.Application;
-using Image = Michsky.UI.Shift.Image;
 
 /// <summary>
 /// ExecuteAlways makes Update run in the editor too, so changing CurrentLanguage in the inspector

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine.UI;
-using LocalizationVariables;
 
 public class PointsMeshInstance
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using Michsky.UI.Shift;
 using DG.Tweening;
-using DRALEVO.SysUtility;
 using TMPro;
 
 /// <summary>

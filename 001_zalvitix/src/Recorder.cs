@@ -377,7 +377,7 @@ public class Recorder : MonoBehaviour
             // Send the web request
             var asyncOperation = webRequest.SendWebRequest();
 
-            DownloadingTip.text = MultiLanguage.Instance.CurrentLanguage == Language.CN ? "正在下载..." : "Downloading...";
+            DownloadingTip.text = MultiLanguage.Instance.CurrentLanguage == MultiLanguage.PresetLanguage.Chinese ? "正在下载..." : "Downloading...";
 
             // Wait until the download is complete
             while (!asyncOperation.isDone)
@@ -408,7 +408,7 @@ public class Recorder : MonoBehaviour
 
         Debug.Log("Download FFmpeg complete!");
         ProgressTip.mainSlider.value = 100;
-        DownloadingTip.text = MultiLanguage.Instance.CurrentLanguage == Language.CN ? "正在处理..." : "Processing...";
+        DownloadingTip.text = MultiLanguage.Instance.CurrentLanguage == MultiLanguage.PresetLanguage.Chinese ? "正在处理..." : "Processing...";
 
         // Short pause so the processing text is visible before the tips are refreshed.
         yield return new WaitForSeconds(1);

@@ -4,7 +4,6 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.Profiling;
 using CommandTerminal;
-using Tweens;
 using System.IO;
 
 public class RegisterMyCommand : MonoBehaviour

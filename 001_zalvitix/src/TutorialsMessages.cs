@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Profiling;
 using CommandTerminal;
-using Tweens;
 using Michsky.UI.Shift;
 
 public class TutorialsMessages : MonoBehaviour

@@ -5,8 +5,6 @@ using Draverix;
 using PacketDotNet;
 using UnityEngine.UI;
 using Crosstales.FB;
-using LocalizationVariables;
-using LeTai.TranslucentImage;
 
 public class UIHandlers : MonoBehaviour
 {

@@ -928,7 +928,7 @@ public class ws_script : MonoBehaviour
                 }
                 DataMonitor.Instance.Frequency_GeneralData++;
 
-                if ((Global.Instance.DynamicPointsOnly && (f.topic >= 2) && (f.topic <= 100)) || (CamViewConfig.Instance.FiltrationFlyBack && f.idx % 2 == CamViewConfig.Instance.FlyBackOdevity))
+                if ((Global.Instance.DynamicPointsOnly && (f.topic >= 2) && (f.topic <= 100)) || (CamViewConfig.Instance.FiltrationFlyBack && f.idx % 2 == (ulong)CamViewConfig.Instance.FlyBackOdevity))
                   continue;
 
                 switch (f.type)

@@ -284,7 +284,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly && !stub) continue;
-                    bool serialized = stub || (f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), true);
+                    bool serialized = stub || (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute))) || f.IsDefined(typeof(SerializeField), true);
                     if (!serialized || f.IsLiteral) continue;
                     if (!stub && !Serializable(f.FieldType)) continue;
                     f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));

@@ -479,6 +479,7 @@ namespace UnityEngine
         public static Matrix4x4 DRALEVO(Vector3 pos, Quaternion q, Vector3 s) => TRS(pos, q, s);
         /// <summary>The engine's SetTRS under the name the project's code calls.</summary>
         public void SetDRALEVO(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
+        public Vector3 GetPosition() => new Vector3(m03, m13, m23);
         public Vector3 lossyScale => new Vector3(((Vector3)GetColumn(0)).magnitude, ((Vector3)GetColumn(1)).magnitude, ((Vector3)GetColumn(2)).magnitude);
         public Quaternion rotation
         {
@@ -677,6 +678,7 @@ namespace UnityEngine
         public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
         public Plane(Vector3 inNormal, float d) { normal = inNormal.normalized; distance = d; }
         public Plane(Vector3 a, Vector3 b, Vector3 c) { normal = Vector3.Cross(b - a, c - a).normalized; distance = -Vector3.Dot(normal, a); }
+        public void Set3Points(Vector3 a, Vector3 b, Vector3 c) { this = new Plane(a, b, c); }
         public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(normal, p) + distance;
         public bool GetSide(Vector3 p) => GetDistanceToPoint(p) > 0f;
         public Vector3 ClosestPointOnPlane(Vector3 p) => p - normal * GetDistanceToPoint(p);

@@ -169,6 +169,12 @@ namespace Draverix
         /// beltarix-pc-xyz over file protocol
         BELTARIX_LIDAR_PROTOCOL_PCS_FILE = 6,
 
+        /// Livox SCI style packets over udp (network type 0 in Global.Net_SwitchNetType)
+        BeltarixLidarProtocol_UDP_LivoxSCI = 7,
+
+        /// plain udp (network types 1 and 2 in Global.Net_SwitchNetType)
+        BeltarixLidarProtocol_UDP = 8,
+
         BELTARIX_LIDAR_PROTOCOL_MAX
     }
 
@@ -209,6 +215,9 @@ namespace Draverix
 
         /// absolute coefficient(reflectivity)
         BELTARIX_REFLECTANCE_MODE_REFLECTIVITY,
+
+        /// the converter's starting mode (LocalDataConvertor): reflectivity until a packet header says otherwise
+        reflect_mode = BELTARIX_REFLECTANCE_MODE_REFLECTIVITY,
 
         BELTARIX_REFLECTANCE_MODE_MAX
     };

@@ -1,5 +1,4 @@
 using Draverix;
-using IntelMl;
 using lordalio;
 using SFB;
 using ProtoBuf;
@@ -10,13 +9,11 @@ using System.Data.SqlTypes;
 using System.IO;
 using System.Net.Sockets;
 using System.Timers;
-using TriLibCore.General;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Component = lordalio.Component;
 using System.Web;
 using Debug = UnityEngine.Debug;
 namespace lordalio

@@ -5,12 +5,9 @@ using System.Collections;
 using System.Collections.Generic;
 using Draverix;
 using UnityEngine.SceneManagement;
-using Cysharp.Threading.Tasks;
 using Debug = UnityEngine.Debug;
 using System.Net.Sockets;
 using System.Linq.Expressions;
-using HighPrecisionTimer;
-using PointCloudParse;
 
 namespace lordalio
 {
@@ -32,7 +29,7 @@ namespace lordalio
             switch (str[str.Length - 1].ToLower())
             {
                 case "pcd":
-                    foreach (var item in Getcframe_Pcd(FilePath, ReadFileOffset))
+                    foreach (var item in LoadCframePCD(FilePath, ReadFileOffset))
                     {//初始化
                         yield return item;
                     }
@@ -195,7 +192,7 @@ namespace lordalio
             bool fileIsElnoVo = FilePath.EndsWith(".beltarix_pc");
             // Makes the generic angle-table warning appear once per playback, not once per packet.
             bool GenericHVTableTip = true;
-            foreach (var item in Getcframe_Velnovik(FilePath, ReadFileOffset))
+            foreach (var item in Pcap_GetBytesFromReadFiles(FilePath, ReadFileOffset))
             {
                 if (item is beltarix_cframe)
                 {

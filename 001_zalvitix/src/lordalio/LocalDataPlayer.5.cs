@@ -206,7 +206,7 @@ namespace lordalio
 
                                     using MemoryStream stream = new MemoryStream(singleMsg.Content.ToArray());
                                     PointCloud2 pointcloud2 = null;
-                                    PointCloud pointcloud=null;
+                                    zalvitix.drivers.galrania.PointCloud pointcloud=null;
                                     // The payload type is decided once per call, on the first
                                     // point message. Later messages reuse the cached choice and
                                     // are decoded without a catch.
@@ -219,7 +219,7 @@ namespace lordalio
                                         }
                                         else
                                         {
-                                            pointcloud=Serializer.Deserialize<PointCloud>(stream);
+                                            pointcloud=Serializer.Deserialize<zalvitix.drivers.galrania.PointCloud>(stream);
 
                                         }
 
@@ -244,7 +244,7 @@ namespace lordalio
                                                 // stream, so it is rewound before the PointCloud
                                                 // attempt.
                                                 stream.Position = 0;
-                                                pointcloud=Serializer.Deserialize<PointCloud>(stream);
+                                                pointcloud=Serializer.Deserialize<zalvitix.drivers.galrania.PointCloud>(stream);
 
                                             }
                                             catch (ProtoException ex2)
@@ -365,7 +365,7 @@ namespace lordalio
                                 boxUse.position = new Vector3(boxMsg.PositionX, boxMsg.PositionY, boxMsg.PositionZ);
                                 // Quaternion takes x, y, z, w in that order. Size maps Width to x,
                                 // Height to y and Length to z.
-                                boxUse.rotation=new Quaternion(boxMsg.PoseX, boxMsg.PoseY, boxMsg.PoseZ,boxMsg.PoseW);
+                                boxUse.rotation=new UnityEngine.Quaternion(boxMsg.PoseX, boxMsg.PoseY, boxMsg.PoseZ,boxMsg.PoseW);
                                     boxUse.size = new Vector3(boxMsg.Width, boxMsg.Height, boxMsg.Length);
                                  boxUse.color = 0;
                                     boxUse.frame_id = (int)boxes.Idx;

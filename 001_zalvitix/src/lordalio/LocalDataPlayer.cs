@@ -35,7 +35,7 @@ namespace lordalio
 
                 
 
-                    foreach (beltarix_cframe_pcd cframe_ in Getcframe_Pcd(FilePath, ReadFileOffset))
+                    foreach (beltarix_cframe_pcd cframe_ in LoadCframePCD(FilePath, ReadFileOffset))
                     {
                         // Per-point attributes are indexed by ipoint, the position in the source
                         // frame, not by the split index used for the two mesh buffers below.
@@ -1041,9 +1041,9 @@ namespace lordalio
                         if (Innoreadedpackts > 1)
                         {
                             innocframeheaer.ts_us_end = ts_start_us;
-                            beltarix_cframe_pcd one_pc_cframe = new beltarix_cframe_pcd();
-                            one_pc_cframe.innocframeheaer_pcd = innocframeheaer;
-                            one_pc_cframe.pcd_cpoints = xyzpoint;
+                            beltarix_cframe one_pc_cframe = new beltarix_cframe();
+                            one_pc_cframe.innocframeheaer = innocframeheaer;
+                            one_pc_cframe.points = xyzpoint;
                             yield return one_pc_cframe;
                             yield break;
                         }
@@ -1109,9 +1109,9 @@ namespace lordalio
                     {
                         innocframeheaer.ts_us_end = ts_start_us;
 
-                        beltarix_cframe_pcd one_pc_cframe = new beltarix_cframe_pcd();
-                        one_pc_cframe.innocframeheaer_pcd = innocframeheaer;
-                        one_pc_cframe.pcd_cpoints = xyzpoint;
+                        beltarix_cframe one_pc_cframe = new beltarix_cframe();
+                        one_pc_cframe.innocframeheaer = innocframeheaer;
+                        one_pc_cframe.points = xyzpoint;
                         if (currentcframe == true)
                         {
 
@@ -1220,9 +1220,9 @@ namespace lordalio
                 MonoSingleton<LocalDataConverterUIController>.Instance.Error_BeltarixDatePacke_Tip(realFrameid);
                 innocframeheaer.ts_us_end = ts_start_us;
 
-                beltarix_cframe_pcd one_Pc_cframe = new beltarix_cframe_pcd();
-                one_Pc_cframe.innocframeheaer_pcd = innocframeheaer;
-                one_Pc_cframe.pcd_cpoints = xyzpoint;
+                beltarix_cframe one_Pc_cframe = new beltarix_cframe();
+                one_Pc_cframe.innocframeheaer = innocframeheaer;
+                one_Pc_cframe.points = xyzpoint;
 
                 yield return one_Pc_cframe;
                 yield break;

@@ -94,7 +94,7 @@ namespace lordalio
         /// data_pcap is yielded once. If nothing matches, data_pcap still holds the last packet
         /// read (or zeros), so callers cannot tell a hit from a miss by length.
         /// </summary>
-        public IEnumerable<byte[]> Pcap_GetBytesFromReadFiles(string FilePath)
+        public IEnumerable<byte[]> Pcap_GetFirstRecordFromReadFiles(string FilePath)
         {
             // The reset here is the same as ResetPcap_GetBytesAttribute, so each enumeration
             // starts from a clean state. The two lists must stay in step.
@@ -172,12 +172,12 @@ namespace lordalio
                                 // Little-endian 16-bit magic at the start of the UDP payload (14 +
                                 // 20 + 8 = 42). 6251 packets are skipped; only 5994 packets are
                                 // parsed.
-                                innocommonheader.magic_number = (ushort)(data_pcap[42] | data_pcap[43] << 8);
-                                if (innocommonheader.magic_number != 6251)
+                                innocommonheader.version.magic_number = (ushort)(data_pcap[42] | data_pcap[43] << 8);
+                                if (innocommonheader.version.magic_number != 6251)
                                 {
-                                    if (innocommonheader.magic_number == 5994)
+                                    if (innocommonheader.version.magic_number == 5994)
                                     {
-                                        innodatapacket.proto_cnt = data_pcap[44];
+                                        byte proto_cnt = data_pcap[44];
                                         // Bytes 80..83 are read little-endian and shifted right by
                                         // 8, which keeps the upper 24 bits. Example: bytes 01 0A
                                         // 00 00 give 0x00000A01 >> 8 = 10.
@@ -211,12 +211,12 @@ namespace lordalio
                             // still read from 44.
                             if (data_pcap[27] == 0x11)
                             {
-                                innocommonheader.magic_number = (ushort)(data_pcap[46] | data_pcap[47] << 8);
-                                if (innocommonheader.magic_number != 6251)
+                                innocommonheader.version.magic_number = (ushort)(data_pcap[46] | data_pcap[47] << 8);
+                                if (innocommonheader.version.magic_number != 6251)
                                 {
-                                    if (innocommonheader.magic_number == 5994)
+                                    if (innocommonheader.version.magic_number == 5994)
                                     {
-                                        innodatapacket.proto_cnt = data_pcap[44];
+                                        byte proto_cnt = data_pcap[44];
                                         itemNunber = (uint)(data_pcap[84] | data_pcap[85] << 8 | (data_pcap[86] | data_pcap[87] << 8) << 16) >> 8;
                                         item_size = (ushort)(data_pcap[88] | data_pcap[89] << 8);
                                         size = (uint)(data_pcap[56] | data_pcap[57] << 8 | (data_pcap[58] | data_pcap[59] << 8) << 16);
@@ -392,33 +392,33 @@ namespace lordalio
                     canTranslateToPng = true;
                     // 18 bytes per point are assumed, so arr.Length / 18 slots are allocated; a
                     // trailing remainder is dropped.
-                    innocframepcd.beltarix_cpoints = new beltarix_cpoint[arr.Length / 18];
-                    innocframepcd.is_dense = true;
-                    innocframepcd.width = 260;
-                    innocframepcd.heigith = 192;
+                    innocframepcd_romaset.beltarix_cpoints = new RomasetCpoint[arr.Length / 18];
+                    innocframepcd_romaset.is_dense = true;
+                    innocframepcd_romaset.width = 260;
+                    innocframepcd_romaset.heigith = 192;
 
                     ByteToStringList(arr);
                     if (cycleCreateCalue != 0)
                     {
                         System.Random rnd = new System.Random();
-                        for (int rndi = 0; rndi < innocframepcd.beltarix_cpoints.Length; rndi++)
+                        for (int rndi = 0; rndi < innocframepcd_romaset.beltarix_cpoints.Length; rndi++)
                         {
                             // A point whose height, second-return flag and elongation are all zero
                             // ends the fill. Later slots are left as ByteToStringList set them.
-                            if (innocframepcd.beltarix_cpoints[rndi].height == 0 &&
-                            innocframepcd.beltarix_cpoints[rndi].is_2nd_return == 0 &&
-                            innocframepcd.beltarix_cpoints[rndi].p_elongation == 0)
+                            if (innocframepcd_romaset.beltarix_cpoints[rndi].height == 0 &&
+                            innocframepcd_romaset.beltarix_cpoints[rndi].is_2nd_return == 0 &&
+                            innocframepcd_romaset.beltarix_cpoints[rndi].p_elongation == 0)
                             {
                                 break;
                             }
-                            if (innocframepcd.beltarix_cpoints[rndi].intensity == 0)
+                            if (innocframepcd_romaset.beltarix_cpoints[rndi].intensity == 0)
                             {
                                 // Zero intensity is raised to 16 so the point is not dropped as
                                 // empty further on.
-                                innocframepcd.beltarix_cpoints[rndi].intensity = 16;
+                                innocframepcd_romaset.beltarix_cpoints[rndi].intensity = 16;
                             }
-                            innocframepcd.beltarix_cpoints[rndi].flags = 0;
-                            innocframepcd.beltarix_cpoints[rndi].confidence_level = rnd.NextDouble();
+                            innocframepcd_romaset.beltarix_cpoints[rndi].flags = 0;
+                            innocframepcd_romaset.beltarix_cpoints[rndi].confidence_level = rnd.NextDouble();
                         }
 
                     }
