@@ -20,7 +20,7 @@ public class SceneBuilder
     /// <summary>The scene components, by type name, in the order their Awake methods need.</summary>
     public static readonly string[] SceneComponents =
     {
-        "SysConfig", "GlobalRef", "Global", "MeshesManager", "PointCloud", "ColorManager", "PanelState", "MultiLanguage",
+        "SysConfig", "GlobalRef", "Global", "PointCloud", "MeshesManager", "ColorManager", "PanelState", "MultiLanguage",
         "ResolutionControl", "SubCanvasController", "UIHandlers", "UserInput", "TutorialsMessages", "MouseRViz",
         "MouseOrbitImproved", "DirectAxisControl", "RadialGridController", "LeftSectorController", "PointsRotater",
         "VisualEnhancement", "ShowIntensityValue", "TextsManager", "SuperSlowMotion", "PointCloudFilter", "FitPlane",
@@ -43,9 +43,9 @@ public class SceneBuilder
     public GameObject Root;
     readonly HashSet<object> wired = new HashSet<object>(ReferenceEqualityComparer.Instance);
 
-    public static Type Find(string name) => AppDomain.CurrentDomain.GetAssemblies()
-        .Where(a => a.GetName().Name == "Zalvitix" || a.GetName().Name == "Stubs")
-        .Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
+    static readonly Assembly[] Scripts = { Assembly.Load("Zalvitix"), typeof(GameObject).Assembly };
+
+    public static Type Find(string name) => Scripts.Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
 
     public void Build()
     {

@@ -879,10 +879,31 @@ public class PointCloud : MonoBehaviour
 
     public void UpdateMesh(int topic, int FrameIndex, int[] reflectance)
     {
+        UpdateMesh(topic, FrameIndex, reflectance, null);
     }
 
+    /// <summary>
+    /// For frames that come without PointAttributes (ws_script's PS31 frames): each 16-byte point
+    /// holds x, y, z and its reflectance as a float, so that fourth value becomes the intensity,
+    /// and the reflectance too when none is given. The frame is then coloured, filtered and shown
+    /// by the UpdateMesh above; its timestamp shows as none (0). A distance array, when given, is
+    /// kept with the attributes as "distance".
+    /// </summary>
     public void UpdateMesh(int topic, int FrameIndex, int[] reflectance, float[] distance)
     {
+        PointAttributes pa = new PointAttributes(numPoints);
+        // No upper limit of its own: the intensity range limit (IntensityUpperLimit) applies.
+        pa.upperLimit = 0;
+        int[] intensity = pa.intAttributeDic["intensity"];
+        for (int i = 0; i < numPoints; i++)
+        {
+            intensity[i] = (int)points[i * 4 + 3];
+        }
+        if (distance != null)
+        {
+            pa.floatAttributeDic["distance"] = distance;
+        }
+        UpdateMesh(topic, FrameIndex, reflectance ?? intensity, distance != null, pa);
     }
 
     /// <summary>
