@@ -83,12 +83,18 @@ public class Host
                     while (DateTime.UtcNow < end && !Quit) Frames(1);
                     return;
                 case "click": Click(w[1], w.Length > 2 ? string.Join(" ", w.Skip(2)) : null); Frames(1); return;
+                // press B Type.Method [arg]: a click with mouse button B held while the handler runs (e.g. a right-click, B=1).
+                case "press": Input.SetMouseButton(int.Parse(w[1], Inv), true); try { Click(w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); } finally { Input.SetMouseButton(int.Parse(w[1], Inv), false); } Frames(1); return;
                 case "set": SetValue(w[1], line.Substring(line.IndexOf(w[1], StringComparison.Ordinal) + w[1].Length).Trim()); Frames(1); return;
                 case "show": Out.WriteLine(w[1] + " = " + Show(w[1])); return;
                 case "key": Key(w[1], w.Length > 2 ? int.Parse(w[2], Inv) : 1); return;
+                // point x y: the mouse moved there with no button held (hover).
+                case "point": Input.SetMousePosition(new Vector3(float.Parse(w[1], Inv), float.Parse(w[2], Inv))); Frames(1); return;
                 case "drag": Drag(w); return;
                 case "choose": HostDialogs.Choose(Paths(rest)); return;
                 case "drop": HostDialogs.Drop(Paths(rest)); Frames(1); return;
+                case "select": RTEditor.EditorObjectSelection.Instance.Select(w.Skip(1).Select(p => GameObject.Find(p) ?? throw new ArgumentException("no object " + p)).ToArray()); Frames(1); return;
+                case "gizmo": RTEditor.EditorGizmoSystem.Instance.TranslationGizmo.Drag(new Vector3(float.Parse(w[1], Inv), float.Parse(w[2], Inv), float.Parse(w[3], Inv)), 5); Frames(1); return;
             }
             if (!CommandTerminal.Terminal.RunCommand(line)) Out.WriteLine("unknown line: " + line);
             else Frames(1);
@@ -113,6 +119,8 @@ public class Host
         for (int k = i; k < parts.Length; k++)
         {
             if (m != null) target = Get(target, m);
+            // A list index (e.g. PointCloudFileList.0.PointCloudFileMarker): the entry is the next target.
+            if (k + 1 < parts.Length && int.TryParse(parts[k], out int ix) && target is System.Collections.IList list) { target = list[ix]; m = null; continue; }
             m = Member(target.GetType(), parts[k]) ?? throw new ArgumentException("no member " + parts[k] + " on " + target.GetType().Name);
         }
         return (target, m);
@@ -142,10 +150,19 @@ public class Host
         MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
             .Where(x => x.Name == name && x.GetParameters().Length == (arg == null ? 0 : 1))
             .OrderBy(x => arg != null && Member(c.GetType(), arg) != null && !typeof(Object).IsAssignableFrom(x.GetParameters()[0].ParameterType) ? 1 : 0)
-            .FirstOrDefault() ?? throw new ArgumentException("no method " + path);
+            // An inspector-wired button cannot pass an enum, so an overload taking the name as a string comes first.
+            .ThenBy(x => arg != null && x.GetParameters()[0].ParameterType.IsEnum ? 1 : 0)
+            .FirstOrDefault(x => arg == null || Fits(arg, x.GetParameters()[0].ParameterType, c)) ?? throw new ArgumentException("no method " + path);
         object[] args = arg == null ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType, c) };
         object r = m.Invoke(m.IsStatic ? null : c, args);
         if (r is System.Collections.IEnumerator e && c is MonoBehaviour mb) mb.StartCoroutine(e);
+    }
+
+    /// <summary>Whether the argument converts to that parameter type (picks among overloads, e.g. an enum or a string name).</summary>
+    static bool Fits(string arg, Type t, Component owner)
+    {
+        try { Convert(arg, t, owner); return true; }
+        catch (Exception e) when (e is ArgumentException || e is FormatException || e is InvalidCastException || e is OverflowException) { return false; }
     }
 
     static object Convert(string arg, Type t, Component owner)
@@ -153,14 +170,29 @@ public class Host
         MemberInfo field = Member(owner.GetType(), arg);
         if (field != null && !t.IsPrimitive && t != typeof(string)) return Get(owner, field);
         if (t == typeof(string)) return arg;
-        if (t == typeof(bool)) return arg == "1" || arg.Equals("true", StringComparison.OrdinalIgnoreCase);
+        // 1/0/true/false only, so a number like 3 picks an int overload over a bool one.
+        if (t == typeof(bool)) return arg == "1" || (arg != "0" && bool.Parse(arg));
         if (t.IsEnum) return Enum.Parse(t, arg, true);
+        // A child of a field's object, by path (e.g. FunctionQuickOpen/Quick_Grid), found even while inactive.
+        if (arg.Contains('/') && Member(owner.GetType(), arg.Split('/')[0]) is MemberInfo rf && Get(owner, rf) is Component rc && rc.transform.Find(arg.Substring(arg.IndexOf('/') + 1)) is Transform ct) return t == typeof(GameObject) ? ct.gameObject : ct.GetComponent(t);
+        // An object reached through fields and list indices (e.g. PointCloudFileList.0.PointCloudFileButtonObject): a list entry's own button.
+        if (arg.Contains('.') && !t.IsPrimitive && Member(owner.GetType(), arg.Split('.')[0]) != null) { object o = owner; foreach (string p in arg.Split('.')) o = int.TryParse(p, out int i) ? ((System.Collections.IList)o)[i] : Get(o, Member(o.GetType(), p)); return o; }
+        // A button wired to pass a named object of the scene (e.g. a legend icon).
+        if (typeof(Component).IsAssignableFrom(t)) return GameObject.Find(arg)?.GetComponent(t) ?? throw new ArgumentException("no scene object " + arg);
+        // The pointer's event (enter, exit...) at the mouse position.
+        if (t == typeof(UnityEngine.EventSystems.PointerEventData)) return new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = Input.mousePosition };
+        // A colour picked, as RRGGBBAA.
+        if (t == typeof(Color)) { uint c = uint.Parse(arg.TrimStart('#'), NumberStyles.HexNumber, Inv); return (Color)new Color32((byte)(c >> 24), (byte)(c >> 16), (byte)(c >> 8), (byte)c); }
         return System.Convert.ChangeType(arg, t, Inv);
     }
+
+    /// <summary>A widget of the scene named without a dot (e.g. a slider wired to pass itself), found by its object's name.</summary>
+    static IUserValue Named(string path) => path.Contains('.') ? null : GameObject.Find(path)?.GetComponents<IUserValue>().FirstOrDefault();
 
     /// <summary>A user typing into, dragging or switching a widget (or a plain field set).</summary>
     public void SetValue(string path, string value)
     {
+        if (Named(path) is IUserValue named) { named.UserValue = value; return; }
         var (target, m) = Resolve(path);
         object current = Get(target, m);
         if (current is IUserValue widget) { widget.UserValue = value; return; }
@@ -172,6 +204,7 @@ public class Host
     /// <summary>The widget's text or value, or the field's value.</summary>
     public string Show(string path)
     {
+        if (Named(path) is IUserValue named) return named.UserValue;
         var (target, m) = Resolve(path);
         object v = Get(target, m);
         if (v is IUserValue widget) return widget.UserValue;
@@ -179,12 +212,13 @@ public class Host
         return System.Convert.ToString(v, Inv);
     }
 
+    /// <summary>key K [frames], or K1+K2... pressed together (e.g. B+Alpha1: a digit with B held).</summary>
     public void Key(string key, int frames)
     {
-        KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), key, true);
-        Input.SetKey(k, true);
+        KeyCode[] ks = key.Split('+').Select(s => (KeyCode)Enum.Parse(typeof(KeyCode), s, true)).ToArray();
+        foreach (KeyCode k in ks) Input.SetKey(k, true);
         Frames(Math.Max(1, frames));
-        Input.SetKey(k, false);
+        foreach (KeyCode k in ks) Input.SetKey(k, false);
         Frames(1);
     }
 

@@ -20,12 +20,12 @@ public class SceneBuilder
     /// <summary>The scene components, by type name, in the order their Awake methods need.</summary>
     public static readonly string[] SceneComponents =
     {
-        "SysConfig", "GlobalRef", "Global", "PointCloud", "MeshesManager", "ColorManager", "PanelState", "MultiLanguage",
+        "SysConfig", "GlobalRef", "Global", "PointCloud", "VisualEnhancement", "MeshesManager", "ColorManager", "PanelState", "MultiLanguage",
         "ResolutionControl", "SubCanvasController", "UIHandlers", "UserInput", "TutorialsMessages", "MouseRViz",
         "MouseOrbitImproved", "DirectAxisControl", "RadialGridController", "LeftSectorController", "PointsRotater",
-        "VisualEnhancement", "ShowIntensityValue", "TextsManager", "SuperSlowMotion", "PointCloudFilter", "FitPlane",
+        "ShowIntensityValue", "TextsManager", "SuperSlowMotion", "PointCloudFilter", "FitPlane",
         "PointCloudPerformance", "BlindZoneAnalysis", "DilateQuantification", "PerformanceEvaluation", "LabelInfomation",
-        "CamViewConfig", "Velnovik_Cali", "AngleCalculator", "ws_script", "WebConnection", "LidarController",
+        "CamViewConfig", "Velnovik_Cali", "AngleCalculator", "ws_script", "BestHTTP.Examples.Websockets.WebConnection", "LidarController",
         "LiveDataController", "ConnectionDiagnostic", "DataMonitor", "MacTerminal", "RegisterMyCommand", "AdminTools",
         "CheckDotNet", "LocalDataController", "lordalio.LocalDataPlayer", "LocalDataConvertor",
         "LocalDataConverterUIController", "Recorder", "PegasusControl", "ShowCase", "BannerController",

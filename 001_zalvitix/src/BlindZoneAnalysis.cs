@@ -275,6 +275,8 @@ public class BlindZoneAnalysis : MonoBehaviour
             }
             else
                 DefaultROI = -1;
+            // The calculation reads TargetROI, which follows the default unless a single ROI is filtered.
+            if (!ROIFilterEnabled || ROI123 > 1) TargetROI = DefaultROI;
         }
     }
     /// <summary>
@@ -375,6 +377,8 @@ public class BlindZoneAnalysis : MonoBehaviour
         ShowPreview = !ShowPreview;
         AreaPreviewButton.DOFade(ShowPreview ? 1 : 0.25f, 0.3f);
         MeshesManager.Instance.pointsMaterial[0].SetFloat("_UseFOVFilter", (ShowPreview) ? 1 : 0);
+        // The preview is taken again every 3 seconds while it is on.
+        if (ShowPreview) RepeatPreviewCor = StartCoroutine(RepeatPreview());
     }
     /// <summary>
     /// 区域预览改为循环提取
@@ -569,6 +573,8 @@ public class BlindZoneAnalysis : MonoBehaviour
             UpdateCalculateState("正在校验数据", "Checking Data");
             for (int i = 0; i < StoredPointsDetails.Count; i++)
             {
+                // Points rejected by the ROI pass are left out here too.
+                if (!StoredPointsDetails[i].Enable) continue;
                 AvgDistance += StoredPointsDetails[i].Distance;
                 AvgIntensity += StoredPointsDetails[i].Intensity;
                 CalculateHVMinMax(StoredPointsDetails[i].HV, StoredPointsDetails[i].ROI);

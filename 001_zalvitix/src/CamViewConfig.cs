@@ -100,7 +100,7 @@ public class CamViewConfig : MonoBehaviour
     private float test3 = 0;
     [HideInInspector] public cali_fusion CaliData;
     private string CaliDataPath;
-    private TextMeshProUGUI CaliDataName;
+    [SerializeField] private TextMeshProUGUI CaliDataName;
 
     #region 准备工作
     Texture2D texture2D;

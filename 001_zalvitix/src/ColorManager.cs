@@ -217,7 +217,7 @@ public class ColorManager : MonoBehaviour
         else
         {
             key = "Gradient_Intensity_";
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < CustomGradientList.Length; i++)
             {
                 // Only slots with a saved flag are rebuilt. Other slots keep the gradients
                 // assigned in the Inspector.
@@ -1311,7 +1311,7 @@ public class ColorManager : MonoBehaviour
     {
         if (IsNext)
         {
-            if (GlobalRef.Instance.Mode_CustomGradient.index == 4)
+            if (GlobalRef.Instance.Mode_CustomGradient.index == CustomGradientList.Length - 1)
             {
                 HelperGradient.EffectGradient = CustomGradientList[0];
             }
@@ -1324,7 +1324,7 @@ public class ColorManager : MonoBehaviour
         {
             if (GlobalRef.Instance.Mode_CustomGradient.index == 0)
             {
-                HelperGradient.EffectGradient = CustomGradientList[4];
+                HelperGradient.EffectGradient = CustomGradientList[CustomGradientList.Length - 1];
             }
             else
             {

@@ -404,10 +404,15 @@ public class ConnectionDiagnostic : MonoBehaviour
             PingCount++;
         }
         // After the fail branch has destroyed the ping, isDone is read again here, so this branch
-        // depends on how the destroyed Ping reports isDone.
+        // depends on how the destroyed Ping reports isDone. A negative time means no reply: a fail.
         if (PingIP.isDone)
         {
-            if (PingIP.time <= 50)
+            if (PingIP.time < 0)
+            {
+                DP_IP.ShowResult(CheckState.Fail);
+                AddDiagnosticLog("Fail", $"ping {PingIP.ip} failed");
+            }
+            else if (PingIP.time <= 50)
             {
                 DP_IP.ShowResult(CheckState.Pass);
                 AddDiagnosticLog("Pass", $"ping {PingIP.ip} success");
@@ -1216,7 +1221,9 @@ public class ConnectionDiagnostic : MonoBehaviour
     {
         // The continuation runs on a thread-pool thread, not Unity's main thread, so it only
         // stores the text in CommandResponse. The coroutines read that field after a fixed
-        // one-second wait, and a reply that comes later is not seen by that check.
+        // one-second wait, and a reply that comes later is not seen by that check. The field is
+        // cleared first, so a check never reads the reply of an earlier TCP or HTTP command.
+        CommandResponse = null;
         SendTcpCommand(server, port, message, numberOfLines).ContinueWith(task =>
         {
             if (task.Exception != null)
@@ -1225,8 +1232,6 @@ public class ConnectionDiagnostic : MonoBehaviour
             }
             else
             {
-                // CommandResponse is one field shared by every TCP and HTTP check. A later command
-                // overwrites it, so a check may read a reply that belongs to another command.
                 CommandResponse = task.Result; // Store the response
             }
         });
@@ -1251,13 +1256,11 @@ public class ConnectionDiagnostic : MonoBehaviour
     }
     public void UI_IsValidPort()
     {
-        if (string.IsNullOrEmpty(TargetIP.text))
+        if (string.IsNullOrEmpty(TargetPort.text))
         {
             IPPortBG.color = Color_Default;
             return;
         }
-        // The empty check reads TargetIP, not TargetPort, so an empty port field only resets the
-        // background when the IP field is empty too.
         PortPass = int.TryParse($"{TargetPort.text}", out int port) && port >= 0 && port <= 65535;
         if (!PortPass)
         {

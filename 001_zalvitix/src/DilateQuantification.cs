@@ -111,6 +111,8 @@ public class DilateQuantification : MonoBehaviour
                 AreaXArea[a] = 0;
             }
             PointCloud.Instance.ResetUV2(PointCloud.Instance.CurrentFramePMI);
+            // The held frame is the one the areas are marked on; each point keeps its area here.
+            StorePoints();
         }
         else
         {
@@ -208,8 +210,9 @@ public class DilateQuantification : MonoBehaviour
 
     public void StorePoints(Vector3[] points, Color[] colors, int[] extra, int pointsNum)
     {
-        // extra holds four ints per point, and the fourth is the ROI. StoredPointsDetails[i] is
-        // the entry just added only if the list was empty before the call.
+        // extra holds four ints per point, and the fourth is the ROI. One frame is held at a time.
+        StoredPointsDetails.Clear();
+        PMG.ClearMesh();
         for (int i = 0; i < pointsNum; i++)
         {
             StoredPointsDetails.Add(new PointDetails(points[i], Color.gray, extra[i * 4 + 3], -1));
@@ -221,6 +224,8 @@ public class DilateQuantification : MonoBehaviour
 
     public void StorePoints()
     {
+        StoredPointsDetails.Clear();
+        PMG.ClearMesh();
         for (int i = 0; i < CurrentPMI.pointsNum; i++)
         {
             StoredPointsDetails.Add(new PointDetails(CurrentPMI.points[i], Color.gray, CurrentPMI.extra[i * 4 + 3], -1));
@@ -308,17 +313,19 @@ public class DilateQuantification : MonoBehaviour
                 {
                     CurrentPMI.uv2s[i].x = 0.75f;
                     CurrentPMI.uv2s[i].y = TargetAreaLerpID;
+                    StoredPointsDetails[i].AreaMarker = TargetArea;
                     AreaXCount[TargetArea]++;
                     AreaXArea[TargetArea] += ROIXArea[CurrentPMI.extra[i * 4 + 3]];
                 }
             }
             else
             {
-                // Removal matches by marker value only.
-                if (CurrentPMI.uv2s[i].y == TargetAreaLerpID)
+                // Removal matches the point's own area, as Up/Down and Left/Right share a marker value.
+                if (StoredPointsDetails[i].AreaMarker == TargetArea)
                 {
                     CurrentPMI.uv2s[i].x = 0;
                     CurrentPMI.uv2s[i].y = 0;
+                    StoredPointsDetails[i].AreaMarker = -1;
                     AreaXCount[TargetArea]--;
                     AreaXArea[TargetArea] -= ROIXArea[CurrentPMI.extra[i * 4 + 3]];
                 }
@@ -347,6 +354,7 @@ public class DilateQuantification : MonoBehaviour
             OriginColor = Colors;
             NewColor = OriginColor * 0.5f;
             ROI = roi;
+            AreaMarker = MarkerID;
         }
     }
 }

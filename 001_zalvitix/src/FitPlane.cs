@@ -214,8 +214,6 @@ public class FitPlane : MonoBehaviour
                     if (FitRange > Distance)
                     {
                         CurrentSuitablePointCount++;
-                        // ThicknessTemp is not reset between iterations, so it holds the largest
-                        // inlier distance seen over all samples up to now.
                         if (Distance > ThicknessTemp)
                         {
                             ThicknessTemp = Distance;
@@ -246,7 +244,7 @@ public class FitPlane : MonoBehaviour
                 // Counters are cleared per iteration; CurrentSuitablePointCount must be zero again
                 // before the refit loop below reuses it.
                 CurrentSuitablePointCount = 0;
-                Variance = CurrentFitPointRate = 0;
+                Variance = CurrentFitPointRate = ThicknessTemp = 0;
 
             }
 
@@ -367,9 +365,8 @@ public class FitPlane : MonoBehaviour
 
 
             Variance = 0;
-            // Resets the extent tracking for the second placement. ThicknessTemp is left as it is,
-            // so the thickness shown is the larger of the earlier RANSAC value and this pass.
-            MinRangeTemp = MaxRangeTemp = CurrentSuitablePointCount = 0;
+            // Resets the extent tracking and the thickness for the second placement.
+            MinRangeTemp = MaxRangeTemp = ThicknessTemp = CurrentSuitablePointCount = 0;
             MinValue = MaxValue = Vector3.zero;
             for (int i = 0; i < Vector3List_RANSACWithOLS.Count; i++)
             {
@@ -415,9 +412,8 @@ public class FitPlane : MonoBehaviour
 
             }
 
-            // The sum covers only inliers of the OLS plane but is divided by the full input count,
-            // so it is not the RMS over inliers alone.
-            Variance = Mathf.Sqrt(Variance / Vector3List_RANSAC.Count);
+            // RMS over the inliers of the OLS plane.
+            Variance = Mathf.Sqrt(Variance / CurrentSuitablePointCount);
             BestMaxValue = ThicknessTemp;
 
             CenterPoint /= CurrentSuitablePointCount;
@@ -686,9 +682,8 @@ public class FitPlane : MonoBehaviour
 
 
             }
-            // The average plane distance is summed over inliers but divided by the full inlier
-            // list count from the RANSAC stage.
-            AverageTDistance /= Vector3List_RANSACWithOLS.Count;
+            // The average plane distance over the inliers of the OLS plane.
+            AverageTDistance /= CurrentSuitablePointCount;
             PointSumLength = PointSumLength / Vector3List_RANSACWithOLS.Count;
 
             CenterPoint /= CurrentSuitablePointCount;

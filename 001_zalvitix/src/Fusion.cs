@@ -353,8 +353,7 @@ Fusion : MonoBehaviour
     public void UI_SwitchLoadCoordinate(int index)
     {
         LoadCoordinate = (CoordinateSystem)index;
-        // Incoming UDP data is paused while the browser is open. The pause is not undone in this
-        // class.
+        // Incoming UDP data is paused while the browser is open; onOpenFilesComplete resumes it.
         UDPClient.Instance.ifPause = true;
         FileBrowser.Instance.OpenSingleFileAsync("yaml");
 
@@ -433,6 +432,7 @@ Fusion : MonoBehaviour
     {
         if (LocalDataController.Instance.CurrentFileUser != LocalDataController.FileUser.LiDARFusionMartix)
             return;
+        UDPClient.Instance.ifPause = false;
 
         // A malformed transform line makes StringToMatrix throw before the count check is reached.
         var Matrixs = ParseYamlFile(singleFile);

@@ -500,7 +500,7 @@ public class Global : MonoBehaviour
 
         //都需要完成渲染信息的更新
         MeshesManager.Instance.pcTextureIdx[i] = GlobalRef.Instance.Mode_FixedMulticolor.selectedItemIndex;
-        MeshesManager.Instance.pointsMaterial[0].SetTexture("_RainbowTex", textures[GlobalRef.Instance.Mode_FixedMulticolor.selectedItemIndex]);
+        MeshesManager.Instance.pointsMaterial[i].SetTexture("_RainbowTex", textures[GlobalRef.Instance.Mode_FixedMulticolor.selectedItemIndex]);
         Color_SetPreviewImgae(GlobalRef.Instance.Mode_FixedMulticolor.dropdownItems[GlobalRef.Instance.Mode_FixedMulticolor.selectedItemIndex].itemIcon);
         Debug.Log("UpdateTextureByDropDown(int i)");
     }
@@ -531,7 +531,7 @@ public class Global : MonoBehaviour
         // changes without touching the UI.
         MeshesManager.Instance.pcTextureIdx[i] = tidx;
         MeshesManager.Instance.pointsMaterial[i].SetTexture("_RainbowTex", textures[tidx]);
-        Color_SetPreviewImgae(GlobalRef.Instance.Mode_FixedMulticolor.dropdownItems[GlobalRef.Instance.Mode_FixedMulticolor.selectedItemIndex].itemIcon);
+        Color_SetPreviewImgae(GlobalRef.Instance.Mode_FixedMulticolor.dropdownItems[tidx].itemIcon);
 
         if (i == 0)
         {
@@ -838,7 +838,8 @@ public class Global : MonoBehaviour
     //左键右键的颜色模式切换
     public void ChangeColorModeTo(int type)
     {
-        GlobalRef.Instance.ColorModeSelector.index = ColorMode;
+        Color_ChangeColorMode(type);
+        GlobalRef.Instance.ColorModeSelector.index = type == 1 ? 2 : type == 2 ? 1 : type;
         GlobalRef.Instance.ColorModeSelector.UpdateUI();
 
         Debug.Log("Change Color Mode To: " + type);
@@ -3488,14 +3489,10 @@ public class Global : MonoBehaviour
                     if (args.SelectedObjects[i].tag == "ElectronicFenceSelectedObjects")
                     {
                         ElectronicFenceSelectedObjects.Add(args.SelectedObjects[i]);
-                    }
-
-                    if (ElectronicFenceSelectedObjects.Count > 0)
-                    {
                         ElectronicFenceGenerator.Instance.ResetAllEFState();
                         for (int j = 0; j < ElectronicFenceGenerator.Instance.ElectronicFenceSystem.Count; j++)
                         {
-                            if (ElectronicFenceGenerator.Instance.ElectronicFenceSystem[j].ElectronicFenceName == ElectronicFenceSelectedObjects[i].transform.parent.parent.name)
+                            if (ElectronicFenceGenerator.Instance.ElectronicFenceSystem[j].ElectronicFenceName == args.SelectedObjects[i].transform.parent.parent.name)
                             {
                                 ElectronicFenceGenerator.Instance.CurrentEditingEFS = ElectronicFenceGenerator.Instance.ElectronicFenceSystem[j];
                                 ElectronicFenceGenerator.Instance.UpdateCurrentEditingEFSIndex();
@@ -3513,13 +3510,13 @@ public class Global : MonoBehaviour
                                 break;
                             }
                         }
-                        SelectedObjCenter += ElectronicFenceSelectedObjects[i].transform.position;
-                        if (i == ElectronicFenceSelectedObjects.Count - 1)
-                        {
-                            SelectedObjCenter /= (i + 1);
-                            CameraFocusCenter = SelectedObjCenter;
-                        }
+                        SelectedObjCenter += args.SelectedObjects[i].transform.position;
                     }
+                }
+                if (ElectronicFenceSelectedObjects.Count > 0)
+                {
+                    SelectedObjCenter /= ElectronicFenceSelectedObjects.Count;
+                    CameraFocusCenter = SelectedObjCenter;
                 }
             }
             else

@@ -155,7 +155,7 @@ public class LabelInfomation : MonoBehaviour
     /// </summary>
     public void AddOrUpdateInfo(int Index,string info, Vector3 P3D,int MaxCount)
     {
-        if (EnableLabel)
+        if (EnableLabels)
         {
             if (LabelLinkMode)
             {
@@ -260,7 +260,7 @@ public class LabelInfomation : MonoBehaviour
     /// </summary>
     public void AddOrUpdateInfo(int Index, string info, Vector3 P3D, int MaxCount, int TrackID)
     {
-        if (EnableLabel)
+        if (EnableLabels)
         {
             if (LabelLinkMode)
             {
@@ -398,8 +398,8 @@ public class LabelInfomation : MonoBehaviour
 
         FontSize.SetActive(!LabelLinkMode);
         TextDirection.SetActive(!LabelLinkMode);
-        LabelTypeA.SetActive(LabelLinkMode);
-        LabelTypeB.SetActive(!LabelLinkMode);
+        LabelTypeA.SetActive(!LabelLinkMode);
+        LabelTypeB.SetActive(LabelLinkMode);
         if (SysConfig.Instance.IsStandalone)
         {
             if (SysConfig.Instance.LabelMode != (LabelLinkMode ? "1" : "0"))

@@ -175,7 +175,7 @@ public class LidarController : MonoBehaviour
     public RectTransform MsgTextRect;
     public TMP_InputField getLidarReturnMsg;
     string CurlResponseAddress;
-    public string LidarURI = "http://10.42.0.91/cgi-bin/firmware_update.cgi";
+    public string LidarURI = "";
     public Michsky.UI.Shift.ModalWindowManager FirmwareUpgrade;
     public Michsky.UI.ModernUIPack.LaunchURL OpenUpgradePage;
     int uploadedBytes = 0, totalBytes = 0;
@@ -317,7 +317,7 @@ public class LidarController : MonoBehaviour
 
 
 
-        if (!new FileInfo(LidarRecord_CompletePath).Exists)
+        if (DataRecordLength == 0)
         {
             using (FileStream fileStream = new FileStream(LidarRecord_CompleteFolderPath, FileMode.Create, FileAccess.ReadWrite))
             {
@@ -328,7 +328,7 @@ public class LidarController : MonoBehaviour
         }
         else
         {
-            using (FileStream fileStream = new FileStream(LidarRecord_CompleteFolderPath, FileMode.Append, FileAccess.ReadWrite))
+            using (FileStream fileStream = new FileStream(LidarRecord_CompleteFolderPath, FileMode.Append, FileAccess.Write))
             {
                 fileStream.Write(dataFragment, 0, dataFragmentLength);
                 fileStream.Close();
@@ -337,7 +337,7 @@ public class LidarController : MonoBehaviour
         }
 
 
-        UpdateFileRecordState(dataFragment.Length);
+        UpdateFileRecordState(dataFragmentLength);
         Debug.Log("Message response: " + response.Message);
         return true;
     }
@@ -646,7 +646,6 @@ public class LidarController : MonoBehaviour
                 }
                 else
                 {
-                    UpdateUIOnly = true;
                     UpdateWorkModeUI(WorkModeRecord);
                     switch (MultiLanguage.Instance.CurrentLanguage)
                     {
@@ -708,7 +707,6 @@ public class LidarController : MonoBehaviour
                 }
                 else
                 {
-                    UpdateUIOnly = true;
                     UpdateReflectanceModeUI(ReflectanceModeRecord);
                     switch (MultiLanguage.Instance.CurrentLanguage)
                     {
@@ -772,7 +770,6 @@ public class LidarController : MonoBehaviour
                 }
                 else
                 {
-                    UpdateUIOnly = true;
                     UpdateReturnModeUI(ReturnModeRecord);
                     switch (MultiLanguage.Instance.CurrentLanguage)
                     {
@@ -822,8 +819,9 @@ public class LidarController : MonoBehaviour
             {
                 if (!String.IsNullOrWhiteSpace(H_Angle_IPF.text))
                 {
-                    if (float.TryParse(H_Angle_IPF.text, out H_Angle))
+                    if (float.TryParse(H_Angle_IPF.text, out float h))
                     {
+                        H_Angle = h;
                         switch (MultiLanguage.Instance.CurrentLanguage)
                         {
                             case MultiLanguage.PresetLanguage.Chinese:
@@ -840,8 +838,9 @@ public class LidarController : MonoBehaviour
             {
                 if (!String.IsNullOrWhiteSpace(V_Angle_IPF.text))
                 {
-                    if (float.TryParse(V_Angle_IPF.text, out V_Angle))
+                    if (float.TryParse(V_Angle_IPF.text, out float v))
                     {
+                        V_Angle = v;
                         switch (MultiLanguage.Instance.CurrentLanguage)
                         {
                             case MultiLanguage.PresetLanguage.Chinese:
@@ -1888,6 +1887,7 @@ public class LidarController : MonoBehaviour
     [ContextMenu("GetUpgradeProgress")]
     public void GetUpgradeProgress() 
     {
+        LidarURI = "http://" + SourceLiDARIP.text + "/cgi-bin/firmware_update.cgi";
         request = new HTTPRequest(new Uri(LidarURI), HTTPMethods.Get, OnRequestFinished);
         request.Send();
     }

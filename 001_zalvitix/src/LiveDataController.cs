@@ -392,8 +392,12 @@ public class LiveDataController : MonoBehaviour
                 if (PingIP.isDone)
                 {
                     // Round-trip time in milliseconds: up to 20 rates 3, 21 to 50 rates 2, above
-                    // 50 rates 1. A failed ping can report a negative time, and that also rates 3.
-                    if (PingIP.time <= 20)
+                    // 50 rates 1. A failed ping reports a negative time and rates 0.
+                    if (PingIP.time < 0)
+                    {
+                        LiveList_SetStability(i, 0);
+                    }
+                    else if (PingIP.time <= 20)
                     {
                         LiveList_SetStability(i, 3);  //非常稳定
                     }

@@ -555,8 +555,7 @@ public class LocalDataController : MonoBehaviour
             PointCloudFileList[CurrentUpdatingIndex].BagTopicString_img = TopicString(lfm.bagTopics_img);
         }
 
-        // The record date is always read as seconds here.
-        PointCloudFileList[CurrentUpdatingIndex].PointCloudRecordDate = TimestampToDateString(lfm.timesStamp, true);
+        PointCloudFileList[CurrentUpdatingIndex].PointCloudRecordDate = TimestampToDateString(lfm.timesStamp, lfm.isSecond);
     }
 
     /// <summary>
@@ -1526,7 +1525,7 @@ public class LocalDataController : MonoBehaviour
     public void OpenSingleFileAsync_Convertor()
     {
         var extensions_Convertor = new[] {
-            new ExtensionFilter("PointCloud Files", "beltarix_pc", "beltarix_pc_xyz", "pcd", "pcap", "bag")
+            new ExtensionFilter("PointCloud Files", "beltarix_pc", "beltarix_pc_xyz", "pcd", "csv", "pcap", "bag")
         };
         FileBrowser.Instance.OpenSingleFileAsync("Open file", "", "", extensions_Convertor);
         CurrentFileUser = FileUser.LocalDataConvertor;
@@ -1620,7 +1619,7 @@ public class LocalDataController : MonoBehaviour
             lfm.path = Path.GetDirectoryName(FilePath_Player);
             FileList_UpdateNewFileStruct(lfm);
             playAfterSelectFile = true;
-            selectedPointCloudFileDetails = PointCloudFileList[PointCloudFileList.Count - 1];
+            selectedPointCloudFileDetails = PointCloudFileList[CurrentUpdatingIndex];
             Player_ClickPlayButton();
         }
     }
@@ -1664,10 +1663,8 @@ public class LocalDataController : MonoBehaviour
                             openedFilesType = OpenFilesType.mixedType;
                             break;
                         }
-                        // A record file that follows pcd files also lands here, so pcd files
-                        // before a record file can still give onlyRecordType; only a pcd after a
-                        // record makes the set mixed.
-                        openedFilesType = OpenFilesType.onlyRecordType;
+                        // A record file after pcd files makes the set mixed, as a pcd after a record does.
+                        openedFilesType = file == files[0] || openedFilesType == OpenFilesType.onlyRecordType ? OpenFilesType.onlyRecordType : OpenFilesType.mixedType;
                     }
                     else if (openedFilesType != OpenFilesType.onlyPcdType)
                     {
@@ -1750,9 +1747,7 @@ public class LocalDataController : MonoBehaviour
                 FileList_UpdateNewFileStruct(lfm);
                 if (playAfterSelectFile)
                 {
-                    // Assumes the new slot is the last one; if GenerateNewFileStruct reused an
-                    // earlier free slot, this selects a different entry.
-                    selectedPointCloudFileDetails = PointCloudFileList[PointCloudFileList.Count - 1];
+                    selectedPointCloudFileDetails = PointCloudFileList[CurrentUpdatingIndex];
                     Player_ClickPlayButton();
                 }
                 FileList_RecordDetailInfoToLocal();
@@ -1859,7 +1854,7 @@ public class LocalDataController : MonoBehaviour
             FileList_RecordDetailInfoToLocal();
             if (playAfterSelectFile)
             {
-                selectedPointCloudFileDetails = selectPointCloudFileDetails_Temp = PointCloudFileList[PointCloudFileList.Count - 1];
+                selectedPointCloudFileDetails = selectPointCloudFileDetails_Temp = PointCloudFileList[CurrentUpdatingIndex];
                 Player_ClickPlayButton();
             }
         }
@@ -1993,12 +1988,17 @@ public class LocalDataController : MonoBehaviour
                 if (Path.GetExtension(paths[i]).ToLower() != ".pcd")/* PCD文件的处理*/
                 {
                     /// judge 是否record格式
-                    if (LocalDataPlayer.Instance.JudgeFileIsApollo(paths[i]))
+                    if (LocalDataPlayer.Instance.JudgeFileIsApollo(paths[i]) && (i == 0 || openedFilesType == OpenFilesType.onlyRecordType))
                     {
                         openedFilesType = OpenFilesType.onlyRecordType;
-                        break;
+                        continue;
                     }
 
+                    openedFilesType = OpenFilesType.mixedType;
+                    break;
+                }
+                else if (openedFilesType == OpenFilesType.onlyRecordType)
+                {
                     openedFilesType = OpenFilesType.mixedType;
                     break;
                 }
@@ -2116,7 +2116,7 @@ public class LocalDataController : MonoBehaviour
         var pathType = Path.GetExtension(pathsRecord[0]).Replace(".", "");
         if (extensionsArr.Contains(pathType) || LocalDataPlayer.Instance.JudgeFileIsApollo(pathsRecord[0]))
         {
-            selectedPointCloudFileDetails = PointCloudFileList[PointCloudFileList.Count - 1];
+            selectedPointCloudFileDetails = PointCloudFileList[CurrentUpdatingIndex];
             playAfterSelectFile = true;
             Player_ClickPlayButton();
             // The entry is removed from the saved list right away. Playback still starts from the

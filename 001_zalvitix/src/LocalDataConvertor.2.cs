@@ -307,7 +307,7 @@ public partial class LocalDataConvertor : MonoBehaviour
                             else
                                 beltarixReflectanceMode = BeltarixReflectanceMode.BELTARIX_REFLECTANCE_MODE_INTENSITY;
                             if (item_size > line_xyz.Length)
-                                break;
+                                line_xyz = new byte[item_size];
                             for (uint index = 0; index < item_number; index++)
                             {
                                 fs.Read(line_xyz, 0, item_size);

@@ -94,7 +94,7 @@ public partial class LocalDataConvertor : MonoBehaviour
                             number_of_points = BitConverter.ToUInt32(XyzpHead, 38) >> 8;
                             datalength = BitConverter.ToUInt16(XyzpHead, 42);
 
-                            ushort options_ = (ushort)(innodatapacketheader[48] + (innodatapacketheader[49] << 8));
+                            ushort options_ = (ushort)(XyzpHead[48] + (XyzpHead[49] << 8));
 
                             laser_id_mode = (byte)((options_ >> 2) & 0x07); // 3 bits..
                             flag_number_of_points_per_packet = (byte)((options_ >> 12) & 0x01); // 0x01 : 4 points, 0x0 : 1 point..
@@ -205,7 +205,7 @@ public partial class LocalDataConvertor : MonoBehaviour
                                                                                (chunk[chunk_index + 3] << 8)) <<
                                                                             16));
                                         var range = (uint)(innodatafmt_1_ustemp & 131071);
-                                        var reflectance = (uint)((innodatafmt_1_ustemp >> 17) & 0x1ff);
+                                        var reflectance = (uint)((innodatafmt_1_ustemp >> 17) & 0xff);
                                         var return_order = (uint)((innodatafmt_1_ustemp >> 25) & 0x1);
                                         var intensity = (uint)((innodatafmt_1_ustemp >> 26) & 0x3);
                                         var confidence = (uint)((innodatafmt_1_ustemp >> 28) & 0xf);

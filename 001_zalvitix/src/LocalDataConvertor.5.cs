@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using SFB;
@@ -749,12 +750,12 @@ public partial class LocalDataConvertor : MonoBehaviour
 
                             while (readPointSuccess)
                             {
-                                // A short read marks the end of data. The coroutine then hides the
-                                // progress bar, shows the fourth-step tip, and exits before
-                                // Conver_End_Tip below.
+                                // A short read marks the end of data. The coroutine then shows the
+                                // finish tip, hides the progress bar, shows the fourth-step tip and exits.
                                 if (fs.Read(wbytes, 0,sumBytesCountInRow)< sumBytesCountInRow)
                                 {
                                     readPointSuccess = false;
+                                    MonoSingleton<LocalDataConverterUIController>.Instance.Conver_End_Tip();
                                     ProgressBarActive(false);
                                     MonoSingleton<LocalDataConverterUIController>.Instance.Tip_FourthStep();
                                     yield break;
@@ -768,6 +769,10 @@ public partial class LocalDataConvertor : MonoBehaviour
                                 strings[pcdIndex.yIndex] = pcdpoint.y.ToString("f3");
                                 strings[pcdIndex.zIndex] = pcdpoint.z.ToString("f3");
                                 strings[pcdIndex.refl_Index] = pcdpoint.refl.ToString();
+                                if (pcdIndex.intensity_Index != -1)
+                                {
+                                    strings[pcdIndex.intensity_Index] = pcdpoint.intensity.ToString();
+                                }
                                 strings[pcdIndex.channelIndex] = pcdpoint.channel.ToString();
                                 strings[pcdIndex.roiIndex] = pcdpoint.roi.ToString();
                                 strings[pcdIndex.facetIndex] = pcdpoint.facet.ToString();
@@ -812,9 +817,7 @@ public partial class LocalDataConvertor : MonoBehaviour
 
                             byte[] wbytes = new byte[sumBytesCountInRow];
 
-                            // This offset is 10 bytes further on than the pcd_ascii path, so the
-                            // two paths start reading binary data at different positions.
-                            fs.Seek(headerLineByteCount + 10, SeekOrigin.Begin);
+                            fs.Seek(headerLineByteCount, SeekOrigin.Begin);
                             bool readPointSuccess = true;
                             Draverix.beltarix_point_pcd pcdpoint = new Draverix.beltarix_point_pcd();
 
@@ -823,6 +826,7 @@ public partial class LocalDataConvertor : MonoBehaviour
                                 if (fs.Read(wbytes, 0,sumBytesCountInRow)< sumBytesCountInRow)
                                 {
                                     readPointSuccess = false;
+                                    MonoSingleton<LocalDataConverterUIController>.Instance.Conver_End_Tip();
                                     ProgressBarActive(false);
                                     MonoSingleton<LocalDataConverterUIController>.Instance.Tip_FourthStep();
                                     yield break;
@@ -834,6 +838,10 @@ public partial class LocalDataConvertor : MonoBehaviour
                                 strings[pcdIndex.yIndex] = pcdpoint.y.ToString("f3");
                                 strings[pcdIndex.zIndex] = pcdpoint.z.ToString("f3");
                                 strings[pcdIndex.refl_Index] = pcdpoint.refl.ToString();
+                                if (pcdIndex.intensity_Index != -1)
+                                {
+                                    strings[pcdIndex.intensity_Index] = pcdpoint.intensity.ToString();
+                                }
                                 strings[pcdIndex.channelIndex] = pcdpoint.channel.ToString();
                                 strings[pcdIndex.roiIndex] = pcdpoint.roi.ToString();
                                 strings[pcdIndex.facetIndex] = pcdpoint.facet.ToString();
@@ -876,8 +884,8 @@ public partial class LocalDataConvertor : MonoBehaviour
                         }
                     }
 
-                    // This completion tip is reached only by ASCII sources. The binary loops end
-                    // through yield break in their short-read branch.
+                    // ASCII sources end here; the binary loops show this tip in their short-read
+                    // branch and end there.
                     MonoSingleton<LocalDataConverterUIController>.Instance.Conver_End_Tip();
                     reader = null;
                     eles = null;
@@ -892,11 +900,12 @@ public partial class LocalDataConvertor : MonoBehaviour
             }
             else if (sourceFileType.ToLower().Equals("csv"))
             {
-                // For a CSV source, GetFrameCount_From_CSV gives the number of data rows for the
-                // binary path and the frame total for the ascii path.
+                // For a CSV source, GetFrameCount_From_CSV gives the frame total for the ascii path's
+                // progress; the data rows (all lines but the header) are the points.
                 int framecount = GetFrameCount_From_CSV(ConvertTargetPath);
                 int countPerLine = 0;
-                ConvertDataCount = 0;
+                ConvertDataCount = File.ReadLines(ConvertTargetPath).Count(l => l.Length > 0) - 1;
+                ConvertProgressIndex = 0;
                 using (StreamReader sr = new StreamReader(ConvertTargetPath))
                 {
                     // The first line is read and discarded as the column header row.
@@ -917,13 +926,13 @@ public partial class LocalDataConvertor : MonoBehaviour
                             string sizeString = "SIZE 4 4 4 2 1 1 1 1 1 1 1 8 2 2 4\n";
                             byte[] sizedata = Encoding.UTF8.GetBytes(sizeString);
                             fs.Write(sizedata, 0, sizedata.Length);
-                            string typeString = "TYPE F F F U U U U U U U U U F U U U\n";
+                            string typeString = "TYPE F F F U U U U U U U U F U U U\n";
                             byte[] typedata = Encoding.UTF8.GetBytes(typeString);
                             fs.Write(typedata, 0, typedata.Length);
-                            string countString = "COUNT 1 1 1 1 1 1 1 1 1 1 1 1 1 1 1 1\n";
+                            string countString = "COUNT 1 1 1 1 1 1 1 1 1 1 1 1 1 1 1\n";
                             byte[] countdata = Encoding.UTF8.GetBytes(countString);
                             fs.Write(countdata, 0, countdata.Length);
-                            string widthString = "WIDTH " + framecount + "\n";
+                            string widthString = "WIDTH " + ConvertDataCount + "\n";
                             byte[] widthdata = Encoding.UTF8.GetBytes(widthString);
                             fs.Write(widthdata, 0, widthdata.Length);
                             string heightString = "HEIGHT " + 1 + "\n";
@@ -932,21 +941,19 @@ public partial class LocalDataConvertor : MonoBehaviour
                             string viewPointString = "VIEWPOINT 0 0 0 1 0 0 0\n";
                             byte[] viewPointdata = Encoding.UTF8.GetBytes(viewPointString);
                             fs.Write(viewPointdata, 0, viewPointdata.Length);
-                            string pointString = "POINTS " + framecount + "\n";
+                            string pointString = "POINTS " + ConvertDataCount + "\n";
                             byte[] pointdata = Encoding.UTF8.GetBytes(pointString);
                             fs.Write(pointdata, 0, pointdata.Length);
                             string sDataString = "DATA binary\n";
                             byte[] sDatadata = Encoding.UTF8.GetBytes(sDataString);
                             fs.Write(sDatadata, 0, sDatadata.Length);
 
-                            // One 38-byte record is written per CSV row: 3 floats (12 bytes), 1
+                            // One 37-byte record is written per CSV row: 3 floats (12 bytes), 1
                             // ushort (2), 7 bytes, 1 double (8), 2 ushorts (4) and 1 uint (4).
-                            while (countPerLine < framecount)
+                            while (countPerLine < ConvertDataCount)
                             {
-                                byte[] currentData = new byte[38];
-                                // Split() with no arguments splits on whitespace, not commas, so
-                                // the rows read here must be space-separated.
-                                string[] linelists = sr.ReadLine().Split();
+                                byte[] currentData = new byte[37];
+                                string[] linelists = sr.ReadLine().Split(',');
                                 Array.Copy(BitConverter.GetBytes(float.Parse(linelists[0])), 0, currentData, 0, 4);
                                 Array.Copy(BitConverter.GetBytes(float.Parse(linelists[1])), 0, currentData, 4, 4);
                                 Array.Copy(BitConverter.GetBytes(float.Parse(linelists[2])), 0, currentData, 8, 4);
@@ -973,8 +980,6 @@ public partial class LocalDataConvertor : MonoBehaviour
                                 countPerLine++;
 
                                 ConvertProgressIndex = ConvertProgressIndex + 1;
-                                // ConvertDataCount was reset to 0 for this source, so the
-                                // percentage divides by zero.
                                 ConvertProgressPercent = (float)ConvertProgressIndex / (float)ConvertDataCount * 100;
                                 MonoSingleton<LocalDataConverterUIController>.Instance.ProcessingValue.text = ConvertProgressPercent.ToString("F1") + " %";
                                 if (ConvertProgressIndex % 5000 == 0)
@@ -992,8 +997,10 @@ public partial class LocalDataConvertor : MonoBehaviour
                             int lastFrameId = 0;
                             int ptscount = 0;
 
-                            // Rows are copied verbatim until an empty line or end of file, with no
-                            // PCD header written first.
+                            // The header is the converter's own (Write_Header's 17 fields, as its csv
+                            // rows have them); rows follow with spaces for commas until an empty line
+                            // or end of file.
+                            strWriter.Write(Write_Header(ConvertDataCount));
                             while (true)
                             {
                                 string linestr = sr.ReadLine();
@@ -1003,10 +1010,10 @@ public partial class LocalDataConvertor : MonoBehaviour
                                     break;
                                 }
 
-                                strWriter.WriteLine(linestr);
+                                strWriter.WriteLine(linestr.Replace(",", " "));
                                 countPerLine++;
 
-                                string[] arraystring = linestr.Split();
+                                string[] arraystring = linestr.Split(',');
 
                                 // The last column is treated as frame_id. Progress moves one step
                                 // each time frame_id changes, measured against the frame count.
@@ -1025,6 +1032,7 @@ public partial class LocalDataConvertor : MonoBehaviour
                         }
                     }
                 }
+                MonoSingleton<LocalDataConverterUIController>.Instance.Conver_End_Tip();
             }
             else if (sourceFileType == "pcap")
             {
@@ -1427,6 +1435,7 @@ public partial class LocalDataConvertor : MonoBehaviour
                             yield return 0.001f;
                         }
                     }
+                    ShowConvertedFinished();
 
                     str = null;
                     fileFolder = null;

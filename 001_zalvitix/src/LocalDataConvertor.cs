@@ -61,8 +61,6 @@ public partial class LocalDataConvertor : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		// WFS is built from ConvertStepTime as it is at Start. StartConvertData changes
-		// ConvertStepTime later, and that does not reach this object.
 		WFS = new WaitForSeconds(ConvertStepTime);
 		kBeltarixPs2NpsInitialization();
 	}
@@ -102,7 +100,8 @@ public partial class LocalDataConvertor : MonoBehaviour
 		ProgressBarActive(true);
 		//定位开始时间度
         ConvertStepTime = 0.01f;
-        yield break;
+        WFS = new WaitForSeconds(ConvertStepTime);
+        yield return StartCoroutine(Converting());
 	}
 
 	/// <summary>
@@ -156,8 +155,8 @@ public partial class LocalDataConvertor : MonoBehaviour
 	}
 
     /// <summary>
-    /// Frames are counted inclusively from the first number on line two to the last token of the
-    /// file. A first frame of 10 and a last of 19 gives 10. A file with fewer than two lines, or
+    /// Frames are counted inclusively from the last comma-separated field (frame_id) of line two to
+    /// that of the file's last line. A first frame of 10 and a last of 19 gives 10. A file with fewer than two lines, or
     /// with a non-numeric last token, throws.
     /// </summary>
     public static int GetFrameCount_From_CSV(string openfile)
@@ -166,7 +165,7 @@ public partial class LocalDataConvertor : MonoBehaviour
         {
             var sr = new StreamReader(inputfilewriter);
             sr.ReadLine();
-            var frameNumber1 = sr.ReadLine().Trim().Split().Last();
+            var frameNumber1 = sr.ReadLine().Trim().Split(',').Last();
             var frameNumberFirst = int.Parse(frameNumber1);
             // Only the last 100 bytes, or the whole file if it is shorter, are read to find the
             // final frame number.
@@ -174,7 +173,7 @@ public partial class LocalDataConvertor : MonoBehaviour
             inputfilewriter.Seek(-bytes2.Length, SeekOrigin.End);
             inputfilewriter.Read(bytes2, 0, bytes2.Length);
             String str = Encoding.UTF8.GetString(bytes2);
-            var frameNumber = str.TrimEnd().Split().Last();
+            var frameNumber = str.TrimEnd().Split(',').Last();
             var frameNumberEnd = int.Parse(frameNumber);
             return frameNumberEnd - frameNumberFirst + 1;
         }
@@ -183,21 +182,24 @@ public partial class LocalDataConvertor : MonoBehaviour
         using (var fs = new FileStream(openfile, FileMode.Open, FileAccess.Read)) {
             var stream = new MemoryStream();
             fs.CopyTo(stream);
-            // The native call first reports how many points the whole file holds. The pointer
-            // array is sized from that count before conversion fills it.
-            UDPClient.beltarix_lidar_get_xyzpointcloudsize(UDPClient.beltarix_lidar_point_type.kReflectivity, stream.GetBuffer(), out var nLen);
-            var xyzpoints = new IntPtr[nLen];
-            UDPClient.beltarix_lidar_convert_to_xyz_pointcloud(stream.GetBuffer(), xyzpoints, xyzpoints.Length, true);
-
-            for (var i = 0; i < xyzpoints.Length; i++)
+            var src = stream.ToArray();
+            var xyzpacket = new byte[65535];
+            // Each raw packet becomes one xyz packet, header included, as the xyz readers
+            // (Getpcdpoint_From_beltarix_pc_xyz) read them back; its points advance readXyzPointCount.
+            var at = 0;
+            while (at + 54 <= src.Length && Utils.Instance.Beltarix_BitConvertToUint16(src, at) == 0x176A)
             {
-                var buffer_beltarix = new byte[22];
-                // Copies 20 bytes per point. Byte 20 is then clamped into 1..30, with 0 becoming
-                // 1, and byte 21 is always 1.
-                Marshal.Copy(xyzpoints[i], buffer_beltarix, 0, 20);
-                buffer_beltarix[20] = (byte)(buffer_beltarix[20] == 0 ? 1 : buffer_beltarix[20] > 30 ? 30 : buffer_beltarix[20]);
-                buffer_beltarix[21] = 1;
-                yield return buffer_beltarix;
+                var size = (int)Utils.Instance.Beltarix_BitConvertToUint32(src, at + 10);
+                if (size < 54 || at + size > src.Length) break;
+                var packet = new byte[size];
+                Array.Copy(src, at, packet, 0, size);
+                at += size;
+                UDPClient.beltarix_lidar_convert_to_xyz_pointcloud(packet, xyzpacket, xyzpacket.Length, false);
+                if (Utils.Instance.Beltarix_BitConvertToUint16(xyzpacket, 0) != 0x176A) continue;
+                readXyzPointCount += xyzpacket[39] | xyzpacket[40] << 8 | xyzpacket[41] << 16;
+                var xyzbytes = new byte[Utils.Instance.Beltarix_BitConvertToUint32(xyzpacket, 10)];
+                Array.Copy(xyzpacket, xyzbytes, xyzbytes.Length);
+                yield return xyzbytes;
             }
         }
     }

@@ -9,6 +9,9 @@ public class MacTerminal : MonoBehaviour
 {
     void Start()
     {
+        cpuType = System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture.ToString().ToLower();
+        sysDirectory = "/usr/local/lib";
+        comparisonResult = Directory.Exists(sysDirectory) ? 0 : 1;
         Global.Instance.UserPW = "";
         if (PlayerPrefs.HasKey("rootpwd"))
         {

@@ -583,7 +583,7 @@ public class MeshesManager : MonoBehaviour
                                 // Second column is v.y and third is v.x, matching the axisZ/axisY
                                 // swap above.
                                 CSVRecorder.Add(axisX + "," + axisZ + "," + axisY + "," + reflectance + "," + intensity
-                                    + "," + channel + "," + scanline + "," + Index + "," + extra_object + "," + extra_distance);
+                                    + "," + PointsMeshInstances[i][j].intensities[k] + "," + channel + "," + scanline + "," + Index + "," + extra_object + "," + extra_distance);
 
                                 selected++;
                                 if (Global.Instance.HightlightMode)
@@ -835,8 +835,8 @@ public class MeshesManager : MonoBehaviour
         float down = (a.y > b.y) ? b.y : a.y;
         float left = (a.x > b.x) ? b.x : a.x;
         float right = (a.x > b.x) ? a.x : b.x;
-        // The rotation here is the fixed 90° only, without localRotation.
-        Quaternion specialRotation = Quaternion.Euler(0, 0, 90);
+        // Mesh-local points to world positions, as FindPointsInRect_Cor turns them.
+        Quaternion specialRotation = localRotation * Quaternion.Euler(0, 0, 90);
 
         Vector3 first = Vector3.zero;
         Vector3 cam_Pos = Vector3.zero;
@@ -900,7 +900,7 @@ public class MeshesManager : MonoBehaviour
         float down = (a.y > b.y) ? b.y : a.y;
         float left = (a.x > b.x) ? b.x : a.x;
         float right = (a.x > b.x) ? a.x : b.x;
-        Quaternion specialRotation = Quaternion.Euler(0, 0, 90);
+        Quaternion specialRotation = localRotation * Quaternion.Euler(0, 0, 90);
 
 
         int selected = 0;

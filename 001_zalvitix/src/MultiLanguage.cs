@@ -876,14 +876,14 @@ public class MultiLanguage : MonoBehaviour
     }
 
     /// <summary>
-    /// This returns an empty string when the Chinese text is null or empty, whatever the current
+    /// This returns an empty string when either text is null or empty, whatever the current
     /// language. Otherwise it picks the text of the current language.
     /// </summary>
     public static string MatchText(Languages languages)
     {
 
         string NowText = "";
-        if (!string.IsNullOrEmpty(languages.Chinese) && !string.IsNullOrEmpty(languages.Chinese))
+        if (!string.IsNullOrEmpty(languages.Chinese) && !string.IsNullOrEmpty(languages.English))
         {
             NowText = Instance.CurrentLanguage == PresetLanguage.Chinese ? languages.Chinese : languages.English;
         }

@@ -280,22 +280,26 @@ public class PanelState : MonoBehaviour
     public void OpenFunction(ColorsEnum P)
     {
         OpenTopPanel(TopPanels.Homepage);
+        OpenFunctionPanel(FunctionPanels.Colors);
         StartCoroutine(DelayOpenPanel(WM_Colors, P.ToString()));
     }
     public void OpenFunction(AnalysisEnum P)
     {
         OpenTopPanel(TopPanels.Homepage);
+        OpenFunctionPanel(FunctionPanels.Analysis);
         StartCoroutine(DelayOpenPanel(WM_Analysis, P.ToString()));
     }
     public void OpenFunction(ToolBoxEnum P)
     {
         OpenTopPanel(TopPanels.Homepage);
+        OpenFunctionPanel(FunctionPanels.ToolBox);
         StartCoroutine(DelayOpenPanel(WM_ToolBox, P.ToString()));
     }
 
     public void OpenFunction(ConfigurationEnum P)
     {
         OpenTopPanel(TopPanels.Homepage);
+        OpenFunctionPanel(FunctionPanels.Configuration);
         StartCoroutine(DelayOpenPanel(WM_Configuration, P.ToString()));
     }
 
@@ -337,6 +341,7 @@ public class PanelState : MonoBehaviour
     public void OpenFunction(DirectorEnum P)
     {
         OpenTopPanel(TopPanels.Homepage);
+        OpenFunctionPanel(FunctionPanels.Director);
         StartCoroutine(DelayOpenPanel(WM_Director, P.ToString()));
     }
 

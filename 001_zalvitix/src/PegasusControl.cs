@@ -117,7 +117,7 @@ public class PegasusControl : MonoBehaviour
 
                 if (index < 99)
                 {
-                    tipList[i].transform.LookAt(pathTipPosList[index + 1] - pathTipPosList[index]);
+                    tipList[i].transform.LookAt(pathTipPosList[index + 1]);
                 }
 
             }
@@ -179,17 +179,17 @@ public class PegasusControl : MonoBehaviour
         SetPegasusPoi(0, 1, "m_speed", slider.value * 10);
     }
 
-    //Dropdown 变换 从上至下 对应 下至上
+    //Dropdown 变换 第i项 对应 第i条路线
     public void ChangeSelectPath()
     {
-        selectedPegasusManager = pegasusManagerList[dropDown.value - 1];
+        selectedPegasusManager = pegasusManagerList[dropDown.value];
         slider.maxValue = selectedPegasusManager.m_poiList.Count - 1;
         ChangeTipPathPos();
     }
     IEnumerator ChangeSelectPath_Ien()
     {
         yield return new WaitForSeconds(0.5f);
-        selectedPegasusManager = pegasusManagerList[dropDown.value - 1];
+        selectedPegasusManager = pegasusManagerList[dropDown.value];
         ChangeTipPathPos();
         slider.maxValue = selectedPegasusManager.m_poiList.Count - 1;
         slider.value = 0;
@@ -403,6 +403,7 @@ public class PegasusControl : MonoBehaviour
         if (GetComponent<PegasusCapture>() != null)
         {
             Destroy(GetComponent<PegasusCapture>());
+            StartCoroutine(AddPegasusCapture());
         }
 
         dropDown.ClearOptions();
@@ -436,7 +437,7 @@ public class PegasusControl : MonoBehaviour
                 pegasusManager.m_flythroughType = (PegasusConstants.FlythroughType)System.Enum.Parse(typeof(PegasusConstants.FlythroughType), json["FlyThroughType"].ToString());
                 //结束方式
                 pegasusManager.m_flythroughEndAction = (PegasusConstants.FlythroughEndAction)System.Enum.Parse(typeof(PegasusConstants.FlythroughEndAction), json["FlythroughEnd"].ToString());
-                pegasusManager.SetSpeed(float.Parse(json["MaxRollSpeed"].ToString()));
+                pegasusManager.m_autoRollMaxSpeed = float.Parse(json["MaxRollSpeed"].ToString());
                 pegasusManager.m_autoRollMaxAngle = float.Parse(json["MaxRollAngle"].ToString());
 
                 for (int id = 0; id < json["Childs_POI"].Count; id++)
@@ -488,7 +489,7 @@ public class PegasusControl : MonoBehaviour
     public void SavePegasusManagerAndPoiData()
     {
         StreamWriter streamWriter = new StreamWriter(Application.streamingAssetsPath + "/DirectorData.json");
-        JsonData js = new JsonData();
+        JsonData js = JsonMapper.ToObject("[]");
         for (int i = 0; i < pegasusManagerList.Count; i++)
         {
             JsonData jsonObj_pm = new JsonData();

@@ -205,8 +205,8 @@ public class PerformanceEvaluation : MonoBehaviour
     //NVIDIA桌面GPU字典
     private Dictionary<string, int> NVIDIAgpuScores_D = new Dictionary<string, int>()
     {
-        { "4090",36472 },
         { "4090 D",34174 },
+        { "4090",36472 },
         { "4080",28185 },
         { "4070 Ti",22781 },
         { "4070 SUPER",21116 },
@@ -258,8 +258,8 @@ public class PerformanceEvaluation : MonoBehaviour
         { "TITAN X",5218 },
         { "A4500",12836 },
         { "A4000",11160 },
-        { "A2000",5924 },
         { "A2000 12GB",5885 },
+        { "A2000",5924 },
         { "980",4329 },
         { "970",3626 },
     };
@@ -329,24 +329,24 @@ public class PerformanceEvaluation : MonoBehaviour
         { "VII",9291 },
         { "Vega 64",7525 },
         { "Vega 56",6888 },
+        { "590 GME",4434 },
         { "590",4766 },
         { "R9 Fury",4739 },
         { "R9 Nano",4617 },
-        { "590 GME",4434 },
+        { "580 2048SP",3822 },
         { "580",4364 },
         { "480",4166 },
         { "290X",3977 },
         { "390",3961 },
         { "570",3868 },
-        { "580 2048SP",3822 },
         { "470",3700 },
     };
     //Intel显卡字典
     private Dictionary<string, int> IntelgpuScores = new Dictionary<string, int>()
     {
+        { "A770M",10647 },
         { "A770",13552 },
         { "A750",12505 },
-        { "A770M",10647 },
         { "A730M",7384 },
         { "A380",4347 },
         { "A370M",3426 }
@@ -400,9 +400,8 @@ public class PerformanceEvaluation : MonoBehaviour
     }
     /// <summary>
     /// Returns the first Intel or AMD table entry whose key is a substring of the processor name,
-    /// or 1000 when the vendor or model is not found. Dictionary enumeration order is not
-    /// guaranteed to follow insertion order, so a short key such as "14900" can match before
-    /// "14900K" for a "14900K" name.
+    /// or 1000 when the vendor or model is not found. The tables enumerate in the order written, so
+    /// a longer key (e.g. "14900K") must come before the shorter key it contains ("14900").
     /// </summary>
     private int GetCPUScore(string cpuInfo)
     {
@@ -458,8 +457,8 @@ public class PerformanceEvaluation : MonoBehaviour
             //如果是台式机
             else
             {
-                // Several keys overlap, e.g. "4060" is contained in "4060 Ti", so a longer name
-                // can hit the shorter key depending on enumeration order.
+                // Several keys overlap, e.g. "4060" is contained in "4060 Ti", so the longer key
+                // is listed first.
                 foreach (KeyValuePair<string, int> entry in NVIDIAgpuScores_D)
                 {
                     if (gpuInfo.Contains(entry.Key))

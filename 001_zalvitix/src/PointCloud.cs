@@ -289,11 +289,10 @@ public class PointCloud : MonoBehaviour
         // The modulo wraps values at IntensityUpperLimit: with 256, a value of 300 becomes 44.
         // Negative values stay negative, because C# % keeps the sign of the dividend.
         CurrentFramePMI.Finalintensities[i] = colorModeValue[i] % IntensityUpperLimit;
-        if (Global.Instance.ActiveNROIScale)
+        if (Global.Instance.ActiveNROIScale && CurrentFramePMI.extra != null)
         {
             // extra holds four ints per point, as the render modes below read them: slot 0
-            // channel, 1 scanline, 2 index, 3 region. When ActiveNROIScale is on, extra must be
-            // non-null and hold at least 4 * ppc entries.
+            // channel, 1 scanline, 2 index, 3 region. Frames without extra keep their region.
             CurrentFramePMI.uv3s[i].x = CurrentFramePMI.extra[4 * i + 3];
         }
     }
@@ -303,7 +302,7 @@ public class PointCloud : MonoBehaviour
         CurrentFramePMI.points[i].y = -points[i * 4 + 1];
         CurrentFramePMI.points[i].z = points[i * 4 + 2];
              
-        if (Global.Instance.ActiveNROIScale)
+        if (Global.Instance.ActiveNROIScale && CurrentFramePMI.extra != null)
         {
             CurrentFramePMI.uv3s[i].x = CurrentFramePMI.extra[4 * i + 3];
         }
@@ -314,7 +313,7 @@ public class PointCloud : MonoBehaviour
         CurrentFramePMI.points[i].y = -points[i * 4 + 1];
         CurrentFramePMI.points[i].z = points[i * 4 + 2];
 
-        if (Global.Instance.ActiveNROIScale)
+        if (Global.Instance.ActiveNROIScale && CurrentFramePMI.extra != null)
         {
             CurrentFramePMI.uv3s[i].x = CurrentFramePMI.extra[4 * i + 3];
         }
@@ -368,10 +367,10 @@ public class PointCloud : MonoBehaviour
         CurrentFramePMI.reflectances = reflectance;
         float intensityWeight2 = 1.0f / ((IsUpperLimit ? pa.upperLimit : IntensityUpperLimit) - 1);
 
-            // Only these two modes choose the source array; in every other mode colorModeValue
-            // keeps whatever an earlier frame set. ZeroColors is all zeros and sized to
-            // MAX_POINTS, so a missing array colours every point as intensity 0.
-            if (Global.Instance.RenderMode == (int)RenderMode.Intensity_mode)
+            // Height mode colours by the "intensity" attribute, every other mode (distance
+            // included) by the reflectance. ZeroColors is all zeros and sized to MAX_POINTS, so a
+            // missing array colours every point as intensity 0.
+            if (Global.Instance.RenderMode != (int)RenderMode.Height_mode)
         {
             colorModeValue = reflectance != null ? reflectance : ZeroColors;
         }
@@ -461,7 +460,7 @@ public class PointCloud : MonoBehaviour
                 {
                     for (var i = 0; i < ppc; i++)
                     {
-                        colormode = CurrentFramePMI.extra[i * 4 + 0];
+                        colormode = CurrentFramePMI.extra != null ? CurrentFramePMI.extra[i * 4 + 0] : 0;
                         PMIUpdateWithoutIntensity(i, colormode, MinValueRangeNormalizer, MaxValueRangeNormalizer);
                     }
                 }
@@ -490,7 +489,7 @@ public class PointCloud : MonoBehaviour
                 {
                     for (var i = 0; i < ppc; i++)
                     {
-                        colormode = CurrentFramePMI.extra[i * 4 + 1];
+                        colormode = CurrentFramePMI.extra != null ? CurrentFramePMI.extra[i * 4 + 1] : 0;
                         PMIUpdateWithoutIntensity(i, colormode, MinValueRangeNormalizer, MaxValueRangeNormalizer);
                     }
                 }
@@ -520,7 +519,7 @@ public class PointCloud : MonoBehaviour
                 {
                     for (var i = 0; i < ppc; i++)
                     {
-                        colormode = CurrentFramePMI.extra[i * 4 + 2];
+                        colormode = CurrentFramePMI.extra != null ? CurrentFramePMI.extra[i * 4 + 2] : 0;
                         PMIUpdateWithoutIntensity(i, colormode, MinValueRangeNormalizer, MaxValueRangeNormalizer);
                     }
                 }
@@ -549,7 +548,7 @@ public class PointCloud : MonoBehaviour
                 {
                     for (var i = 0; i < ppc; i++)
                     {
-                        colormode = CurrentFramePMI.extra[i * 4 + 3];
+                        colormode = CurrentFramePMI.extra != null ? CurrentFramePMI.extra[i * 4 + 3] : 0;
                         PMIUpdateWithoutIntensity(i, colormode, MinValueRangeNormalizer, MaxValueRangeNormalizer);
                     }
                 }
@@ -903,6 +902,7 @@ public class PointCloud : MonoBehaviour
         {
             pa.floatAttributeDic["distance"] = distance;
         }
+        CurrentFramePMI.PA = pa;
         UpdateMesh(topic, FrameIndex, reflectance ?? intensity, distance != null, pa);
     }
 

@@ -480,6 +480,7 @@ public class PointCloudFilter : MonoBehaviour
                     rs.minSlider.value = result;
                 }
                 Debug.Log("Change range min to " + r.min);
+                result = r.min;
             }
             else
             {
@@ -487,13 +488,13 @@ public class PointCloudFilter : MonoBehaviour
                 if (result > rs.maxValue)
                 {
                     r.max = rs.maxValue;
-                    rs.maxSlider.value = rs.maxValue;
+                    rs.maxSlider.value = rs.minValue;
                 }
                 else if (result < r.min)
                 {
                     r.max = r.min + 1;
-                    rs.minSlider.value = r.max + 1;
-                    input.text = r.min.ToString();
+                    rs.maxSlider.value = rs.maxValue + rs.minValue - r.max;
+                    input.text = r.max.ToString();
                 }
                 else
                 {
@@ -503,6 +504,7 @@ public class PointCloudFilter : MonoBehaviour
                     rs.maxSlider.value = rs.maxValue + rs.minValue - result;
                 }
                 Debug.Log("Change range max to " + r.max);
+                result = r.max;
             }
         }
         else
@@ -514,8 +516,8 @@ public class PointCloudFilter : MonoBehaviour
             }
             else
             {
-                input.text = rs.maxSlider.value.ToString();
-                result = rs.minSlider.value;
+                input.text = rs.CurrentUpperValue.ToString();
+                result = rs.CurrentUpperValue;
             }
             Global.Instance.Notifications("点云过滤器", "请输入正确格式的数值", "Point cloud filter", "Please enter numbers in the correct format", true);
         }

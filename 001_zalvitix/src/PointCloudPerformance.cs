@@ -150,6 +150,7 @@ public class PointCloudPerformance : MonoBehaviour
                         DistancePointB.LookAt(DistancePointA);
                         DistancePointA.LookAt(DistancePointB);
                         // web
+                        WebConnection.Instance.DCInfoCheckAndRecord(true, DistancePointAPosition.x, DistancePointAPosition.y, DistancePointAPosition.z);
                         WebConnection.Instance.DCInfoCheckAndRecord(false, DistancePointBPosition.x, DistancePointBPosition.y, DistancePointBPosition.z);
                     }
                     else
@@ -366,13 +367,12 @@ public class PointCloudPerformance : MonoBehaviour
             {
                 Vector3 vector3 = ARVec3List[i];
                 Vector3 SubvectorLast = ARVec3List[i - 1];
-                // Zero means "not set yet", so the range is seeded from the previous point's
-                // angle.
-                if (maxH == 0 || minH == 0)
+                // The range is seeded from the first point's angle.
+                if (i == 1)
                 {
                     maxH = minH = CalculateAngle(SubvectorLast, true);
                 }
-                if (maxV == 0 || minV == 0)
+                if (i == 1)
                 {
                     maxV = minV = CalculateAngle(SubvectorLast, false);
                 }
@@ -515,7 +515,8 @@ public class PointCloudPerformance : MonoBehaviour
     private float CalculateAngle(Vector3 vector, bool IsHorizontal)
     {
         Vector3 vector3 = new Vector3(IsHorizontal ? vector.x : 0, IsHorizontal ? 0 : vector.y, vector.z);
-        return Vector3.Angle(Vector3.forward, vector3);
+        // Signed as in CarculateAngles, so a selection across the forward axis keeps its full span.
+        return (IsHorizontal ? vector.x : vector.y) > 0 ? Vector3.Angle(Vector3.forward, vector3) : -Vector3.Angle(Vector3.forward, vector3);
     }
 
     //水平为true，垂直为false

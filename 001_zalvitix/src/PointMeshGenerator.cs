@@ -220,7 +220,7 @@ public class PointMeshGenerator : MonoBehaviour
         vertices_L.Clear();
         colors_L.Clear();
         vertices_A = null;
-        colors_A = null;
+        colors_A = new Color[655350];
         indices.Clear();
         // A fresh mesh is assigned so no old submeshes or indices carry over.
         mesh = new Mesh();

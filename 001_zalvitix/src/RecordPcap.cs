@@ -48,7 +48,7 @@ public class RecordPcap : MonoBehaviour
     public void StartPcapRecord(string path, int seconds)
     {
         EndPcapRecord();
-        LibPcapLiveDevice device = DeviceToward(sourceAddress ?? UDPClient.Instance.lidarAMsg.LidarIP);
+        LibPcapLiveDevice device = DeviceToward(string.IsNullOrEmpty(sourceAddress) ? UDPClient.Instance.lidarAMsg.LidarIP : sourceAddress);
         if (device == null)
         {
             Global.Instance.Notifications("雷达录制", "没有可用的抓包网卡", "Lidar record", "No capture device found");

@@ -85,6 +85,7 @@ public class Recorder : MonoBehaviour
         videoCapture.bitrate = bitrate;
         videoCapture.frameWidth = width;
         videoCapture.frameHeight = height;
+        videoCapture.customFileName = videoName;
         videoCapture.StartCapture();
 
 
@@ -265,8 +266,7 @@ public class Recorder : MonoBehaviour
 
 
         }
-        // This notification reports the frame rate, not the bitrate just chosen.
-        Global.Instance.Notifications("视频录制", "目标录制帧率变更为" + rate.ToString() + "帧", "Video record", "Target record frame rate wwitch to " + rate.ToString(), true);
+        Global.Instance.Notifications("视频录制", "目标录制码率变更为" + bitrate.ToString() + "kbps", "Video record", "Target record bitrate switch to " + bitrate.ToString() + "kbps", true);
 
     }
 

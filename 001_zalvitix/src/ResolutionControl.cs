@@ -86,6 +86,7 @@ public class ResolutionControl : MonoBehaviour
             ResolutionSelector.defaultIndex = ResolutionSelector.index = PlayerPrefs.GetInt("UserResolutionIndex", 4);
         }
 
+        IsFullScreen = ScreenModeSelector.index == 0;
         ScreenModeSelector.UpdateUI();
         ResolutionSelector.UpdateUI();
         // The selectors are updated first, so the delayed apply reads the indices just restored.
@@ -174,15 +175,15 @@ public class ResolutionControl : MonoBehaviour
 
             if (SysConfig.Instance.IsStandalone)
             {
-                if (SysConfig.Instance.ScreenMode != (IsFullScreen ? "1" : "0"))
+                if (SysConfig.Instance.ScreenMode != (IsFullScreen ? "0" : "2"))
                 {
-                    SysConfig.Instance.ScreenMode = IsFullScreen ? "1" : "0";
+                    SysConfig.Instance.ScreenMode = IsFullScreen ? "0" : "2";
                     SysConfig.Instance.RewriteConfig();
                 }
             }
             else
             {
-                PlayerPrefs.SetInt("UserIsFullScreen", IsFullScreen ? 1 : 0);
+                PlayerPrefs.SetInt("UserIsFullScreen", IsFullScreen ? 0 : 2);
             }
 
             // Changing full screen always resets the resolution to 1920x1080 (index 4).

@@ -125,9 +125,9 @@ RecordColor = Global.Instance.UniversalColorSpace.Evaluate(Ratio);
 
 pixels = ImageSample.sprite.texture.GetPixels32();
 
-// Indexes only the first pixel row. ColorValue / MaxValue equals Ratio, so Ratio 1 gives index
-// TextureWidth, which is the first pixel of the second row.
-RecordColor = pixels[(int)(((ColorValue / MaxValue) * TextureWidth))];
+// Indexes only the first pixel row. ColorValue / MaxValue equals Ratio, so Ratio 1 gives the
+// row's last pixel.
+RecordColor = pixels[(int)(((ColorValue / MaxValue) * (TextureWidth - 1)))];
 
 }
 

@@ -9,7 +9,7 @@ public class SubCanvasController : MonoBehaviour
     public List<CanvasScaler> SubCanvasScaler;
     public CanvasGroup HomepagePanelSubCanvasGroup, MainPanelSubCanvasGroup;
 
-    private float CurrentScale;
+    private float CurrentScale = 1;
     private void Awake()
     {
         // Only the first instance becomes Instance; later ones are ignored.

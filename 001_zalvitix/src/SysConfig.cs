@@ -716,9 +716,10 @@ public class SysConfig : MonoBehaviour
         writer.WriteLine("MAX_BYTES:" + MAXBYTES.ToString());
         writer.WriteLine("####Debug Output (reserved) ####");
         writer.WriteLine("DebugInfo:" + DebugInfo);
-        // camMatrixData, distCoeffsData and roi are read from the file but not written here, so a
-        // rewrite removes them from the file.
         writer.WriteLine("####Camera Fusion####");
+        writer.WriteLine("camMatrixData:" + camMatrixData);
+        writer.WriteLine("distCoeffsData:" + distCoeffsData);
+        writer.WriteLine("roi:" + roi);
         writer.WriteLine("LiDARAIP_Port:" + LiDARAIP_Port);
         writer.WriteLine("LiDARBIP_Port:" + LiDARBIP_Port);
         writer.WriteLine("LiDARCIP_Port:" + LiDARCIP_Port);
@@ -817,7 +818,7 @@ public class SysConfig : MonoBehaviour
     /// </summary>
     private void onSaveFileComplete(bool selected, string file)
     {
-        if(LocalDataController.Instance.CurrentFileUser != LocalDataController.FileUser.SysConfig){return;}
+        if(LocalDataController.Instance.CurrentFileUser != LocalDataController.FileUser.SysConfig || !selected){return;}
 
         SysConfigSavePath= file;
         // This appends ".txt" when the path contains no ".txt" anywhere. A name like "a.txt.bak"

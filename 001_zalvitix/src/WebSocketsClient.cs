@@ -10,6 +10,8 @@ public class WebSocketsClient : MonoBehaviour
     ClientWebSocket cws;
     bool newFormat = false;
     readonly byte[] ptcsMarker = new byte[] { 0x50, 0x54, 0x43, 0x44, 0x20, 0x31, 0x32, 0x30 }; // PTCD 120
+    /// <summary>The last frame's points, 16 bytes a point (x, y, z, intensity as floats).</summary>
+    public byte[] Points;
 
     // Start is called before the first frame update
     void Start()
@@ -122,7 +124,7 @@ public class WebSocketsClient : MonoBehaviour
         if (!newFormat)
         {
             //Detect new format
-            WebSocketReceiveResult result = await cws.ReceiveAsync(startHeader, CancellationToken.None);
+            await ReceiveFull(startHeader);
             newFormat = ByteArrayCompare(startHeader.Array, ptcsMarker);
         }
 
@@ -131,16 +133,16 @@ public class WebSocketsClient : MonoBehaviour
             int longSize = 4;
             byte[] longReadBff = new byte[longSize];
             ArraySegment<byte> longRead = new ArraySegment<byte>(longReadBff);
-            await cws.ReceiveAsync(longRead, CancellationToken.None);
+            await ReceiveFull(longRead);
             int toReceiveSize = ToInt32BigEndian(longRead.Array, 0);
             if (toReceiveSize != longSize)
             {
                 Debug.Log("Wrong packet handle size " + toReceiveSize);
                 return;
             }
-            await cws.ReceiveAsync(longRead, CancellationToken.None);
+            await ReceiveFull(longRead);
             int toReceiveFrameStructureSize = ToInt32BigEndian(longRead.Array, 0);
-            await cws.ReceiveAsync(longRead, CancellationToken.None);
+            await ReceiveFull(longRead);
             int toReceivePointsDataSize = ToInt32BigEndian(longRead.Array, 0);
 
             //FrameStructure
@@ -151,7 +153,7 @@ public class WebSocketsClient : MonoBehaviour
             }
             byte[] frameStructureBytes = new byte[toReceivePointsDataSize];
             ArraySegment<byte> frameStructure = new ArraySegment<byte>(frameStructureBytes);
-            await cws.ReceiveAsync(frameStructure, CancellationToken.None);
+            await ReceiveFull(frameStructure);
 
             ulong timestamp = BitConverter.ToUInt64(frameStructure.Array, 0);
             uint frameNumber = BitConverter.ToUInt32(frameStructure.Array, 8);
@@ -159,7 +161,7 @@ public class WebSocketsClient : MonoBehaviour
             double frame_interval_secs = BitConverter.ToDouble(frameStructure.Array, 20);
             uint pointsCount = BitConverter.ToUInt32(frameStructure.Array, 28);
 
-            await cws.ReceiveAsync(longRead, CancellationToken.None);
+            await ReceiveFull(longRead);
             int pointsSize = ToInt32BigEndian(longRead.Array, 0);
             if (pointsSize < 0 || pointsCount > (uint)(pointsSize / 26))
             {
@@ -170,7 +172,7 @@ public class WebSocketsClient : MonoBehaviour
             //PointsData
             byte[] pointsDataBytes = new byte[pointsSize];
             ArraySegment<byte> pointsData = new ArraySegment<byte>(pointsDataBytes);
-            await cws.ReceiveAsync(pointsData, CancellationToken.None);
+            await ReceiveFull(pointsData);
 
             byte[] points = new byte[pointsCount * 16];
             for (int i = 0; i < pointsCount; i++)
@@ -189,6 +191,23 @@ public class WebSocketsClient : MonoBehaviour
                 points[t + 14] = fvalue[2];
                 points[t + 15] = fvalue[3];
             }
+            Points = points;
+        }
+    }
+
+    // ReceiveAsync may return fewer bytes than asked (at a message's end, or before the rest has
+    // arrived), so it is called until the segment is full.
+    async Task ReceiveFull(ArraySegment<byte> segment)
+    {
+        int read = 0;
+        while (read < segment.Count)
+        {
+            WebSocketReceiveResult result = await cws.ReceiveAsync(new ArraySegment<byte>(segment.Array, segment.Offset + read, segment.Count - read), CancellationToken.None);
+            if (result.MessageType == WebSocketMessageType.Close)
+            {
+                throw new WebSocketException("closed by the server");
+            }
+            read += result.Count;
         }
     }
 }

@@ -137,8 +137,8 @@ public class ws_script : MonoBehaviour
         uint b6 = buf[i + 6];
         uint b7 = buf[i + 7];
 
-        return (uint)(((uint)b0 << 24)   + (b1 << 16)   + (b2 << 8)   + b3  
-                    + ((uint)b4 << 24)   + (b5 << 16)   + (b6 << 8)   + b7  );
+        return ((ulong)(((uint)b0 << 24)   + (b1 << 16)   + (b2 << 8)   + b3) << 32)
+                    + ((uint)b4 << 24)   + (b5 << 16)   + (b6 << 8)   + b7;
     }
 
     /// <summary>
@@ -248,6 +248,7 @@ public class ws_script : MonoBehaviour
         message0_POINT = new byte[MAX_POINTS * 16];
         message1_POINT = new byte[MAX_POINTS * 16];
         reflectance_POINTs = new int[MAX_POINTS];
+        reflectance1_POINTs = new int[MAX_POINTS];
         
         Sinx();
         Cosx();
@@ -344,12 +345,14 @@ public class ws_script : MonoBehaviour
                 if (ByteArrayCompare(startHeader, ptcs120Marker))
                 {
                     Debug.Log("Detected PTCD120 protocol");
+                    format = Protocols.PTCD120;
                     break;
                 }
                 if (ByteArrayCompare(startHeader, ptcs320Marker))
                 {
                     Debug.Log("Detected PTCD320 protocol");
                     format = Protocols.PTCD320;
+                    Coroutine_Protocol = StartCoroutine(LoadPS31());
                     break;
                 }
             }
@@ -557,6 +560,9 @@ public class ws_script : MonoBehaviour
 
     public void Reconnect()
     {
+        // The running receive loop would start its own reconnect as well.
+        StopCoroutine(Coroutine_ReceiveMessages);
+        StopCoroutine(Coroutine_Protocol);
         connected = false;
         frame.Clear();
         format = Protocols.Unknown;
@@ -571,7 +577,7 @@ public class ws_script : MonoBehaviour
             return false;
         frame.CopyTo(needRemove, array, 0, length); // array为输出数据
         needRemove += length;
-        DataMonitor.Instance.Overall_FrameProcessed += needRemove;
+        DataMonitor.Instance.Overall_FrameProcessed += length;
         if (FinishOneFrame)
         {
             frame.RemoveRange(0, needRemove);
@@ -765,6 +771,7 @@ public class ws_script : MonoBehaviour
     IEnumerator LoadPS32()
     {
         Draverix.PointAttributes pa = new Draverix.PointAttributes(SysConfig.Instance.MAXPOINTS);
+        Draverix.PointAttributes pa1 = new Draverix.PointAttributes(SysConfig.Instance.MAXPOINTS);
         while (connected)
         {
             #region 数据初始化(断帧)
@@ -995,11 +1002,11 @@ public class ws_script : MonoBehaviour
 
                             if (use_reflectance)
                             {
-                                reflectance_POINTs[i] = reflectance_POINT;
+                                (message_POINT == message1_POINT ? reflectance1_POINTs : reflectance_POINTs)[msgIdx_POINT / 16] = reflectance_POINT;
                             }
                             else
                             {
-                                pa.intAttributeDic["intensity"][i] = reflectance_POINT;
+                                (message_POINT == message1_POINT ? pa1 : pa).intAttributeDic["intensity"][msgIdx_POINT / 16] = reflectance_POINT;
                             }
 
                         }
@@ -1010,7 +1017,7 @@ public class ws_script : MonoBehaviour
                         }
                         if (target_idx_1_POINT > 0)
                         {
-                            PointCloud.Instance.LoadMeshFromWSWithTopic(message1_POINT, target_idx_1_POINT * 16, null, 0, (int)f.topic, 1, (int)f.idx, reflectance_POINTs, false, pa, 0);
+                            PointCloud.Instance.LoadMeshFromWSWithTopic(message1_POINT, target_idx_1_POINT * 16, null, 0, (int)f.topic, 1, (int)f.idx, reflectance1_POINTs, false, pa1, 0);
                         }
                     }
                     break;
@@ -1038,7 +1045,7 @@ public class ws_script : MonoBehaviour
                             int structOffset_CPOINT = i * ss_CPOINT * (int)unit_size;
                             System.Buffer.BlockCopy(pointsData, structOffset_CPOINT, tmp_CPOINT, 0, (int)unit_size);
                             // 取出该点的通道号
-                            if (unit_size == 12)
+                            if (unit_size != 13)
                             {
                                 channel_CPOINT = (pointsData[structOffset_CPOINT + 8] & 6) >> 1;
                             }
@@ -1107,11 +1114,11 @@ public class ws_script : MonoBehaviour
 
                             if (use_reflectance)
                             {
-                                reflectance_POINTs[i] = (ushort)(refs);
+                                (extra_CPOINT == extra1_CPOINT ? reflectance1_POINTs : reflectance_POINTs)[msgIdx_CPOINT / 4] = (ushort)(refs);
                             }
                             else
                             {
-                                pa.intAttributeDic["intensity"][i] = (ushort)refs;
+                                (extra_CPOINT == extra1_CPOINT ? pa1 : pa).intAttributeDic["intensity"][msgIdx_CPOINT / 4] = (ushort)refs;
                             }
                             
                             c_CPOINT.myfloats[msgIdx_CPOINT + 0] = x_CPOINT;
@@ -1131,7 +1138,7 @@ public class ws_script : MonoBehaviour
                         }
                         if (target_idx_1_CPOINT > 0)
                         {
-                            PointCloud.Instance.LoadMeshFromWSWithTopic(message1_CPOINT, target_idx_1_CPOINT * 16, extra1_CPOINT, target_idx_1_CPOINT * 4, (int)f.topic, 1, (int)f.idx, reflectance_POINTs, true, pa, 0);
+                            PointCloud.Instance.LoadMeshFromWSWithTopic(message1_CPOINT, target_idx_1_CPOINT * 16, extra1_CPOINT, target_idx_1_CPOINT * 4, (int)f.topic, 1, (int)f.idx, reflectance1_POINTs, true, pa1, 0);
                         }
                     }
                     break;
@@ -1401,7 +1408,7 @@ public class ws_script : MonoBehaviour
 
                         for (int infoIdx = 0; infoIdx < finalStrings.Count; infoIdx++)
                         {
-                            if (LabelInfomation.Instance.UseInfos[infoIdx] == false)
+                            if (infoIdx < LabelInfomation.Instance.UseInfos.Length && LabelInfomation.Instance.UseInfos[infoIdx] == false)
                             {
                                 finalStrings[infoIdx] = "";
                             }
@@ -1657,11 +1664,11 @@ public class ws_script : MonoBehaviour
 
                             if (use_reflectance)
                             {
-                                reflectance_POINTs[i] = reflectance_POINT;
+                                (message_POINT == message1_POINT ? reflectance1_POINTs : reflectance_POINTs)[msgIdx_POINT / 16] = reflectance_POINT;
                             }
                             else
                             {
-                                pa.intAttributeDic["intensity"][i] = reflectance_POINT;
+                                (message_POINT == message1_POINT ? pa1 : pa).intAttributeDic["intensity"][msgIdx_POINT / 16] = reflectance_POINT;
                             }
                         }
 
@@ -1671,7 +1678,7 @@ public class ws_script : MonoBehaviour
                         }
                         if (target_idx_1_POINT > 0)
                         {
-                            PointCloud.Instance.LoadMeshFromWSWithTopic(message1_POINT, target_idx_1_POINT * 16, null, 0, (int)f.topic, 1, (int)f.idx, reflectance_POINTs, false, pa, 0);
+                            PointCloud.Instance.LoadMeshFromWSWithTopic(message1_POINT, target_idx_1_POINT * 16, null, 0, (int)f.topic, 1, (int)f.idx, reflectance1_POINTs, false, pa1, 0);
                         }
                     }
                     break;
@@ -1755,11 +1762,11 @@ public class ws_script : MonoBehaviour
 
                             if (use_reflectance)
                             {
-                                reflectance_POINTs[i] = (ushort)(refs);
+                                (extra_CPOINT == extra1_CPOINT ? reflectance1_POINTs : reflectance_POINTs)[msgIdx_CPOINT / 4] = (ushort)(refs);
                             }
                             else
                             {
-                                pa.intAttributeDic["intensity"][i] = (ushort)refs;
+                                (extra_CPOINT == extra1_CPOINT ? pa1 : pa).intAttributeDic["intensity"][msgIdx_CPOINT / 4] = (ushort)refs;
                             }
 
                             c_CPOINT.myfloats[msgIdx_CPOINT + 0] = x_CPOINT;
@@ -1774,10 +1781,10 @@ public class ws_script : MonoBehaviour
                         if (target_idx_0_CPOINT > 0)
                         {
                             PointCloud.Instance.LoadMeshFromWSWithTopic(message0_CPOINT, target_idx_0_CPOINT * 16, extra0_CPOINT, target_idx_0_CPOINT * 4, (int)f.topic, 0, (int)f.idx, reflectance_POINTs, true, pa, 0);
-                            if (target_idx_1_CPOINT > 0)
-                            {
-                                PointCloud.Instance.LoadMeshFromWSWithTopic(message1_CPOINT, target_idx_1_CPOINT * 16, extra1_CPOINT, target_idx_1_CPOINT * 4, (int)f.topic, 1, (int)f.idx, reflectance_POINTs, true, pa, 0);
-                            }
+                        }
+                        if (target_idx_1_CPOINT > 0)
+                        {
+                            PointCloud.Instance.LoadMeshFromWSWithTopic(message1_CPOINT, target_idx_1_CPOINT * 16, extra1_CPOINT, target_idx_1_CPOINT * 4, (int)f.topic, 1, (int)f.idx, reflectance1_POINTs, true, pa1, 0);
                         }
                     }
                     break;
@@ -1790,13 +1797,18 @@ public class ws_script : MonoBehaviour
                         if (f.itemNumber > 0)
                         {
                             lm_BBOX = new List<MovingObject>();
-                            tmp_BBOX = new byte[112];
+                            tmp_BBOX = new byte[310];
+                            tmp2_BBOX = new byte[88];
+                            text_info_start_BBOX = 148;
+                            text_start_BBOX = 172;
+                            text_end_BBOX = 236;
+                            has_text_BBOX = true;
                             long boxOffset = 0;
                             for (int i = 0; i < (int)f.itemNumber; i++)
                             {
                                 // 每个box头为310字节，后接点索引数据
-                                if (boxOffset + 112 > pointsSize) break;
-                                System.Array.Copy(pointsData, boxOffset, tmp_BBOX, 0, 112);
+                                if (boxOffset + 310 > pointsSize) break;
+                                System.Array.Copy(pointsData, boxOffset, tmp_BBOX, 0, 310);
                                 boxOffset += 310;
                                 VEBox.BBox_VE = Convert<PS32_beltarix_bbox_New>(tmp_BBOX);
                                 if (VEBox.BBox_VE.beltarix_box_size > 0)
@@ -1911,13 +1923,18 @@ public class ws_script : MonoBehaviour
                         if (f.itemNumber > 0)
                         {
                             lm_BBOX = new List<MovingObject>();
-                            tmp_BBOX = new byte[112];
+                            tmp_BBOX = new byte[310];
+                            tmp2_BBOX = new byte[88];
+                            text_info_start_BBOX = 148;
+                            text_start_BBOX = 172;
+                            text_end_BBOX = 236;
+                            has_text_BBOX = true;
                             long boxOffset = 0;
                             nowBBoxMsgArr = new BBoxMsg[(int)f.itemNumber];
                             for (int i = 0; i < (int)f.itemNumber; i++)
                             {
-                                if (boxOffset + 112 > pointsSize) break;
-                                System.Array.Copy(pointsData, boxOffset, tmp_BBOX, 0, 112);
+                                if (boxOffset + 310 > pointsSize) break;
+                                System.Array.Copy(pointsData, boxOffset, tmp_BBOX, 0, 310);
                                 boxOffset += 310;
                                 VEBox.BBox_VE = Convert<PS32_beltarix_bbox_New>(tmp_BBOX);
                                 if (VEBox.BBox_VE.beltarix_box_size > 0)
@@ -2113,7 +2130,7 @@ public class ws_script : MonoBehaviour
 
                         for (int infoIdx = 0; infoIdx < finalStrings.Count; infoIdx++)
                         {
-                            if (LabelInfomation.Instance.UseInfos[infoIdx] == false)
+                            if (infoIdx < LabelInfomation.Instance.UseInfos.Length && LabelInfomation.Instance.UseInfos[infoIdx] == false)
                             {
                                 finalStrings[infoIdx] = "";
                             }
@@ -2649,6 +2666,8 @@ public class ws_script : MonoBehaviour
 
     // 反射率数组
     int[] reflectance_POINTs;
+    // 反射率数组(ROI网格)
+    int[] reflectance1_POINTs;
     #endregion
 
     //===

@@ -82,9 +82,11 @@ namespace BestHTTP
                                 int n;
                                 while ((n = await body.ReadAsync(buffer, 0, buffer.Length)) > 0)
                                 {
-                                    byte[] fragment = new byte[n];
+                                    // A buffer from the pool, as the asset hands over: longer than the n bytes of data in it.
+                                    byte[] fragment = new byte[buffer.Length];
+                                    int length = n;
                                     Buffer.BlockCopy(buffer, 0, fragment, 0, n);
-                                    EngineLoop.RunOnMainThread(() => streaming(this, r, fragment, fragment.Length));
+                                    EngineLoop.RunOnMainThread(() => streaming(this, r, fragment, length));
                                 }
                             }
                         }

@@ -65,7 +65,9 @@ namespace CommandTerminal
                     foreach (Type t in types)
                         foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                         {
-                            var attr = m.GetCustomAttribute<RegisterCommandAttribute>();
+                            // Attributes of other hosts' assemblies (e.g. a test runner's) may not load here.
+                            RegisterCommandAttribute attr;
+                            try { attr = m.GetCustomAttribute<RegisterCommandAttribute>(); } catch (TypeLoadException) { continue; }
                             if (attr != null) s_Commands[attr.Name ?? m.Name] = (m, attr);
                         }
                 }

@@ -2,7 +2,7 @@
 // FFmpeg lookup). Its enums, constants and interfaces are the project's own files, in the project's
 // assembly, which this one cannot see: the error codes are named in the log. Frames go to
 // Debian's ffmpeg found on PATH: StartCapture starts ffmpeg reading raw RGBA frames on its standard
-// input and writing an H.264 MP4 into saveFolder, each engine frame while capturing feeds it one
+// input and writing an H.264 MP4 into saveFolder (named customFileName, else time-stamped), each engine frame while capturing feeds it one
 // frame (blank: the renderer is not rebuilt), StopCapture closes the input and waits for the file.
 // Without ffmpeg, StartCapture fails with FFMPEG_NOT_FOUND (false, and an error in the log). The
 // asset is not on this machine.
@@ -40,6 +40,8 @@ namespace Evereal.VideoCapture
         Process m_Process;
         byte[] m_Frame;
         public string videoSavePath { get; private set; }
+        /// <summary>The video's file name without extension; empty gives a time-stamped name.</summary>
+        public string fileName = "";
 
         /// <summary>Starts ffmpeg for a width x height video; false (with the reason logged) when it cannot start.</summary>
         public bool StartVodCapture(int width, int height, int frameRate, int bitrate)
@@ -47,7 +49,7 @@ namespace Evereal.VideoCapture
             string ffmpeg = FFmpegConfig.path;
             if (ffmpeg == null) { Debug.LogError("[VideoCapture] VOD_FAILED_TO_START: ffmpeg not found on PATH"); return false; }
             Directory.CreateDirectory(saveFolderFullPath);
-            videoSavePath = Path.Combine(saveFolderFullPath, "capture_" + DateTime.Now.ToString("yyyyMMdd-HHmmss-fff") + ".mp4");
+            videoSavePath = Path.Combine(saveFolderFullPath, (string.IsNullOrEmpty(fileName) ? "capture_" + DateTime.Now.ToString("yyyyMMdd-HHmmss-fff") : fileName) + ".mp4");
             var info = new ProcessStartInfo(ffmpeg) { RedirectStandardInput = true, UseShellExecute = false };
             foreach (string a in new[] { "-y", "-loglevel", "error", "-f", "rawvideo", "-pix_fmt", "rgba", "-s", width + "x" + height, "-r", frameRate.ToString(),
                 "-i", "-", "-c:v", "libx264", "-pix_fmt", "yuv420p", "-b:v", bitrate + "k", videoSavePath })
@@ -80,6 +82,8 @@ namespace Evereal.VideoCapture
     {
         public int frameWidth = 1280, frameHeight = 720, bitrate = 2000, frameRate = 30;
         public string saveFolder = "";
+        /// <summary>The video's file name without extension; empty gives a time-stamped name.</summary>
+        public string customFileName = "";
         public bool isCapturing { get; private set; }
         /// <summary>The finished video of the last capture.</summary>
         public string lastVideoFile { get; private set; }
@@ -91,6 +95,7 @@ namespace Evereal.VideoCapture
             if (!FFmpegConfig.IsExist()) return Fail("FFMPEG_NOT_FOUND");
             if (m_Encoder == null) m_Encoder = GetComponent<FFmpegEncoder>() ?? gameObject.AddComponent<FFmpegEncoder>();
             m_Encoder.saveFolderFullPath = string.IsNullOrEmpty(saveFolder) ? Application.persistentDataPath : saveFolder;
+            m_Encoder.fileName = customFileName;
             if (!m_Encoder.StartVodCapture(frameWidth, frameHeight, frameRate, bitrate)) return Fail("VIDEO_CAPTURE_START_FAILED");
             isCapturing = true;
             return true;

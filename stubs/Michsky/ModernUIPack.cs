@@ -167,7 +167,8 @@ namespace Michsky.UI.ModernUIPack
                 s.maxValue = maxValue;
                 s.minValue = minValue;
                 s.value = minValue;
-                s.onValueChanged.AddListener(v => ShowValues());
+                // The labels follow first, so the scene's own listeners on the slider read them current.
+                s.onValueChanged.m_Listeners.Insert(0, (UnityEngine.Events.UnityAction<float>)(v => ShowValues()));
             }
             ShowValues();
         }

@@ -134,9 +134,11 @@ namespace Michsky.UI.Shift
     public class FriendsPanelManager : MonoBehaviour
     {
         bool m_Open;
-        public void WindowIn() => m_Open = true;
-        public void WindowOut() => m_Open = false;
-        public void AnimateWindow() => m_Open = !m_Open;
+        public void WindowIn() { m_Open = true; Show(); }
+        public void WindowOut() { m_Open = false; Show(); }
+        public void AnimateWindow() { m_Open = !m_Open; Show(); }
+        /// <summary>Where the slide animation ends: the content (first child's CanvasGroup) at full or zero alpha.</summary>
+        void Show() { CanvasGroup g = transform.childCount > 0 ? transform.GetChild(0).GetComponent<CanvasGroup>() : null; if (g != null) g.alpha = m_Open ? 1 : 0; }
     }
 
     /// <summary>Top-level panels, one shown at a time, switched by name.</summary>

@@ -98,7 +98,16 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        /// <summary>Copies a texture into a render texture on the GPU; a RenderTexture holds no pixels here.</summary>
-        public static void Blit(Texture source, RenderTexture dest) { }
+        /// <summary>Copies a texture's pixels into a render texture, scaled to its size (a plain copy; no shader runs here).</summary>
+        public static void Blit(Texture source, RenderTexture dest)
+        {
+            Texture2D src = source as Texture2D ?? (source as RenderTexture)?.m_Copy;
+            if (dest == null || src == null) return;
+            var copy = new Texture2D(dest.width, dest.height);
+            for (int y = 0; y < dest.height; y++)
+                for (int x = 0; x < dest.width; x++)
+                    copy.SetPixel(x, y, src.GetPixelBilinear((x + 0.5f) / dest.width, (y + 0.5f) / dest.height));
+            dest.m_Copy = copy;
+        }
     }
 }

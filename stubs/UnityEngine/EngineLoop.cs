@@ -250,6 +250,8 @@ namespace UnityEngine
                 case null: return true;
                 case WaitForSeconds s: return Time.time >= co.WaitUntilTime;
                 case WaitForSecondsRealtime r: return !r.keepWaiting;
+                // The next fixed step comes in a later frame, after this frame's destroys.
+                case WaitForFixedUpdate _: return Time.frameCount > co.WaitFrame;
                 case CustomYieldInstruction c: return !c.keepWaiting;
                 case Coroutine inner: return inner.Done;
                 case AsyncOperation op: return op.isDone;
@@ -268,7 +270,8 @@ namespace UnityEngine
             co.AtEndOfFrame = y is WaitForEndOfFrame;
             if (y is IEnumerator nested) y = StartCoroutine(co.Owner, nested, null);
             if (y is WaitForSeconds s) co.WaitUntilTime = Time.time + s.Seconds;
-            co.Waiting = y is WaitForEndOfFrame || y is WaitForFixedUpdate ? null : y;
+            if (y is WaitForFixedUpdate) co.WaitFrame = Time.frameCount;
+            co.Waiting = y is WaitForEndOfFrame ? null : y;
         }
         internal static void Remove(Coroutine co)
         {
@@ -332,6 +335,7 @@ namespace UnityEngine
         internal object Waiting;
         internal float WaitUntilTime;
         internal bool AtEndOfFrame;
+        internal int WaitFrame;
         internal bool Done;
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName) { Owner = owner; Routine = routine; MethodName = methodName; }
         internal void Stop() { Done = true; EngineLoop.Remove(this); }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's textures: Texture2D keeps its pixels in memory (SetPixel,
-// GetPixel, Apply) and EncodeToPNG writes a real PNG. RenderTexture holds a size only: the renderer
-// is not rebuilt, so what is read from it (ReadPixels) is blank. Unity is not on this machine.
+// GetPixel, Apply) and EncodeToPNG writes a real PNG. RenderTexture holds a size, and the pixels of
+// a texture Graphics.Blit copied into it; nothing else is drawn into it (the renderer is not
+// rebuilt), so ReadPixels reads those copied pixels or black. Unity is not on this machine.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -66,11 +67,13 @@ namespace UnityEngine
         public bool Reinitialize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; return Reinitialize(width, height); }
         public bool Resize(int width, int height) => Reinitialize(width, height);
         public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) => Reinitialize(width, height, format, hasMipMap);
-        /// <summary>Reads from the active render target; the renderer is not rebuilt, so the pixels read are black.</summary>
+        /// <summary>Reads from the active render target: what Graphics.Blit copied into it, else black (nothing is rendered).</summary>
         public void ReadPixels(Rect source, int destX, int destY) => ReadPixels(source, destX, destY, true);
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
         {
-            for (int y = 0; y < (int)source.height; y++) for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.black);
+            RenderTexture rt = RenderTexture.active;
+            for (int y = 0; y < (int)source.height; y++) for (int x = 0; x < (int)source.width; x++)
+                SetPixel(destX + x, destY + y, rt != null && rt.m_Copy != null ? rt.m_Copy.GetPixel((int)source.x + x, (int)source.y + y) : Color.black);
         }
         public byte[] GetRawTextureData()
         {
@@ -201,6 +204,8 @@ namespace UnityEngine
         public RenderTextureFormat format { get; set; }
         public bool enableRandomWrite { get; set; }
         public int antiAliasing { get; set; } = 1;
+        /// <summary>The pixels Graphics.Blit copied in (null until then).</summary>
+        internal Texture2D m_Copy;
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite) : this(width, height, depth, format) { }

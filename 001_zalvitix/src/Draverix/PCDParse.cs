@@ -77,14 +77,13 @@ namespace Draverix
 						point.elongation = byte.Parse(pcdStrData[i]);
 						break;
 					case "timestamp":
-						// Parsed as a byte, so any timestamp above 255 or with a fraction throws.
-						point.ts_us_start = byte.Parse(pcdStrData[i]);
+						point.ts_us_start = double.Parse(pcdStrData[i]);
 						break;
 					case "scanline":
-						point.scan_id = byte.Parse(pcdStrData[i]);
+						point.scan_id = ushort.Parse(pcdStrData[i]);
 						break;
 					case "scan_idx":
-						point.scan_idx = byte.Parse(pcdStrData[i]);
+						point.scan_idx = ushort.Parse(pcdStrData[i]);
 						break;
 					case "frame_id":
 						point.frame_id = uint.Parse(pcdStrData[i]);

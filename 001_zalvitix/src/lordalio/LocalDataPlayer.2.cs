@@ -130,7 +130,7 @@ namespace lordalio
                             else
                             {
                                 Unity_ts_Now = DateTime.Now.Ticks;
-                                Unity_ts_Delta = (double)(Unity_ts_Now - Unity_ts_Old) / 1e9;
+                                Unity_ts_Delta = (double)(Unity_ts_Now - Unity_ts_Old) / TimeSpan.TicksPerSecond;
 
                                 // Only the part of the recorded interval not already spent is
                                 // waited. Time spent converting and rendering the previous frame
@@ -295,7 +295,7 @@ namespace lordalio
                             else
                             {
                                 Unity_ts_Now = DateTime.Now.Ticks;
-                                Unity_ts_Delta = (double)(Unity_ts_Now - Unity_ts_Old) / 1e9;
+                                Unity_ts_Delta = (double)(Unity_ts_Now - Unity_ts_Old) / TimeSpan.TicksPerSecond;
                                 // Below normal speed the recorded interval is stretched by
                                 // 1/PlaySpeed. For a 0.1 interval at speed 0.5 the wait is 0.2
                                 // minus the time already elapsed. Speed 1 and anything from 2
@@ -588,7 +588,7 @@ namespace lordalio
                                 else
                                 {
                                     Unity_ts_Now = DateTime.Now.Ticks;
-                                    Unity_ts_Delta = (double)(Unity_ts_Now - Unity_ts_Old) / 1e9;
+                                    Unity_ts_Delta = (double)(Unity_ts_Now - Unity_ts_Old) / TimeSpan.TicksPerSecond;
 
                                     Beltarix_Unity_Delta = (float)(Beltarix_ts_Delta - Unity_ts_Delta);
                                     if (Beltarix_Unity_Delta > 0)
@@ -735,7 +735,7 @@ namespace lordalio
                                 else
                                 {
                                     Unity_ts_Now = DateTime.Now.Ticks;
-                                    Unity_ts_Delta = (double)(Unity_ts_Now - Unity_ts_Old) / 1e9;
+                                    Unity_ts_Delta = (double)(Unity_ts_Now - Unity_ts_Old) / TimeSpan.TicksPerSecond;
 
                                     // Below speed 1 the recorded interval is stretched by
                                     // 1/PlaySpeed; otherwise a fixed 0.1 is waited.

@@ -190,6 +190,8 @@ namespace lordalio
             UInt32 item_number = 0;
             innocframepcd = new beltarix_cframe_pcd();
             bool fileIsElnoVo = FilePath.EndsWith(".beltarix_pc");
+            // The frame before the first one wanted, so the gap notice starts from there.
+            preFrameID = (uint)Math.Max(ReadFileOffset - 1, 0);
             // Makes the generic angle-table warning appear once per playback, not once per packet.
             bool GenericHVTableTip = true;
             foreach (var item in Pcap_GetBytesFromReadFiles(FilePath, ReadFileOffset))
@@ -231,7 +233,7 @@ namespace lordalio
                         // the second (angle/512+22) masked to 0–63, and the third is the channel.
                         // This keeps the lookup inside the table's dimensions.
                         int dx_nm = Draverix.Utils.nps_adjustment_[(changle / 512 + 6) & 15, (cvangle / 512 + 22) & 63, innocframepcd.pcd_cpoints[i].channel, 0];
-                        int dz_nm = dx_nm + 1;
+                        int dz_nm = Draverix.Utils.nps_adjustment_[(changle / 512 + 6) & 15, (cvangle / 512 + 22) & 63, innocframepcd.pcd_cpoints[i].channel, 1];
 
                         // Scaling by 0.0025 and casting to int truncates toward zero, so offsets
                         // smaller than 400 in magnitude become 0.
@@ -611,10 +613,10 @@ namespace lordalio
                         // This must match the stride the type-4 loop actually uses (itembase +=
                         // 26), or the clamp would allow reads past the buffer.
                         int pointStride = (lidarType == 0 && BeltarixItemType == 4) ? 26 : (int)item_size;
-                        int pointBytes = (lidarType == 0 && BeltarixItemType == 4) ? 27 : 40;
+                        int pointBytes = (lidarType == 0 && BeltarixItemType == 4) ? 26 : 40;
                         // Here the stride and byte count depend on the layout. The lidarType 0 /
-                        // item type 4 layout packs points 26 bytes apart and reads up to byte 26
-                        // (the ring id at +25 is two bytes, so 27 bytes). The other layouts read
+                        // item type 4 layout packs points 26 bytes apart and reads up to byte 25
+                        // (the ring id at +24 is two bytes, so 26 bytes). The other layouts read
                         // up to byte 39, so 40 bytes.
                         pointFormat = FitPointCount(pointFormat, item_number, 70, pointStride, pointBytes, dstBytes.Length);
                         innocframepcd.ts_us_start = System.BitConverter.ToDouble(dstBytes, 16);
@@ -730,11 +732,11 @@ namespace lordalio
 
                                 ipp.is_2nd_return = (byte)(temp32 & 0x01);
                                 ipp.scan_idx = (ushort)((temp32 >> 1) & 0x03FFF);
-                                ipp.refl = (byte)((temp32 >> 15) & 0x01FF);
+                                ipp.refl = (ushort)((temp32 >> 15) & 0x01FF);
                                 ipp.type = (byte)((temp32 >> 24) & 0x03);
                                 ipp.elongation = (byte)((temp32 >> 26) & 0x0F);
                                 ipp.channel = (byte)((temp32 >> 30) & 0x03);
-                                ipp.ring_id = Utils.Instance.Beltarix_BitConvertToUint16(dstBytes, itembase + 25);
+                                ipp.ring_id = Utils.Instance.Beltarix_BitConvertToUint16(dstBytes, itembase + 24);
                                 ipp.frame_id = innocframepcd.frame_id;
                                 pcd_cpoints_pcap_elnovo_bag[item_number] = ipp;
                                 item_number++;

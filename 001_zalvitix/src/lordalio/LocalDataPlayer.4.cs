@@ -238,10 +238,10 @@ namespace lordalio
                             #region IP9009 存储的方法
                             if (BeltarixItemType == 4)
                             {
-                                // This type 4 layout reads 27 bytes per item but advances a fixed
-                                // 26, so each item's ring id overlaps the next item's first byte.
+                                // This type 4 layout reads 26 bytes per item (the ring id at 24)
+                                // and advances a fixed 26.
                                 for (int iSingleFrame = 0; iSingleFrame < Beltarix_SinglePacket_Points
-                                    && offset + 27 <= dstBytes.Length
+                                    && offset + 26 <= dstBytes.Length
                                     && innocframepoints < pcd_cpoints_pcap_elnovo_bag.Length; iSingleFrame++)
                                 {
                                     #region 包含属性值
@@ -274,7 +274,7 @@ namespace lordalio
                                     beltarix_point_pcd.type = (byte)((bytestemp >> 24) & 0x3);
                                     beltarix_point_pcd.elongation = (byte)((bytestemp >> 26) & 0xF);
                                     beltarix_point_pcd.channel = (byte)((bytestemp >> 30) & 0x3);
-                                    beltarix_point_pcd.ring_id = (UInt16)Draverix.Utils.Instance.Beltarix_BitConvertToUint16(dstBytes, offset + 25);
+                                    beltarix_point_pcd.ring_id = (UInt16)Draverix.Utils.Instance.Beltarix_BitConvertToUint16(dstBytes, offset + 24);
 
                                     beltarix_point_pcd.frame_id = innocframepcd.frame_id;
                                     pcd_cpoints_pcap_elnovo_bag[innocframepoints++] = beltarix_point_pcd;

@@ -75,11 +75,10 @@ namespace lordalio
                        
                         var channelBuffer = new byte[channelLength]; 
                         var channel = Utils.DeSerialize<Channel>(inputStream, (int)channelLength);
-                        // Channels are classified by a case-insensitive suffix. Names ending in
-                        // CLOUD or POINTS are point channels, and names ending in BOX or BOXES are
-                        // box channels. Others are ignored. GetFileMsg_Apollo matches by substring
-                        // instead, so its list can differ from this one.
-                        if(channel.Name.ToUpper().EndsWith("CLOUD")||channel.Name.ToUpper().EndsWith("POINTS"))
+                        // Names containing cloud or points (any case) are point channels, listed as
+                        // GetFileMsg_Apollo lists them (the dropdown index picks from both lists);
+                        // names ending in BOX or BOXES are box channels. Others are ignored.
+                        if(channel.Name.Contains("cloud", StringComparison.OrdinalIgnoreCase)||channel.Name.Contains("points", StringComparison.OrdinalIgnoreCase))
                         {
                             msgChannelNameList.Add(channel.Name);
                         }
@@ -580,9 +579,9 @@ namespace lordalio
                             for (int i = 0; i < messagesList.Count; i++)
                             {
                                 Debug.Log(messagesList[i].ChannelName);
-                                // frames counts only messages on the third listed cloud/points
-                                // channel.
-                                if (messagesList[i].ChannelName == msgChannelNameList[2])
+                                // frames counts the messages of the point channel that plays:
+                                // the chosen one, else the first listed.
+                                if (messagesList[i].ChannelName == (msgChannelNameList.Contains(selectChannelName_PointCloud) ? selectChannelName_PointCloud : msgChannelNameList.FirstOrDefault()))
                                 {
                                     frames++;
                                 }

@@ -510,7 +510,7 @@ namespace lordalio
                 // Builds the 64-bit frame index from bytes 26 to 33; the (uint) cast covers only
                 // the low 32-bit part, and the upper words are ORed in as ulong.
                 context.frame_idx = (uint)(context.tempInnodatapacketBytes[26] | (context.tempInnodatapacketBytes[27] << 8) |
-                                       (((context.tempInnodatapacketBytes[28] | (innodatapacketBytes[29] << 8)) << 16))) |
+                                       (((context.tempInnodatapacketBytes[28] | (context.tempInnodatapacketBytes[29] << 8)) << 16))) |
                                 ((ulong)(context.tempInnodatapacketBytes[30] | (context.tempInnodatapacketBytes[31] << 8)) <<
                                          32) |
                                 ((ulong)(context.tempInnodatapacketBytes[32] | (context.tempInnodatapacketBytes[33] << 8)) <<
@@ -703,7 +703,7 @@ namespace lordalio
                             // marks a second return and bits 28 to 31 hold elongation.
                             context.refl = (ushort)((context.chpoint >> 17) & 0xFF);
                             context.is_2n_return = (byte)((context.chpoint >> 25) & 1);
-                            context.type = (byte)((context.chpoint >> 26) & 0b10);
+                            context.type = (byte)((context.chpoint >> 26) & 0b11);
                             context.elongation = (byte)((context.chpoint >> 28) & 0b1111);
                             context.channelpointcount++;
                             if (context.radius > 0)

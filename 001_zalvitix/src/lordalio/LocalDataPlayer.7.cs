@@ -184,7 +184,7 @@ namespace lordalio
                             {
                                 cframeheader.idx = frameIdx;
                                 cframeheader.ts_us_start = ts_start;
-                                notEnd = (offset == 0);
+                                notEnd = true;
                             }
                             if (cframeheader.idx != frameIdx)
                             {
@@ -206,7 +206,7 @@ namespace lordalio
                             if (LocalDataController.Instance.PlaySpeed >= 2f && frame_id % LocalDataController.Instance.PlaySpeed != 0)
                             {
                                 var pos = FileReadStream.Position;
-                                FileReadStream.Seek(pos + packetcount - 54, SeekOrigin.Begin);
+                                FileReadStream.Seek(pos + packetcount - headerSize, SeekOrigin.Begin);
                                 continue;
                             }
 
@@ -281,7 +281,7 @@ namespace lordalio
                                         radius = (uint)(val & 0x1ffff);
                                         depth = (ushort)(((uint)val >> 17) & 0xff);
                                         is2ndReturn = (byte)(((uint)val >> 25) & 0x1);
-                                        type = (byte)(((uint)val >> 26) & 2);
+                                        type = (byte)(((uint)val >> 26) & 3);
                                         elongation = (byte)(((uint)val >> 28) & 0xf);
                                         cframeReturnNum = (ushort)(cframeReturnNum + 1);
                                         if (radius > 0 && cframeheader.item_number < beltarix_cpoints.Length)
@@ -537,7 +537,11 @@ namespace lordalio
                                     }
                                 }
 
-                                yield return loopProcessingContext.innodatapacketBytes;
+                                // The end marker (a new frame index, no items) hands on the frame being built.
+                                loopProcessingContext.packetHandlerContext.tempInnodatapacketBytes = loopProcessingContext.innodatapacketBytes;
+                                foreach (Draverix.beltarix_cframe idx in loopProcessingContext.packetHandlerContext.getInnoframes())
+                                    yield return idx;
+                                break;
                             }
 
                             if (firstItem_ == ulong.MaxValue)

@@ -49,6 +49,9 @@ namespace lordalio
                         if (len_16 < 16)
                         {
                             canRead = false;//一共读完了
+                            // The two datagrams still held are handed on before the end marker.
+                            if (k > 0 && FitsIn(usefullDataArrList[0], 0, k)) yield return usefullDataArrList[0].AsSpan(0, k).ToArray();
+                            if (totalLength_tcp > 0 && FitsIn(usefullDataArrList[1], 0, totalLength_tcp)) yield return usefullDataArrList[1].AsSpan(0, totalLength_tcp).ToArray();
                             byte[] array = new byte[70];
                             Array.Copy(usefullDataArrList[0], 0, array, 0, 70);
                             array[2] = 0x0a;
@@ -201,7 +204,7 @@ namespace lordalio
                                 Debug.Log("第 " + line + " 行长度不对，理论长度为： " + recordFrameLength + " 实际长度为: " + k);
                                 ushort packetSize_6A17 = (ushort)((usefullDataArrList[0][0x2A]) | usefullDataArrList[0][0x2B] << 8);
                                 BeltarixItemType = usefullDataArrList[0][0x26];
-                                if (packetSize_6A17 != 0 && (BeltarixItemType == 0x05 || BeltarixItemType == 0x07 || BeltarixItemType == 0x09 || BeltarixItemType == 0x0B || BeltarixItemType == 0x0E || BeltarixItemType == 0x10))
+                                if (packetSize_6A17 != 0 && (BeltarixItemType == 0x05 || BeltarixItemType == 0x07 || BeltarixItemType == 0x09 || BeltarixItemType == 0x0B || BeltarixItemType == 0x0D || BeltarixItemType == 0x0E || BeltarixItemType == 0x10))
                                 {
                                     FrameQuantity = (k - (54 + 16)) / packetSize_6A17;
                                     fixedFrameLength = FrameQuantity * packetSize_6A17 + 54 + 16;
@@ -273,6 +276,9 @@ namespace lordalio
                             }
 
                             canRead = false;//一共读完了
+                            // The two datagrams still held are handed on before the end marker.
+                            if (k > 0 && FitsIn(usefullDataArrList[0], 0, k)) yield return usefullDataArrList[0].AsSpan(0, k).ToArray();
+                            if (totalLength_tcp > 0 && FitsIn(usefullDataArrList[1], 0, totalLength_tcp)) yield return usefullDataArrList[1].AsSpan(0, totalLength_tcp).ToArray();
                             byte[] array = new byte[70];
                             Array.Copy(usefullDataArrList[0], 0, array, 0, 70);
                             array[2] = 0x0a;
@@ -303,7 +309,7 @@ namespace lordalio
 
                         isVLAN = (data_pcap[14] == 0x81 && data_pcap[15] == 0x00) || (data_pcap[14] == 0x88 && data_pcap[15] == 0xa8);
 
-                        int ipStart = 14 + (isVLAN ? 4 : 2);
+                        int ipStart = 14 + (isVLAN ? 4 : 0) + 2;
                         int pacLen2 = data_pcap[ipStart] & 0x0f;//求包头字长度（4个字节是一个字（比特位）），只取
                                                                 //低4位，第一位是0，不用管，但是我们要根据这个长度确定头部的长度        
                         pacLen2 *= 4;//（4个字节表示一个字）
@@ -413,7 +419,7 @@ namespace lordalio
                                 Debug.Log("第 " + line + " 行长度不对，理论长度为： " + recordFrameLength + " 实际长度为: " + k);
                                 ushort packetSize_6A17 = (ushort)((usefullDataArrList[0][0x2A]) | usefullDataArrList[0][0x2B] << 8);
                                 BeltarixItemType = usefullDataArrList[0][0x26];
-                                if (packetSize_6A17 != 0 && (BeltarixItemType == 0x05 || BeltarixItemType == 0x07 || BeltarixItemType == 0x09 || BeltarixItemType == 0x0B || BeltarixItemType == 0x0E || BeltarixItemType == 0x10))
+                                if (packetSize_6A17 != 0 && (BeltarixItemType == 0x05 || BeltarixItemType == 0x07 || BeltarixItemType == 0x09 || BeltarixItemType == 0x0B || BeltarixItemType == 0x0D || BeltarixItemType == 0x0E || BeltarixItemType == 0x10))
                                 {
                                     FrameQuantity = (k - 54 - 16) / packetSize_6A17;
                                     fixedFrameLength = FrameQuantity * packetSize_6A17 + 54 + 16;

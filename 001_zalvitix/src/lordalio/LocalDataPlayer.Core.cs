@@ -271,7 +271,7 @@ namespace lordalio
                     mutipleFiles = SplitCombinedEntry(entry);
                     // The readers take whole files here; the frame number picks the file.
                     ReadFileOffset = 0;
-                    if (realFrameid < 1 || realFrameid >= mutipleFiles.Length - 1)
+                    if (realFrameid < 1 || realFrameid > mutipleFiles.Length - 1)
                         realFrameid = 1;
                     ReadFile = StartCoroutine(Readfile_MultiPcd_(mutipleFiles));
                     break;
@@ -329,6 +329,37 @@ namespace lordalio
             continued = false;
             if (ReadFile != null)
                 StopCoroutine(ReadFile);
+        }
+
+        /// <summary>
+        /// The step buttons: shows the frame after (or before) the one on the slider, then pauses
+        /// (the readers pause after one frame while StepByStepFrame is set).
+        /// </summary>
+        public void Player_StepFrame(bool previous)
+        {
+            IsPrevious = previous;
+            StepByStepFrame = true;
+            realFrameid = Mathf.Clamp((int)Slider_DataPlayer.mainSlider.value + (previous ? -1 : 1), 1, Mathf.Max(MaxFrameCount, 1));
+            Player_Play();
+        }
+
+        /// <summary>The slider pressed: a running reader leaves the position to the slider and stops.</summary>
+        public void Player_BeginDrag()
+        {
+            IsDraging = true;
+        }
+
+        /// <summary>
+        /// The slider let go: playback goes on from the frame it shows; when paused, that frame
+        /// alone is shown.
+        /// </summary>
+        public void Player_EndDrag()
+        {
+            IsDraging = false;
+            IsPrevious = false;
+            StepByStepFrame = Pause;
+            realFrameid = Mathf.Clamp((int)Slider_DataPlayer.mainSlider.value, 1, Mathf.Max(MaxFrameCount, 1));
+            Player_Play();
         }
 
         /// <summary>

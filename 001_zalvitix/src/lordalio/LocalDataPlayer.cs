@@ -99,7 +99,7 @@ namespace lordalio
                             // Wall-clock time spent since the previous frame finished loading. It
                             // is subtracted from the recorded gap so that parse and render time
                             // count toward the wait.
-                            Unity_ts_Delta = (Unity_ts_Now - Unity_ts_Old) / 1e+9;
+                            Unity_ts_Delta = (double)(Unity_ts_Now - Unity_ts_Old) / TimeSpan.TicksPerSecond;
 
                             // Speeds below 1 stretch the recorded gap. For example, a gap of 0.1
                             // at speed 0.5 becomes 0.2 before elapsed time is subtracted. Speeds
@@ -218,9 +218,12 @@ namespace lordalio
                     yield break;
                 }
             }
-            // Reaching the end without a pause hands control back to Player_Play.
+            // Reaching the end without a pause starts the set again from its first file.
             if (!Pause)
+            {
+                realFrameid = 1;
                 Player_Play();
+            }
         }
 
         /// <summary>
@@ -383,12 +386,8 @@ namespace lordalio
                             innocframeheaer.idx = frame_idx;
                             innocframeheaer.ts_us_start = ts_start_us;
 
-                            // When reading starts from a nonzero offset, the first frame assembled
-                            // is dropped instead of yielded.
-                            if (offset == 0)
-                                currentcframe = true;
-                            else
-                                currentcframe = false;
+                            // The offset is where the wanted frame starts, so that frame is yielded.
+                            currentcframe = true;
                         }
 
                         // A new frame_idx closes the previous frame. It is emitted before its
@@ -581,10 +580,7 @@ namespace lordalio
                             innocframeheaer.idx = frame_idx;
                             innocframeheaer.ts_us_start = ts_start_us;
 
-                            if (offset == 0)
-                                currentcframe = true;
-                            else
-                                currentcframe = false;
+                            currentcframe = true;
                         }
 
 
@@ -1129,11 +1125,11 @@ namespace lordalio
                         read_size = 0;
                     }
 
-                    // Frame skipping at speed 2 and up works as in GetcframeXYZ. The seek
-                    // subtracts 70 even when the header is 54 bytes.
+                    // Frame skipping at speed 2 and up works as in GetcframeXYZ: the seek skips
+                    // the packet's body, the header having been read.
                     if (LocalDataController.Instance.PlaySpeed >= 2 && (frame_id % LocalDataController.Instance.PlaySpeed) != 0)
                     {
-                        fs.Seek(fs.Position + subframe_size - 70, SeekOrigin.Begin);
+                        fs.Seek(fs.Position + subframe_size - innodatapacketheadcount, SeekOrigin.Begin);
                     }
                     else
                     {

@@ -503,9 +503,10 @@ namespace lordalio
                         frameidone = (int)Utils.Instance.Beltarix_BitConvertToUint64(data, 26);
                     }
 
-                    // Linear estimate assuming frames of equal size. Example: frameidx 9 of
-                    // framecount 100 in a 1,000,000-byte file gives 90,000 + x.
-                    offset = (frameidx * fs.Length / framecount + (x > 0 ? x : 0));
+                    // Linear estimate assuming frames of equal size after the leading block.
+                    // Example: frameidx 9 of framecount 100 in a 1,000,000-byte file with no
+                    // leading block gives 90,000.
+                    offset = (frameidx * (fs.Length - x) / framecount + (x > 0 ? x : 0));
                     if (round == 0)
                     {
                         round = frameidone + frameidx;
@@ -585,12 +586,14 @@ namespace lordalio
                                     }
                                     else if (frameidone == round)
                                     {
-
-                                        if (offset - arr0.Length <= 0)
+                                        // Landed inside the target frame: found at the file start
+                                        // it starts there, else the search goes back a window (to
+                                        // the file start at most) to find where it begins.
+                                        if (offset <= 0)
                                         {
                                             return 0;
                                         }
-                                        offset -= arr0.Length;
+                                        offset = Math.Max(offset - arr0.Length, 0);
                                         searchAgain = true;
                                         break;
                                     }
@@ -799,7 +802,7 @@ namespace lordalio
 
         /// <summary>
         /// For binary PCD data, returns the byte offset of frameidx's first point relative to the
-        /// start of data. For ASCII data, returns a frame id (the first id plus frameidx) instead.
+        /// start of data. For ASCII data, returns a frame id (the first id plus frameidx - 1) instead.
         /// </summary>
         public long GetIDPPCDStartIndex(string openfile, int frameidx, int framecount)
         {
@@ -1026,8 +1029,8 @@ namespace lordalio
                     }
                     else
                     {
-                        // First, last and zero-index frames return 0 with no search.
-                        if (frameidx == framecount || frameidx == 1 || frameidx == 0)
+                        // The first and zero-index frames return 0 with no search.
+                        if (frameidx == 1 || frameidx == 0)
                         {
                             return 0;
                         }
@@ -1062,7 +1065,7 @@ namespace lordalio
 
                         int i1 = index.frame_idIndex == -1 ? 0 : (int)Utils.Instance.StringToUintNumber(items[index.frame_idIndex]);
 
-                        return i1 + frameidx;
+                        return i1 + frameidx - 1;
 
                     }
                 }
@@ -1070,8 +1073,8 @@ namespace lordalio
         }
 
         /// <summary>
-        /// Returns the first data row's frame_id plus frameidx, or 0 when the header has no
-        /// frame_id column.
+        /// Returns the frame_id of frame frameidx (1-based): the first data row's frame_id plus
+        /// frameidx - 1, or 0 when the header has no frame_id column.
         /// </summary>
         public long GetIDPCSVStartIndex(string openfile, int frameidx, int framecount)
         {
@@ -1086,7 +1089,7 @@ namespace lordalio
                 {
                     int indexnum = Array.IndexOf(items, "frame_id");
                     str = sr.ReadLine();
-                    return frameidx + int.Parse(str.Split(',')[indexnum]);
+                    return frameidx - 1 + int.Parse(str.Split(',')[indexnum]);
                 }
                 else
                 {

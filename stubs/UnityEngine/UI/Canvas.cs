@@ -84,11 +84,23 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Hits the graphics of one canvas. Nothing is drawn here, so it finds none.</summary>
+    /// <summary>Hits the graphics of one canvas (a screen-space overlay: world x, y are screen pixels) whose rect holds the
+    /// pointer: active raycast targets not under a group that blocks no raycasts; depth is their drawing order.</summary>
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
-        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
+        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        {
+            Graphic[] graphics = GetComponentsInChildren<Graphic>();
+            for (int i = 0; i < graphics.Length; i++)
+            {
+                Graphic g = graphics[i];
+                if (!g.raycastTarget || !g.isActiveAndEnabled || g.rectTransform == null || !RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, null)) continue;
+                bool blocked = false;
+                foreach (CanvasGroup group in g.GetComponentsInParent<CanvasGroup>()) blocked |= !group.blocksRaycasts;
+                if (!blocked) resultAppendList.Add(new RaycastResult { gameObject = g.gameObject, module = this, depth = i, screenPosition = eventData.position });
+            }
+        }
     }
 
     public static class LayoutRebuilder

@@ -1,6 +1,6 @@
 // Stand-in for Unity's UI event system (UnityEngine.EventSystems): EventSystem, the event data,
 // the handler interfaces and UIBehaviour (the base of the widgets). Unity is not on this machine and
-// nothing is drawn, so no graphic is ever under the pointer: raycasts find nothing.
+// nothing is drawn: raycasts hit the graphics of the canvases that have a GraphicRaycaster, by their rects.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -35,8 +35,14 @@ namespace UnityEngine.EventSystems
             if (selected != null) foreach (ISelectHandler h in selected.GetComponents<ISelectHandler>()) h.OnSelect(data);
         }
 
-        /// <summary>Nothing is drawn here, so no graphic is hit: the list comes back empty.</summary>
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) => raycastResults.Clear();
+        /// <summary>The hits of every enabled raycaster (a canvas's GraphicRaycaster), the frontmost first; a scene with no
+        /// raycaster has no hits.</summary>
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            foreach (BaseRaycaster r in FindObjectsOfType<BaseRaycaster>()) if (r.isActiveAndEnabled) r.Raycast(eventData, raycastResults);
+            raycastResults.Sort((a, b) => b.depth.CompareTo(a.depth));
+        }
         public bool IsPointerOverGameObject()
         {
             var results = new List<RaycastResult>();

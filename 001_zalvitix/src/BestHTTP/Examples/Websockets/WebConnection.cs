@@ -147,10 +147,9 @@ namespace BestHTTP.Examples.Websockets
                 }
                 else
                 {
-                    // Clearing ErrorString lets the next attempt count as connected unless OnError
-                    // fires again.
+                    // The last error is cleared, and the socket closed unless an attempt is under way.
                     ErrorString = null;
-                    if (webSocket != null)
+                    if (webSocket != null && !ConnectDelaying)
                         webSocket.Close();
                     // With DelayReconnect off, nothing here starts a new connection. With it on,
                     // frame time accumulates until it exceeds DelayReconnectTime, then one attempt
@@ -442,25 +441,19 @@ namespace BestHTTP.Examples.Websockets
 
         bool ConnectDelaying;
         /// <summary>
-        /// ConnectDelaying stops Update from starting another attempt while the wait runs.
-        /// Connected is taken from ErrorString as soon as Initialize is started. OnError and
-        /// OnWebSocketClosed set it back to false.
+        /// ConnectDelaying stops Update from starting another attempt, or closing the socket being
+        /// opened, while the wait and the attempt run. OnWebSocketOpen sets Connected; OnError and
+        /// OnWebSocketClosed set it back to false and end the attempt.
         /// </summary>
         IEnumerator ConnectToServer(float Delay)
         {
             ConnectDelaying = true;
             yield return new WaitForSeconds(Delay);
-            ConnectDelaying = false;
             if(Delay > 0) 
             {
                 Debug.Log("--- Delay connect zalvitix ---"); 
             }
             StartCoroutine(Initialize());
-            Connected = string.IsNullOrWhiteSpace(ErrorString);
-            if (Connected)
-            {
-                Debug.Log("Connect zalvitix success !!!!");
-            }
             yield return 0;
         }
 
@@ -489,6 +482,9 @@ namespace BestHTTP.Examples.Websockets
 
         void OnWebSocketOpen(WebSocket webSocket)
         {
+            Connected = true;
+            ConnectDelaying = false;
+            Debug.Log("Connect zalvitix success !!!!");
             ConnectedInfo.SetActive(true);
             DisconnectedInfo.SetActive(false);
             Debug.Log("WebSocket is now Open!");
@@ -567,7 +563,7 @@ namespace BestHTTP.Examples.Websockets
 
         void OnWebSocketClosed(WebSocket webSocket, UInt16 code, string message)
         {
-            Connected = false;
+            Connected = ConnectDelaying = false;
             ConnectedInfo.SetActive(false);
             DisconnectedInfo.SetActive(true);
             Debug.Log("WebSocket is now Closed!");
@@ -576,7 +572,7 @@ namespace BestHTTP.Examples.Websockets
         void OnError(WebSocket ws, string error)
         {
             ErrorString = error;
-            Connected = false;
+            Connected = ConnectDelaying = false;
             ConnectedInfo.SetActive(false);
             DisconnectedInfo.SetActive(true);
             Debug.Log("Conection broken because: " + error);
