@@ -21,52 +21,6 @@ public class LiveTests
     /// <summary>One frame: four points, a car box with its label, a text and an alarm.</summary>
     const string Frame = "1 2 10 100\n-1 0.5 20 200\n0 0 5 50\n0.5 -1 8 150\nbox 1 2 10 2 1.5 4.5 2 7 car 7\ntext 1 1 12 hello lidar\nalarm 2 42 overheat\n";
 
-    /// <summary>The LiDAR stand-in, started on free loopback ports (HTTP, WebSocket and UDP on Port; TCP commands on CmdPort).</summary>
-    sealed class Device : IDisposable
-    {
-        readonly Process p;
-        public readonly int Port = FreePort(), CmdPort = FreePort();
-        public readonly StringBuilder Log = new StringBuilder();
-
-        public Device(string points, params string[] args)
-        {
-            string dir = Player.TempDir("device"), file = Path.Combine(dir, "points.txt");
-            File.WriteAllText(file, points);
-            string root = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "stubs", "LidarDevice"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
-            string config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
-            string dll = Path.Combine(root, "stubs", "LidarDevice", "bin", config, "net10.0", "LidarDevice.dll");
-            Assert.True(File.Exists(dll), dll + " is not built (stubs/LidarDevice/LidarDevice.csproj, in Zalvitix.sln)");
-            var start = new ProcessStartInfo("dotnet", $"\"{dll}\" \"{file}\" --port {Port} --web-port {Port} --cmd-port {CmdPort} " + string.Join(" ", args))
-            { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-            p = Process.Start(start);
-            var ready = new ManualResetEventSlim();
-            p.OutputDataReceived += (s, e) => { lock (Log) Log.AppendLine(e.Data); if (e.Data?.StartsWith("LidarDevice ready") == true) ready.Set(); };
-            p.BeginOutputReadLine();
-            Assert.True(ready.Wait(20000), "the LiDAR stand-in did not start");
-        }
-
-        /// <summary>The device's answer to a /command/ query (its state, as the program left it).</summary>
-        public string Get(string query) => new HttpClient().GetStringAsync($"http://127.0.0.1:{Port}/command/?{query}").Result;
-
-        public string Text { get { lock (Log) return Log.ToString(); } }
-
-        public void Dispose()
-        {
-            try { p.StandardInput.Close(); if (!p.WaitForExit(3000)) p.Kill(); } catch (Exception) { }
-            p.Dispose();
-        }
-    }
-
-    static int FreePort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
     static PointsMeshInstance View => Player.Get<PointCloud>().CurrentFramePMI;
 
     /// <summary>Points the program at the device (net switch off, net type, LiDAR port, switch on) and lets frames come; then undoes it.</summary>
@@ -256,7 +210,7 @@ public class LiveTests
     [Fact]
     public void CurlConsoleAsksTheSameSubnetOnlyAndUploadsFirmwareToTheConfiguredAddress()
     {
-        using var d = new Device(Frame, "--web-port 80");
+        using var d = new Device(Frame, "127.0.0.1", "--web-port 80");
         LidarController lc = Player.Get<LidarController>();
         string fw = Path.Combine(Player.TempDir("firmware"), "fw.img");
         File.WriteAllText(fw, "FWIMAGE-0123456789");
@@ -333,7 +287,7 @@ public class LiveTests
     [Fact]
     public void DataMonitorChartsMiBAndFramesEachSecondAndTheAiBoxCount()
     {
-        using var d = new Device(Frame, "--ws PS32old");
+        using var d = new Device(Frame, "127.0.0.1", "--ws PS32old");
         DataMonitor dm = Player.Get<DataMonitor>();
         Connect(d, true, () =>
         {
@@ -362,12 +316,12 @@ public class LiveTests
         // PS31, and PTCD320 read as PS31 (its frame without the first point): the points reach the view.
         foreach (var (ws, n) in new[] { ("PS31", 4), ("PTCD320", 3) })
         {
-            using var d = new Device(n == 4 ? Frame : Frame.Substring(Frame.IndexOf('\n') + 1), "--ws " + ws);
+            using var d = new Device(n == 4 ? Frame : Frame.Substring(Frame.IndexOf('\n') + 1), "127.0.0.1", "--ws " + ws);
             Connect(d, true, () => Assert.Equal(n, View.pointsNum));
         }
         string words = "text 1 1 12 " + string.Join(" ", Enumerable.Range(1, 18).Select(i => "w" + i));
         // Old header, 10-byte cpoints on channel 2; a label of 18 words.
-        using (var d = new Device("1 2 10 100 2\n0 1 12 50 2\n" + words + "\n", "--ws PS32old", "--cpoints 10"))
+        using (var d = new Device("1 2 10 100 2\n0 1 12 50 2\n" + words + "\n", "127.0.0.1", "--ws PS32old", "--cpoints 10"))
             Connect(d, true, () =>
             {
                 Assert.Equal(new[] { 2, 2 }, new[] { View.extra[0], View.extra[4] });
@@ -379,7 +333,7 @@ public class LiveTests
         {
             foreach (var (points, a, b) in new[] { ("1 2 10 10 0 0\n0 1 12 20 0 1\n2 0 8 30 0 0\n0 0 9 40 0 1\n", 20, 40), ("0 3 15 60 0 1\n0 0 7 70 0 1\n", 60, 70) })
             {
-                using var d = new Device(points + words + "\n", "--cpoints 12");
+                using var d = new Device(points + words + "\n", "127.0.0.1", "--cpoints 12");
                 Connect(d, true, () =>
                 {
                     Assert.Equal((2, a, b), (View.pointsNum, View.intensities[0], View.intensities[1]));

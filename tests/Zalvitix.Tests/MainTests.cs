@@ -69,6 +69,7 @@ public class MainTests
     [Fact]
     public void StartRestoresTheSavedSettingsIntoTheWidgetsAndMaterials()
     {
+        Run("click Global.ReloadApp", "wait 4");
         SysConfig c = Player.Get<SysConfig>();
         GlobalRef r = Player.Get<GlobalRef>();
         Global g = Player.Get<Global>();

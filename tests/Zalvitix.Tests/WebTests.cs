@@ -54,18 +54,11 @@ public class WebTests
         Player.Host.Frames(1);
     }
 
-    static string Root()
-    {
-        string dir = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "Zalvitix.sln"))) dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-        return dir;
-    }
-
     /// <summary>Runs the lines with the sudo stand-in (stubs/Sudo) first on PATH, taking password.</summary>
     static void WithSudo(string password, Action run)
     {
         string path = Environment.GetEnvironmentVariable("PATH");
-        Environment.SetEnvironmentVariable("PATH", Path.Combine(Root(), "stubs", "Sudo") + ":" + path);
+        Environment.SetEnvironmentVariable("PATH", Path.Combine(Device.Root(), "stubs", "Sudo") + ":" + path);
         Environment.SetEnvironmentVariable("SUDO_STANDIN_PASSWORD", password);
         try { run(); }
         finally
@@ -73,39 +66,6 @@ public class WebTests
             Environment.SetEnvironmentVariable("PATH", path);
             Environment.SetEnvironmentVariable("SUDO_STANDIN_PASSWORD", null);
         }
-    }
-
-    static int FreePort(IPAddress ip)
-    {
-        var l = new TcpListener(ip, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
-    /// <summary>The LiDAR stand-in (stubs/LidarDevice, built once a test run) on a loopback address of its own, with its
-    /// text commands on the TCP port 8002 the diagnostic names; killed when disposed.</summary>
-    sealed class Device : IDisposable
-    {
-        static bool built;
-        readonly Process process;
-        public readonly int Port;
-        public Device(string ip)
-        {
-            string project = Path.Combine(Root(), "stubs", "LidarDevice");
-            string dll = Path.Combine(project, "bin", "Debug", "net10.0", "LidarDevice.dll");
-            if (!built) Process.Start(new ProcessStartInfo("dotnet", $"build \"{project}\" -v q") { RedirectStandardOutput = true }).WaitForExit();
-            built = true;
-            string points = Path.Combine(Player.TempDir("device"), "points.txt");
-            File.WriteAllText(points, "1 0 5 10\n2 0 5 20\n");
-            Port = FreePort(IPAddress.Parse(ip));
-            process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" \"{points}\" --ip {ip} --port {Port} --web-port {Port}") { RedirectStandardInput = true, RedirectStandardOutput = true });
-            string line;
-            while ((line = process.StandardOutput.ReadLine()) != null && !line.StartsWith("LidarDevice ready")) { }
-            System.Threading.Tasks.Task.Run(() => process.StandardOutput.ReadToEnd());
-        }
-        public void Dispose() { process.Kill(); process.WaitForExit(); }
     }
 
     /// <summary>A PTCD 120 stream: its marker, then each frame as [BE 4][BE handle id][BE header size][header: timestamp,
@@ -211,7 +171,7 @@ public class WebTests
     public void FencesComeFromThePlatformForThisUserAndBoxSelectAndPointsGoBack()
     {
         // Nothing listening: not connected, and no success claimed while the attempts fail.
-        Connecting(FreePort(IPAddress.Loopback), () =>
+        Connecting(Device.FreePort(IPAddress.Loopback), () =>
         {
             string output = Player.Run("wait 0.5");
             Assert.Contains("Conection broken because", output);
@@ -308,7 +268,7 @@ public class WebTests
         int host = new System.Random().Next(20, 250);
         string ip = "127.0.0." + host, silentIp = "127.0.0." + (host + 1);
         var cd = Player.Get<ConnectionDiagnostic>();
-        using var device = new Device(ip);
+        using var device = new Device("1 0 5 10\n2 0 5 20\n", ip, "--cmd-port 8002");
         new System.Net.NetworkInformation.Ping().Send(ip, 2000);  // the first ping of a run pays for its set-up
         var silent = new TcpListener(IPAddress.Parse(silentIp), 8002);
         FieldInfo flow = typeof(ConnectionDiagnostic).GetField("CurrentDiagnosticFlow", BindingFlags.Instance | BindingFlags.NonPublic);
