@@ -29,10 +29,10 @@ static class SceneLive
 
         // ROI: the angle fields send on end of edit; a slider follows its drag (DragHAngleSlider) and
         // sends when let go (its end-drag event: EndDragROI).
-        lc.H_Angle_IPF = Field(b, "H_Angle", t, f => lc.SendROI(true));
-        lc.V_Angle_IPF = Field(b, "V_Angle", t, f => lc.SendROI(false));
-        lc.H_Angle_Slider = Slider(b, "H_AngleSlider", t, -60, 60, () => lc.DragHAngleSlider(true));
-        lc.V_Angle_Slider = Slider(b, "V_AngleSlider", t, -25, 25, () => lc.DragVAngleSlider(true));
+        lc.H_Angle_IPF = b.Field("H_Angle", t, f => lc.SendROI(true));
+        lc.V_Angle_IPF = b.Field("V_Angle", t, f => lc.SendROI(false));
+        lc.H_Angle_Slider = b.Slider("H_AngleSlider", t, -60, 60, false, s => lc.DragHAngleSlider(true));
+        lc.V_Angle_Slider = b.Slider("V_AngleSlider", t, -25, 25, false, s => lc.DragVAngleSlider(true));
 
         // Record: save path, the two format lists (device capture, local record), unit and file name.
         lc.FilePathDropdown = Dropdown(b, "FilePath", t, new[] { "Desktop", "StreamingAssets", "Application", "Custom" }, lc.SetSavePath);
@@ -42,16 +42,16 @@ static class SceneLive
         int[] sdkFormats = { 2, 3, 10 };
         lc.SDKSaveFormatDropdown = Dropdown(b, "SDKSaveFormat", t, new[] { "beltarix_pc", "beltarix_pc_xyz", "pcap" }, k => lc.SetRecordingFormat(sdkFormats[k])).gameObject;
         lc.SDKSaveFormatDropdown.SetActive(false);
-        lc.RecordUnitIPF = Field(b, "RecordUnit", t, f => lc.SetRecordingUnit(f));
+        lc.RecordUnitIPF = b.Field("RecordUnit", t, f => lc.SetRecordingUnit(f));
         lc.RecordUnitIPF.textComponent = b.Widget<TextMeshProUGUI>("Text", lc.RecordUnitIPF.transform);
         lc.RecordUnitIPF.text = "1";
-        lc.FileNameIPF = Field(b, "FileName", t, f => lc.SetFileName(f));
+        lc.FileNameIPF = b.Field("FileName", t, f => lc.SetFileName(f));
 
         // CURL: each parameter field sits in its own row, which the tool switch shows or hides.
-        lc.SourceLiDARIP = Field(b, "SourceLiDARIP", t, null);
-        lc.SourceLiDARPort = Field(b, "SourceLiDARPort", t, null);
-        lc.Parameter = Field(b, "Parameter", b.Named("ParameterRow", t).transform, null);
-        lc.ParameterTips = Field(b, "ParameterTips", b.Named("ParameterTipsRow", t).transform, null);
+        lc.SourceLiDARIP = b.Field("SourceLiDARIP", t, null);
+        lc.SourceLiDARPort = b.Field("SourceLiDARPort", t, null);
+        lc.Parameter = b.Field("Parameter", b.Named("ParameterRow", t).transform, null);
+        lc.ParameterTips = b.Field("ParameterTips", b.Named("ParameterTipsRow", t).transform, null);
         lc.LiDARCURLDropDown = Dropdown(b, "LiDARCURL", t, Enum.GetNames(typeof(LidarController.CURL)), k => lc.UI_ChangeTool());
         lc.LiDARCURLDropDown.selectedItemIndex = (int)LidarController.CURL.get_usage;
         lc.FirmwareUpgrade = b.Widget<ModalWindowManager>("FirmwareUpgrade", t);
@@ -103,22 +103,5 @@ static class SceneLive
             d.dropdownItems.Add(item);
         }
         return d;
-    }
-
-    static TMP_InputField Field(SceneBuilder b, string name, Transform parent, Action<TMP_InputField> endEdit)
-    {
-        TMP_InputField f = b.Widget<TMP_InputField>(name, parent);
-        if (endEdit != null) f.onEndEdit.AddListener(s => endEdit(f));
-        return f;
-    }
-
-    static SliderManager Slider(SceneBuilder b, string name, Transform parent, float min, float max, Action changed)
-    {
-        SliderManager s = b.Widget<SliderManager>(name, parent);
-        s.mainSlider = b.Widget<UnityEngine.UI.Slider>("Slider", s.transform);
-        s.mainSlider.minValue = min;
-        s.mainSlider.maxValue = max;
-        s.mainSlider.onValueChanged.AddListener(v => changed());
-        return s;
     }
 }

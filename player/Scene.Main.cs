@@ -104,37 +104,37 @@ static class SceneMain
         r.Mode_FixedSingleColor.onValueChanged.AddListener(v => g.Color_ChangePureColor(0));
 
         // Range, decay, size and background sliders with the ranges their saved values need.
-        r.IntensityRangeLimitSlider = SliderWidget(b, "IntensityRangeLimitSlider", shift.transform, 1, 65536, true, sm => g.Color_SetRangeLimit(sm));
-        r.DistanceRangeLimitSlider = SliderWidget(b, "DistanceRangeLimitSlider", shift.transform, 1, 500, false, sm => g.Color_SetDistanceLimit(sm));
-        r.BGIntensitySlider = SliderWidget(b, "BGIntensitySlider", shift.transform, 0, 10, false, sm => g.Color_SetBGIntensity(sm));
-        r.PixelSizeSlider = SliderWidget(b, "PixelSizeSlider", shift.transform, 0, MeshesManager.MAX_PC_SIZE, false, sm => g.Color_ChangePixelSize());
-        r.DynamicPointsDecaySlider = SliderWidget(b, "DynamicPointsDecaySlider", shift.transform, 0, 20, true, sm => g.Advanced_DynamicPointsDecay());
-        r.StaticPointsDecaySlider = SliderWidget(b, "StaticPointsDecaySlider", shift.transform, 0, 200, true, sm => g.Advanced_StaticPointsDecay());
-        r.IntensityRangeLimitValue = Field(b, "IntensityRangeLimitValue", shift.transform, f => g.Color_SetRangeLimit(f));
-        r.DistanceRangeLimitValue = Field(b, "DistanceRangeLimitValue", shift.transform, f => g.Color_SetDistanceLimit(f));
+        r.IntensityRangeLimitSlider = b.Slider("IntensityRangeLimitSlider", shift.transform, 1, 65536, true, sm => g.Color_SetRangeLimit(sm));
+        r.DistanceRangeLimitSlider = b.Slider("DistanceRangeLimitSlider", shift.transform, 1, 500, false, sm => g.Color_SetDistanceLimit(sm));
+        r.BGIntensitySlider = b.Slider("BGIntensitySlider", shift.transform, 0, 10, false, sm => g.Color_SetBGIntensity(sm));
+        r.PixelSizeSlider = b.Slider("PixelSizeSlider", shift.transform, 0, MeshesManager.MAX_PC_SIZE, false, sm => g.Color_ChangePixelSize());
+        r.DynamicPointsDecaySlider = b.Slider("DynamicPointsDecaySlider", shift.transform, 0, 20, true, sm => g.Advanced_DynamicPointsDecay());
+        r.StaticPointsDecaySlider = b.Slider("StaticPointsDecaySlider", shift.transform, 0, 200, true, sm => g.Advanced_StaticPointsDecay());
+        r.IntensityRangeLimitValue = b.Field("IntensityRangeLimitValue", shift.transform, f => g.Color_SetRangeLimit(f));
+        r.DistanceRangeLimitValue = b.Field("DistanceRangeLimitValue", shift.transform, f => g.Color_SetDistanceLimit(f));
 
         // Network fields and switches.
-        r.LiDARIPInputField = Field(b, "LiDARIPInputField", shift.transform, f => g.Net_PointCloudIP());
-        r.LiDARPortInputField = Field(b, "LiDARPortInputField", shift.transform, f => g.Net_PointCloudPort());
-        r.LiDARIPInputField_Secondary = Field(b, "LiDARIPInputField_Secondary", shift.transform, f => g.Net_PointCloudIP_Secondary());
-        r.LiDARPortInputField_Secondary = Field(b, "LiDARPortInputField_Secondary", shift.transform, f => g.Net_PointCloudPort_Secondary());
-        r.PointCloudBufferInputField = Field(b, "PointCloudBufferInputField", shift.transform, f => g.Net_PointCloudBuffer());
-        r.ZalvitixIPInputField = Field(b, "ZalvitixIPInputField", shift.transform, f => g.Net_ZalvitixIP());
-        r.ZalvitixPortInputField = Field(b, "ZalvitixPortInputField", shift.transform, f => g.Net_ZalvitixPort());
+        r.LiDARIPInputField = b.Field("LiDARIPInputField", shift.transform, f => g.Net_PointCloudIP());
+        r.LiDARPortInputField = b.Field("LiDARPortInputField", shift.transform, f => g.Net_PointCloudPort());
+        r.LiDARIPInputField_Secondary = b.Field("LiDARIPInputField_Secondary", shift.transform, f => g.Net_PointCloudIP_Secondary());
+        r.LiDARPortInputField_Secondary = b.Field("LiDARPortInputField_Secondary", shift.transform, f => g.Net_PointCloudPort_Secondary());
+        r.PointCloudBufferInputField = b.Field("PointCloudBufferInputField", shift.transform, f => g.Net_PointCloudBuffer());
+        r.ZalvitixIPInputField = b.Field("ZalvitixIPInputField", shift.transform, f => g.Net_ZalvitixIP());
+        r.ZalvitixPortInputField = b.Field("ZalvitixPortInputField", shift.transform, f => g.Net_ZalvitixPort());
         r.NetTypeSelector = Selector(b, "NetTypeSelector", shift.transform, new[] { "UDP LivoxSCI", "UDP", "WebSocket" }, k => g.Net_SwitchNetType(k));
-        r.NetSwitch = Switch(b, "NetSwitch", shift.transform, on => ws_script.Instance.EnableLiDARConnection(on));
+        r.NetSwitch = b.Switch("NetSwitch", shift.transform, on => ws_script.Instance.EnableLiDARConnection(on));
 
         // View options.
-        r.SlowFlightLengthInputField = Field(b, "SlowFlightLengthInputField", shift.transform, f => g.Advanced_SlowFlightLength());
-        r.FastFlightLengthInputField = Field(b, "FastFlightLengthInputField", shift.transform, f => g.Advanced_FastFlightLength());
-        r.PWInputField = Field(b, "PWInputField", shift.transform, f => g.PW_EnterPW());
+        r.SlowFlightLengthInputField = b.Field("SlowFlightLengthInputField", shift.transform, f => g.Advanced_SlowFlightLength());
+        r.FastFlightLengthInputField = b.Field("FastFlightLengthInputField", shift.transform, f => g.Advanced_FastFlightLength());
+        r.PWInputField = b.Field("PWInputField", shift.transform, f => g.PW_EnterPW());
         r.PWInputField.contentType = TMP_InputField.ContentType.Password;
         r.PWInputField.textComponent = b.Widget<TextMeshProUGUI>("Text", r.PWInputField.transform);
         r.TargetFPSSelector = Selector(b, "TargetFPSSelector", shift.transform, new[] { "30", "60", "120", "144", "240", "Unlimited" }, k => g.Advanced_ChangeTargetFrameRate(k));
         r.AntiAliasingSelector = Selector(b, "AntiAliasingSelector", shift.transform, new[] { "Off", "FXAA", "SMAA", "TAA" }, k => g.Advanced_AntiAliasing(k));
-        r.BloomSwitch = Switch(b, "BloomSwitch", shift.transform, on => g.Advanced_Bloom(on));
-        r.TranslucentSwitch = Switch(b, "TranslucentSwitch", shift.transform, on => g.Advanced_TranslucentEffect(on));
-        r.GridSwitch = Switch(b, "GridSwitch", shift.transform, on => g.Grid_ShowAndCloseGrid(on));
+        r.BloomSwitch = b.Switch("BloomSwitch", shift.transform, on => g.Advanced_Bloom(on));
+        r.TranslucentSwitch = b.Switch("TranslucentSwitch", shift.transform, on => g.Advanced_TranslucentEffect(on));
+        r.GridSwitch = b.Switch("GridSwitch", shift.transform, on => g.Grid_ShowAndCloseGrid(on));
         r.FontSizeDropdown = b.Widget<CustomDropdown>("FontSizeDropdown", shift.transform);
         foreach (string s in ui.fontSizes.options.Select(o => o.text))
         {
@@ -144,24 +144,24 @@ static class SceneMain
         }
 
         // Widgets that pass themselves to their handler (set/show by object name).
-        SliderWidget(b, "FieldOfView", shift.transform, 30, 150, false, sm => g.Advanced_FieldOfView(sm));
-        SliderWidget(b, "MouseSensitivity", shift.transform, 1, 200, true, sm => g.Advanced_MouseSensitivity(sm));
-        SliderWidget(b, "KeyboardSensitivity", shift.transform, 1, 200, true, sm => g.Advanced_KeyboardSensitivity(sm));
-        SliderWidget(b, "AccelerateSensitivity", shift.transform, 1, 10, false, sm => g.Advanced_AccelerateSensitivity(sm));
-        SliderWidget(b, "BackgroundGrayScale", shift.transform, 0, 1, false, sm => g.Advanced_BackgroundGrayScale(sm));
-        Field(b, "FrameAveraging", shift.transform, f => g.Advanced_SettingFrameAveraging(f));
-        Field(b, "NoiseThreshold", shift.transform, f => g.Advanced_SettingNoiseThreshold(f));
+        b.Slider("FieldOfView", shift.transform, 30, 150, false, sm => g.Advanced_FieldOfView(sm));
+        b.Slider("MouseSensitivity", shift.transform, 1, 200, true, sm => g.Advanced_MouseSensitivity(sm));
+        b.Slider("KeyboardSensitivity", shift.transform, 1, 200, true, sm => g.Advanced_KeyboardSensitivity(sm));
+        b.Slider("AccelerateSensitivity", shift.transform, 1, 10, false, sm => g.Advanced_AccelerateSensitivity(sm));
+        b.Slider("BackgroundGrayScale", shift.transform, 0, 1, false, sm => g.Advanced_BackgroundGrayScale(sm));
+        b.Field("FrameAveraging", shift.transform, f => g.Advanced_SettingFrameAveraging(f));
+        b.Field("NoiseThreshold", shift.transform, f => g.Advanced_SettingNoiseThreshold(f));
         SwitchManager logo = null;
-        logo = Switch(b, "HideLogoSwitch", shift.transform, on => g.Advanced_HideLogoSwitch(logo));
+        logo = b.Switch("HideLogoSwitch", shift.transform, on => g.Advanced_HideLogoSwitch(logo));
         SwitchManager pluto = null, hide = null;
-        pluto = Switch(b, "PlutoSwitch", shift.transform, on => g.Advanced_SwitchPlutoMode(pluto));
-        hide = Switch(b, "HideUISwitch", shift.transform, on => { if (on) g.Advanced_HideUISwitch(hide); });
-        Switch(b, "FPSSwitch", shift.transform, on => g.Advanced_FPSCounter(on));
-        Switch(b, "PivotSwitch", shift.transform, on => g.Advanced_CameraCenterMarker(on));
-        Switch(b, "ExhibitionSwitch", shift.transform, on => g.Advanced_ExhibitionMode(on));
-        Switch(b, "SDKLogSwitch", shift.transform, on => g.Advanced_SDKLog(on));
-        Switch(b, "DynamicPointsOnlySwitch", shift.transform, on => g.Advanced_DynamicPointsOnly(on));
-        Switch(b, "BoundingBoxSwitch", shift.transform, on => g.Advanced_BoundingBoxSwitch(on)).isOn = true;
+        pluto = b.Switch("PlutoSwitch", shift.transform, on => g.Advanced_SwitchPlutoMode(pluto));
+        hide = b.Switch("HideUISwitch", shift.transform, on => { if (on) g.Advanced_HideUISwitch(hide); });
+        b.Switch("FPSSwitch", shift.transform, on => g.Advanced_FPSCounter(on));
+        b.Switch("PivotSwitch", shift.transform, on => g.Advanced_CameraCenterMarker(on));
+        b.Switch("ExhibitionSwitch", shift.transform, on => g.Advanced_ExhibitionMode(on));
+        b.Switch("SDKLogSwitch", shift.transform, on => g.Advanced_SDKLog(on));
+        b.Switch("DynamicPointsOnlySwitch", shift.transform, on => g.Advanced_DynamicPointsOnly(on));
+        b.Switch("BoundingBoxSwitch", shift.transform, on => g.Advanced_BoundingBoxSwitch(on)).isOn = true;
 
         // The highlight button of the points selector: child 0 shown when off, child 1 when on.
         g.HighlightButton = b.Named("HighlightButton", shift.transform).transform;
@@ -279,32 +279,6 @@ static class SceneMain
             item.onValueChanged.AddListener(() => pick(k));
             s.itemList.Add(item);
         }
-        return s;
-    }
-
-    static SliderManager SliderWidget(SceneBuilder b, string name, Transform parent, float min, float max, bool whole, Action<SliderManager> changed)
-    {
-        SliderManager sm = b.Widget<SliderManager>(name, parent);
-        sm.mainSlider = b.Widget<Slider>("Slider", sm.transform);
-        sm.mainSlider.minValue = min;
-        sm.mainSlider.maxValue = max;
-        sm.mainSlider.wholeNumbers = whole;
-        sm.mainSlider.onValueChanged.AddListener(v => changed(sm));
-        return sm;
-    }
-
-    static TMP_InputField Field(SceneBuilder b, string name, Transform parent, Action<TMP_InputField> endEdit)
-    {
-        TMP_InputField f = b.Widget<TMP_InputField>(name, parent);
-        f.onEndEdit.AddListener(s => endEdit(f));
-        return f;
-    }
-
-    static SwitchManager Switch(SceneBuilder b, string name, Transform parent, Action<bool> switched)
-    {
-        SwitchManager s = b.Widget<SwitchManager>(name, parent);
-        s.OnEvents.AddListener(() => switched(true));
-        s.OffEvents.AddListener(() => switched(false));
         return s;
     }
 

@@ -28,32 +28,6 @@ static class SceneViewTools
         b.Named("On", phantom.transform).SetActive(false);
     }
 
-    static TMP_InputField Field(SceneBuilder b, string name, Transform parent, Action<TMP_InputField> onEndEdit)
-    {
-        TMP_InputField f = b.Widget<TMP_InputField>(name, parent);
-        f.onEndEdit.AddListener(s => onEndEdit(f));
-        return f;
-    }
-
-    static SliderManager Slider(SceneBuilder b, string name, Transform parent, float min, float max, bool whole, Action<SliderManager> onChange)
-    {
-        SliderManager s = b.Widget<SliderManager>(name, parent);
-        s.mainSlider = b.Widget<UnityEngine.UI.Slider>("Slider", s.transform);
-        s.mainSlider.minValue = min;
-        s.mainSlider.maxValue = max;
-        s.mainSlider.wholeNumbers = whole;
-        s.mainSlider.onValueChanged.AddListener(v => onChange(s));
-        return s;
-    }
-
-    static SwitchManager Switch(SceneBuilder b, string name, Transform parent, Action<bool> onChange)
-    {
-        SwitchManager s = b.Widget<SwitchManager>(name, parent);
-        s.OnEvents.AddListener(() => onChange(true));
-        s.OffEvents.AddListener(() => onChange(false));
-        return s;
-    }
-
     /// <summary>
     /// The four LiDAR poses are the FusionLiDAR slots the meshes of topics 101-104 hang under; child 0
     /// of the fusion object is the edit proxy. The six fields are named as UI_UpdateInputField
@@ -68,12 +42,12 @@ static class SceneViewTools
         f.BTransform = slots.GetChild(1).gameObject;
         f.CTransform = slots.GetChild(2).gameObject;
         f.DTransform = slots.GetChild(3).gameObject;
-        f.PosX = Field(b, "RelativeXPInputField", f.transform, f.UI_UpdateInputField);
-        f.PosY = Field(b, "RelativeYPInputField", f.transform, f.UI_UpdateInputField);
-        f.PosZ = Field(b, "RelativeZPInputField", f.transform, f.UI_UpdateInputField);
-        f.RotX = Field(b, "RelativeXRInputField", f.transform, f.UI_UpdateInputField);
-        f.RotY = Field(b, "RelativeYRInputField", f.transform, f.UI_UpdateInputField);
-        f.RotZ = Field(b, "RelativeZRInputField", f.transform, f.UI_UpdateInputField);
+        f.PosX = b.Field("RelativeXPInputField", f.transform, f.UI_UpdateInputField);
+        f.PosY = b.Field("RelativeYPInputField", f.transform, f.UI_UpdateInputField);
+        f.PosZ = b.Field("RelativeZPInputField", f.transform, f.UI_UpdateInputField);
+        f.RotX = b.Field("RelativeXRInputField", f.transform, f.UI_UpdateInputField);
+        f.RotY = b.Field("RelativeYRInputField", f.transform, f.UI_UpdateInputField);
+        f.RotZ = b.Field("RelativeZRInputField", f.transform, f.UI_UpdateInputField);
         f.MatrixIndexSelector = b.Widget<HorizontalSelector>("MatrixIndexSelector", f.transform);
         for (int i = 0; i < 4; i++)
         {
@@ -105,12 +79,12 @@ static class SceneViewTools
         cv.UMPPrefeb.SetActive(false);
         foreach (string n in new[] { "WebCamLinkInputField", "RelativeXPInputField", "RelativeYPInputField", "RelativeZPInputField",
             "RelativeXRInputField", "RelativeYRInputField", "RelativeZRInputField", "PixelWidthInputField", "PixelHeightInputField" })
-            typeof(CamViewConfig).GetField(n).SetValue(cv, Field(b, n, t, cv.UI_UpdateInputField));
-        cv.CamFOVSlider = Slider(b, "CamFOVSlider", t, 10, 170, false, cv.UI_UpdateSlider);
-        cv.LiDARFrameRateSlider = Slider(b, "LiDARFrameRateSlider", t, 1, 30, true, cv.UI_UpdateSlider);
-        cv.FiltrationFlyBackSlider = Slider(b, "FiltrationFlyBackSlider", t, 0, 2, true, cv.UI_UpdateSlider);
-        cv.DelaySyncSlider = Slider(b, "DelaySyncSlider", t, -2, 2, false, cv.UI_UpdateSlider);
-        cv.CamFrameSkipSlider = Slider(b, "CamFrameSkipSlider", t, 0, 10, true, cv.UI_UpdateSlider);
+            typeof(CamViewConfig).GetField(n).SetValue(cv, b.Field(n, t, cv.UI_UpdateInputField));
+        cv.CamFOVSlider = b.Slider("CamFOVSlider", t, 10, 170, false, cv.UI_UpdateSlider);
+        cv.LiDARFrameRateSlider = b.Slider("LiDARFrameRateSlider", t, 1, 30, true, cv.UI_UpdateSlider);
+        cv.FiltrationFlyBackSlider = b.Slider("FiltrationFlyBackSlider", t, 0, 2, true, cv.UI_UpdateSlider);
+        cv.DelaySyncSlider = b.Slider("DelaySyncSlider", t, -2, 2, false, cv.UI_UpdateSlider);
+        cv.CamFrameSkipSlider = b.Slider("CamFrameSkipSlider", t, 0, 10, true, cv.UI_UpdateSlider);
     }
 
     /// <summary>
@@ -126,12 +100,12 @@ static class SceneViewTools
         l.LabelInfo = b.Named("LabelInfo", t).transform;
         l.LabelInfo3D = b.Named("LabelInfo3D", t).transform;
         l.AlwaysLink = b.Named("AlwaysLink", t);
-        Switch(b, "Switch", l.AlwaysLink.transform, l.Label_SwitchLinkAlwaysActive);
+        b.Switch("Switch", l.AlwaysLink.transform, l.Label_SwitchLinkAlwaysActive);
         l.TextDirection = b.Named("TextDirection", t);
-        Switch(b, "Switch", l.TextDirection.transform, on => Global.Instance.Label_ChangeTextDirection(on));
+        b.Switch("Switch", l.TextDirection.transform, on => Global.Instance.Label_ChangeTextDirection(on));
         l.EnableLabel = b.Named("EnableLabel", t);
-        Switch(b, "Switch", l.EnableLabel.transform, l.Label_SwitchEnableState);
-        l.LabelMode = Switch(b, "LabelMode", t, l.Label_ChangeLabelType);
+        b.Switch("Switch", l.EnableLabel.transform, l.Label_SwitchEnableState);
+        l.LabelMode = b.Switch("LabelMode", t, l.Label_ChangeLabelType);
         l.LabelInfoCamera = b.Named("LabelInfoCamera", t);
         l.LabelInfoCamera.AddComponent<Camera>();
         GlobalRef gr = b.Get<GlobalRef>();

@@ -25,15 +25,6 @@ static class SceneView
     /// <summary>A child with a component, under a parent.</summary>
     static T Child<T>(SceneBuilder b, string name, Transform parent) where T : Component => b.Widget<T>(name, parent);
 
-    static SliderManager Slider(SceneBuilder b, string name, Transform parent, float min, float max)
-    {
-        SliderManager s = b.Widget<SliderManager>(name, parent);
-        s.mainSlider = b.Widget<UnityEngine.UI.Slider>("Slider", s.transform);
-        s.mainSlider.minValue = min;
-        s.mainSlider.maxValue = max;
-        return s;
-    }
-
     /// <summary>The point cloud root (under the rotater), the fusion slots the meshes hang under, the legend icons.</summary>
     static void PointCloudParts(SceneBuilder b)
     {
@@ -69,12 +60,12 @@ static class SceneView
 
         // The box-select list's page slider runs over 0..1.
         MeshesManager mm = b.Get<MeshesManager>();
-        mm.PSSlider = Slider(b, "PSSlider", mm.transform, 0f, 1f);
+        mm.PSSlider = b.Slider("PSSlider", mm.transform, 0f, 1f);
         mm.PSSlider.mainSlider.onValueChanged.AddListener(v => mm.UI_DragSlider());
         // The region (NROI) and distance scale sliders of the view settings; 1 is no scaling.
-        SliderManager nroi = Slider(b, "NROIScaleSlider", mm.transform, 1f, 5f);
+        SliderManager nroi = b.Slider("NROIScaleSlider", mm.transform, 1f, 5f);
         nroi.mainSlider.onValueChanged.AddListener(v => mm.SetNROIScale(nroi));
-        SliderManager distance = Slider(b, "DistanceScaleSlider", mm.transform, 1f, 5f);
+        SliderManager distance = b.Slider("DistanceScaleSlider", mm.transform, 1f, 5f);
         distance.mainSlider.onValueChanged.AddListener(v => mm.SetDistanceScale(distance));
     }
 
@@ -195,12 +186,12 @@ static class SceneView
         }
 
         // A slider set by the user is dragged and let go: its change handler, then its end-drag one.
-        grid.GridFloat = Slider(b, "GridFloat", grid.transform, -10f, 10f);
-        grid.GridAlpha = Slider(b, "GridAlpha", grid.transform, 0f, 1f);
-        grid.GridSize = Slider(b, "GridSize", grid.transform, 0f, 1f);
-        grid.GridTextSize = Slider(b, "GridTextSize", grid.transform, 0f, 1f);
-        grid.GridVRotation = Slider(b, "GridVRotation", grid.transform, -30f, 30f);
-        grid.GridHRotation = Slider(b, "GridHRotation", grid.transform, -180f, 180f);
+        grid.GridFloat = b.Slider("GridFloat", grid.transform, -10f, 10f);
+        grid.GridAlpha = b.Slider("GridAlpha", grid.transform, 0f, 1f);
+        grid.GridSize = b.Slider("GridSize", grid.transform, 0f, 1f);
+        grid.GridTextSize = b.Slider("GridTextSize", grid.transform, 0f, 1f);
+        grid.GridVRotation = b.Slider("GridVRotation", grid.transform, -30f, 30f);
+        grid.GridHRotation = b.Slider("GridHRotation", grid.transform, -180f, 180f);
         Wire(grid.GridFloat, grid.ChangeGridFloat, grid.EndDrag_ChangeGridFloat);
         Wire(grid.GridAlpha, grid.ChangeGridAlpha, grid.EndDrag_ChangeGridAlpha);
         Wire(grid.GridSize, grid.ChangeGridSize, grid.EndDrag_ChangeGridSize);
@@ -280,7 +271,7 @@ static class SceneView
         foreach (string axis in new[] { "X", "Y", "Z" })
         {
             Transform row = b.Widget<CanvasGroup>("Rotate" + axis, r.transform).transform;
-            SliderManager slider = Slider(b, "Rotate" + axis + "Slider", row, -180f, 180f);
+            SliderManager slider = b.Slider("Rotate" + axis + "Slider", row, -180f, 180f);
             slider.mainSlider.onValueChanged.AddListener(v => r.RotateBase(slider));
             TMP_InputField field = b.Widget<TMP_InputField>("Rotate" + axis + "Value", row);
             field.onEndEdit.AddListener(t => r.RotateBase(field));

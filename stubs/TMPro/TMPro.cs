@@ -77,45 +77,5 @@ namespace TMPro
         }
     }
 
-    public class TMP_Dropdown : Selectable, IUserValue
-    {
-        [Serializable] public class DropdownEvent : UnityEvent<int> { }
-        [Serializable]
-        public class OptionData
-        {
-            public OptionData() { }
-            public OptionData(string text) { this.text = text; }
-            public string text { get; set; }
-            public Sprite image { get; set; }
-        }
-        int m_Value;
-        [SerializeField] TMP_Text m_CaptionText;
-        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
-        public List<OptionData> options { get; set; } = new List<OptionData>();
-        public TMP_Text captionText { get => m_CaptionText; set => m_CaptionText = value; }
-        public int value { get => m_Value; set => Set(value, true); }
-        public void SetValueWithoutNotify(int input) => Set(input, false);
-        void Set(int input, bool notify)
-        {
-            int v = Mathf.Clamp(input, 0, Math.Max(0, options.Count - 1));
-            if (m_Value == v) return;
-            m_Value = v;
-            RefreshShownValue();
-            if (notify) onValueChanged.Invoke(m_Value);
-        }
-        public void AddOptions(List<OptionData> list) { options.AddRange(list); RefreshShownValue(); }
-        public void AddOptions(List<string> list) { foreach (string s in list) options.Add(new OptionData(s)); RefreshShownValue(); }
-        public void ClearOptions() { options.Clear(); m_Value = 0; RefreshShownValue(); }
-        /// <summary>Shows the chosen option's text in the caption.</summary>
-        public void RefreshShownValue()
-        {
-            if (m_CaptionText != null) m_CaptionText.text = m_Value < options.Count ? options[m_Value].text ?? "" : "";
-        }
-        /// <summary>The chosen index; a user choosing the entry at an index.</summary>
-        public string UserValue
-        {
-            get => m_Value.ToString(CultureInfo.InvariantCulture);
-            set { if (IsInteractable()) this.value = int.Parse(value, CultureInfo.InvariantCulture); }
-        }
-    }
+    public class TMP_Dropdown : UnityEngine.UI.DropdownBase<TMP_Text> { }
 }

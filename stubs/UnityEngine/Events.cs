@@ -15,8 +15,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         internal readonly List<Delegate> m_Listeners = new List<Delegate>();
-        public void RemoveAllListeners() => m_Listeners.Clear();
-        public int GetPersistentEventCount() => 0;
         protected void Call(params object[] args)
         {
             foreach (Delegate d in m_Listeners.ToArray()) d.DynamicInvoke(args);

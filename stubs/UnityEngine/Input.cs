@@ -36,8 +36,6 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool held) { if (held) s_Held.Add(key); else s_Held.Remove(key); }
         public static void SetMouseButton(int button, bool held) => SetKey(KeyCode.Mouse0 + button, held);
         public static void SetMousePosition(Vector3 p) { s_Mouse = p; }
-        public static void SetScroll(float y) { s_Scroll = new Vector2(0, y); }
-        public static void SetAxis(string name, float value) { s_Axes[name] = value; }
         /// <summary>Called by the host after each frame: what was held becomes the previous state.</summary>
         public static void EndFrame()
         {
@@ -62,20 +60,8 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static bool GetButton(string name) => GetAxisRaw(name) != 0f;
-        public static bool GetButtonDown(string name) => false;
-        public static bool GetButtonUp(string name) => false;
-        public static bool anyKey => s_Held.Count > 0;
-        public static bool anyKeyDown { get { foreach (KeyCode k in s_Held) if (!s_Was.Contains(k)) return true; return false; } }
         public static string inputString => "";
         public static Vector3 mousePosition => s_Mouse;
-        public static Vector2 mouseScrollDelta => s_Scroll;
-        public static bool mousePresent => true;
-        public static bool touchSupported => false;
-        public static int touchCount => 0;
-        public static string compositionString => "";
-        public static IMECompositionMode imeCompositionMode { get; set; }
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static float GetAxis(string axisName)
         {
             if (s_Axes.TryGetValue(axisName, out float v)) return v;
@@ -90,36 +76,16 @@ namespace UnityEngine
             }
         }
     }
-    public enum IMECompositionMode { Auto, On, Off }
 
     public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
-    public enum CursorLockMode { None, Locked, Confined }
-    public struct Resolution
-    {
-        public int width, height, refreshRate;
-        public override string ToString() => width + " x " + height + " @ " + refreshRate + "Hz";
-    }
 
     public static class Screen
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static float dpi => 96f;
-        public static bool fullScreen { get; set; }
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
         public static bool lockCursor { get; set; }
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static Resolution[] resolutions => new[] { currentResolution };
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed; }
-        public static void SetResolution(int w, int h, bool full, int preferredRefreshRate) => SetResolution(w, h, full);
+        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
     }
 
-    public static class Cursor
-    {
-        public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode mode) { }
-    }
-    public enum CursorMode { Auto, ForceSoftware }
 }

@@ -10,10 +10,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
     public enum Space { World, Self }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     public class Object
     {
@@ -22,7 +19,6 @@ namespace UnityEngine
         string m_Name;
         internal bool m_Destroyed;
         public virtual string name { get => m_Name ?? ""; set => m_Name = value; }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => m_InstanceID;
         public override int GetHashCode() => m_InstanceID;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && m_Destroyed;
@@ -129,7 +125,6 @@ namespace UnityEngine
         Transform m_Transform;
         public string tag = "Untagged";
         public int layer;
-        public bool isStatic;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
@@ -241,20 +236,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool found = false;
-            foreach (Component c in m_Components.ToArray())
-                if (c is MonoBehaviour mb) found |= EngineLoop.CallMessage(mb, methodName, value);
-            if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in m_Transform.Children.ToArray()) child.gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-        }
 
         public static GameObject Find(string name)
         {
@@ -273,9 +254,6 @@ namespace UnityEngine
             }
             return all.FirstOrDefault(g => !g.m_Destroyed && g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject[] FindGameObjectsWithTag(string tag) { lock (s_All) return s_All.Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
         /// <summary>Copies a hierarchy as Instantiate does: new objects, serialized fields copied, references inside it pointed at the copies.</summary>
         internal static GameObject CloneHierarchy(GameObject src, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
         {
@@ -348,8 +326,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject.BroadcastMessage(methodName, parameter, options);
     }
 
     public class Behaviour : Component
@@ -371,7 +347,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
-        public bool useGUILayout = true;
         public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -403,12 +378,6 @@ namespace UnityEngine
         public void StopAllCoroutines() { foreach (var c in m_Coroutines.ToArray()) c.Stop(); }
 
         public void Invoke(string methodName, float time) => EngineLoop.AddTimer(this, time, () => EngineLoop.CallMessage(this, methodName, null), methodName);
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-            => EngineLoop.AddTimer(this, time, () => EngineLoop.CallMessage(this, methodName, null), methodName, repeatRate);
-        public void CancelInvoke() => EngineLoop.CancelTimers(this, null);
-        public void CancelInvoke(string methodName) => EngineLoop.CancelTimers(this, methodName);
-        public bool IsInvoking() => EngineLoop.HasTimer(this, null);
-        public bool IsInvoking(string methodName) => EngineLoop.HasTimer(this, methodName);
     }
 
     public class Transform : Component, IEnumerable
@@ -418,7 +387,6 @@ namespace UnityEngine
         Vector3 m_LocalPosition;
         Quaternion m_LocalRotation = Quaternion.identity;
         Vector3 m_LocalScale = Vector3.one;
-        public bool hasChanged { get; set; }
 
         internal virtual void CopyTo(Transform t)
         {
@@ -458,7 +426,6 @@ namespace UnityEngine
             m_Parent?.Children.Remove(this);
             m_Parent = p;
             p?.Children.Add(this);
-            hasChanged = true;
         }
         public Transform Find(string n)
         {
@@ -471,8 +438,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) => Find(n);
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true; return false; }
         public int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.Children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
@@ -480,13 +445,11 @@ namespace UnityEngine
             m_Parent.Children.Remove(this);
             m_Parent.Children.Insert(Mathf.Clamp(index, 0, m_Parent.Children.Count), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void DetachChildren() { foreach (Transform c in Children.ToArray()) c.SetParent(null); }
 
-        public Vector3 localPosition { get => m_LocalPosition; set { m_LocalPosition = value; hasChanged = true; } }
-        public Quaternion localRotation { get => m_LocalRotation; set { m_LocalRotation = Quaternion.Normalize(value); hasChanged = true; } }
-        public Vector3 localScale { get => m_LocalScale; set { m_LocalScale = value; hasChanged = true; } }
+        public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
+        public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = Quaternion.Normalize(value); }
+        public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
         public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Quaternion rotation
         {
@@ -503,8 +466,6 @@ namespace UnityEngine
         public Matrix4x4 localToWorldMatrix => m_Parent == null ? Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale) : m_Parent.localToWorldMatrix * Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
         public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
         public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
-        public void GetPositionAndRotation(out Vector3 p, out Quaternion r) { p = position; r = rotation; }
-        public void SetLocalPositionAndRotation(Vector3 p, Quaternion r) { localPosition = p; localRotation = r; }
 
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
@@ -516,9 +477,6 @@ namespace UnityEngine
         public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 TransformDirection(float x, float y, float z) => rotation * new Vector3(x, y, z);
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => localToWorldMatrix.MultiplyVector(v);
-        public Vector3 InverseTransformVector(Vector3 v) => worldToLocalMatrix.MultiplyVector(v);
 
         public void Translate(Vector3 t) => Translate(t, Space.Self);
         public void Translate(Vector3 t, Space relativeTo) { if (relativeTo == Space.World) position += t; else position += TransformDirection(t); }
@@ -539,12 +497,6 @@ namespace UnityEngine
         {
             if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
         }
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
         public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);

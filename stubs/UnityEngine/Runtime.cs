@@ -14,69 +14,47 @@ namespace UnityEngine
     public static class Debug
     {
         static readonly object s_Lock = new object();
-        public static bool isDebugBuild => true;
         /// <summary>Where the log goes: standard output unless the host points it elsewhere.</summary>
         public static TextWriter Output;
         static void Write(LogType type, string text)
         {
             lock (s_Lock) (Output ?? Console.Out).WriteLine((type == LogType.Log ? "" : "[" + type + "] ") + text);
-            Application.RaiseLog(text, type);
         }
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null");
         public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception e) => Write(LogType.Exception, e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         public static void LogException(Exception e, Object context) => LogException(e);
-        public static void LogAssertion(object message) => Write(LogType.Assert, message?.ToString());
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message?.ToString()); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
         public static void Break() { }
-        public static void ClearDeveloperConsole() { }
     }
 
     public static class Time
     {
         static readonly System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float smoothDeltaTime => deltaTime;
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static double timeAsDouble => time;
         public static float fixedTime => time;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float timeSinceLevelLoad => time;
         public static float realtimeSinceStartup => (float)s_Clock.Elapsed.TotalSeconds;
-        public static double realtimeSinceStartupAsDouble => s_Clock.Elapsed.TotalSeconds;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static int captureFramerate { get; set; }
+        const float maximumDeltaTime = 0.3333333f;
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
             deltaTime = Mathf.Min(dt, maximumDeltaTime) * timeScale;
             time += deltaTime;
-            unscaledTime += dt;
             frameCount++;
         }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
     public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum ThreadPriority { Low, BelowNormal, Normal, High = 4 }
 
     public static class Application
     {
@@ -84,17 +62,11 @@ namespace UnityEngine
         public static string dataPath => Base;
         public static string streamingAssetsPath => Path.Combine(Base, "StreamingAssets");
         public static string persistentDataPath { get { string p = Path.Combine(Base, "PersistentData"); Directory.CreateDirectory(p); return p; } }
-        public static string temporaryCachePath { get { string p = Path.Combine(Path.GetTempPath(), "Zalvitix"); Directory.CreateDirectory(p); return p; } }
-        public static string consoleLogPath => Path.Combine(persistentDataPath, "Player.log");
         public static string absoluteURL => "";
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
         public static bool isPlaying => true;
         public static bool IsPlaying(Object o) => true;
-        public static bool isEditor => false;
-        public static bool isFocused => true;
-        public static bool isMobilePlatform => false;
-        public static bool isBatchMode => true;
         public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
         /// <summary>The OS language; the host may set it (ZALVITIX_LANGUAGE) to act as another OS.</summary>
         public static SystemLanguage systemLanguage
@@ -107,26 +79,11 @@ namespace UnityEngine
             }
         }
         public static string productName => "Zalvitix";
-        public static string companyName => "Zalvitix";
         public static string version => "1.0";
-        public static string unityVersion => "2021.3 (stand-in)";
-        public static string identifier => "com.zalvitix.viewer";
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static ThreadPriority backgroundLoadingPriority { get; set; }
         public static void Quit() => EngineLoop.RequestQuit();
         public static void Quit(int exitCode) => EngineLoop.RequestQuit();
         /// <summary>No browser or file manager here: the request is printed.</summary>
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
-        public static event Action quitting;
-        public static event Func<bool> wantsToQuit;
-        internal static void RaiseLog(string text, LogType type)
-        {
-            logMessageReceived?.Invoke(text, "", type);
-            logMessageReceivedThreaded?.Invoke(text, "", type);
-        }
     }
 
     public static class PlayerPrefs
@@ -199,30 +156,16 @@ namespace UnityEngine
             }
         }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => !m_Predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone { get; internal set; }
         public virtual float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeReference : Attribute { }
     [AttributeUsage(AttributeTargets.All)] public sealed class HideInInspector : Attribute { }
     public class PropertyAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
@@ -231,10 +174,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class MinAttribute : PropertyAttribute { public readonly float min; public MinAttribute(float min) { this.min = min; } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
     [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class DelayedAttribute : PropertyAttribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class ColorUsageAttribute : PropertyAttribute { public ColorUsageAttribute(bool showAlpha) { } public ColorUsageAttribute(bool showAlpha, bool hdr) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class GradientUsageAttribute : PropertyAttribute { public GradientUsageAttribute(bool hdr) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
@@ -243,22 +182,7 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class SelectionBaseAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DefaultExecutionOrder : Attribute { public DefaultExecutionOrder(int order) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class HelpURLAttribute : Attribute { public HelpURLAttribute(string url) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } public ContextMenu(string itemName, bool isValidateFunction) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class ContextMenuItemAttribute : PropertyAttribute { public ContextMenuItemAttribute(string name, string function) { } }
-    public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad, AfterAssembliesLoaded, BeforeSplashScreen, SubsystemRegistration }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { public RuntimeInitializeOnLoadMethodAttribute() { } public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { } }
-}
-
-namespace UnityEngine.Serialization
-{
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
 }

@@ -11,8 +11,6 @@ namespace UnityEngine
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20, R8 = 63, RG16 = 62 }
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, ARGBFloat = 11, RFloat = 14, RGB565 = 4, R8 = 16 }
-    public enum RenderTextureReadWrite { Default, Linear, sRGB }
 
     public class Texture : Object
     {
@@ -20,16 +18,12 @@ namespace UnityEngine
         public virtual int height { get; set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
-        public int mipmapCount => 1;
-        public Vector2 texelSize => new Vector2(1f / width, 1f / height);
     }
 
     public class Texture2D : Texture
     {
         Color[] m_Pixels;
         public TextureFormat format { get; private set; }
-        public bool isReadable => true;
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
@@ -38,8 +32,6 @@ namespace UnityEngine
             m_Pixels = new Color[width * height];
         }
         protected internal override void OnCloned() { m_Pixels = (Color[])m_Pixels.Clone(); }
-        public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Fill(16, Color.white)); return t; } }
-        public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Fill(16, Color.black)); return t; } }
         static Color[] Fill(int n, Color c) { var a = new Color[n]; for (int i = 0; i < n; i++) a[i] = c; return a; }
 
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color; }
@@ -52,7 +44,6 @@ namespace UnityEngine
             Color a = Color.LerpUnclamped(GetPixel(x0, y0), GetPixel(x0 + 1, y0), fx), b = Color.LerpUnclamped(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), fx);
             return Color.LerpUnclamped(a, b, fy);
         }
-        public Color[] GetPixels() => (Color[])m_Pixels.Clone();
         public void SetPixels(Color[] colors) { Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
@@ -74,30 +65,6 @@ namespace UnityEngine
             RenderTexture rt = RenderTexture.active;
             for (int y = 0; y < (int)source.height; y++) for (int x = 0; x < (int)source.width; x++)
                 SetPixel(destX + x, destY + y, rt != null && rt.m_Copy != null ? rt.m_Copy.GetPixel((int)source.x + x, (int)source.y + y) : Color.black);
-        }
-        public byte[] GetRawTextureData()
-        {
-            var d = new byte[m_Pixels.Length * 4];
-            for (int i = 0; i < m_Pixels.Length; i++) { Color32 c = m_Pixels[i]; d[i * 4] = c.r; d[i * 4 + 1] = c.g; d[i * 4 + 2] = c.b; d[i * 4 + 3] = c.a; }
-            return d;
-        }
-        public void LoadRawTextureData(byte[] data)
-        {
-            int bpp = format == TextureFormat.RGB24 ? 3 : format == TextureFormat.Alpha8 || format == TextureFormat.R8 ? 1 : 4;
-            for (int i = 0; i < m_Pixels.Length && (i + 1) * bpp <= data.Length; i++)
-            {
-                int o = i * bpp;
-                if (bpp == 1) m_Pixels[i] = new Color32(data[o], data[o], data[o], 255);
-                else if (format == TextureFormat.BGRA32) m_Pixels[i] = new Color32(data[o + 2], data[o + 1], data[o], data[o + 3]);
-                else if (format == TextureFormat.ARGB32) m_Pixels[i] = new Color32(data[o + 1], data[o + 2], data[o + 3], data[o]);
-                else m_Pixels[i] = new Color32(data[o], data[o + 1], data[o + 2], bpp == 4 ? data[o + 3] : (byte)255);
-            }
-        }
-        public void LoadRawTextureData(IntPtr data, int size)
-        {
-            var bytes = new byte[size];
-            System.Runtime.InteropServices.Marshal.Copy(data, bytes, 0, size);
-            LoadRawTextureData(bytes);
         }
 
         /// <summary>A real PNG (8-bit RGBA, rows from the top as PNG stores them).</summary>
@@ -121,8 +88,6 @@ namespace UnityEngine
             Chunk(png, "IEND", Array.Empty<byte>());
             return png.ToArray();
         }
-        public byte[] EncodeToJPG() => EncodeToPNG();
-        public byte[] EncodeToJPG(int quality) => EncodeToPNG();
         static void BE(byte[] b, int o, uint v) { b[o] = (byte)(v >> 24); b[o + 1] = (byte)(v >> 16); b[o + 2] = (byte)(v >> 8); b[o + 3] = (byte)v; }
         static void Chunk(Stream s, string type, byte[] data)
         {
@@ -191,34 +156,23 @@ namespace UnityEngine
         }
     }
 
-    public static class ImageConversion
-    {
-        public static byte[] EncodeToPNG(this Texture2D tex) => tex.EncodeToPNG();
-        public static bool LoadImage(this Texture2D tex, byte[] data) => tex.LoadImage(data);
-    }
 
     public class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
         public int depth { get; set; }
-        public RenderTextureFormat format { get; set; }
-        public bool enableRandomWrite { get; set; }
-        public int antiAliasing { get; set; } = 1;
         /// <summary>The pixels Graphics.Blit copied in (null until then).</summary>
         internal Texture2D m_Copy;
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite) : this(width, height, depth, format) { }
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) => new RenderTexture(width, height, depthBuffer);
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) => new RenderTexture(width, height, depthBuffer, format);
         public static void ReleaseTemporary(RenderTexture temp) { }
         public bool Create() => true;
         public void Release() { }
-        public bool IsCreated() => true;
     }
 }
 
 namespace UnityEngine.Experimental.Rendering
 {
-    public enum GraphicsFormat { None = 0, R8G8B8A8_SRGB = 8, R8G8B8A8_UNorm = 4 }
+    // PointAttributes.cs imports this namespace and uses none of its types.
+    internal enum GraphicsFormat { None }
 }

@@ -26,19 +26,11 @@ public class AnalysisTests
     static void Frame(IList<Vector3> world, int[] extra = null, Func<int, int> intensity = null)
     {
         Settled();
-        Host host = Player.Host;
         int n = world.Count;
-        var bytes = new byte[n * 16];
         var pa = new PointAttributes(n) { upperLimit = 0 };
         var refl = new int[n];
-        for (int i = 0; i < n; i++)
-        {
-            Buffer.BlockCopy(new[] { world[i].y, world[i].x, world[i].z }, 0, bytes, i * 16, 12);
-            pa.intAttributeDic["intensity"][i] = refl[i] = intensity?.Invoke(i) ?? 10;
-        }
-        extra ??= new int[n * 4];
-        PointCloud.Instance.LoadMeshFromWSWithTopic(bytes, bytes.Length, extra, extra.Length, 1, 0, 1, refl, true, pa, 0);
-        host.Frames(1);
+        for (int i = 0; i < n; i++) pa.intAttributeDic["intensity"][i] = refl[i] = intensity?.Invoke(i) ?? 10;
+        Player.Feed(world.Select(w => new Vector3(w.y, w.x, w.z)).ToArray(), 1, refl, extra ?? new int[n * 4], pa, 1);
     }
 
     /// <summary>A drag around the points' screen rectangle (a pixel of margin), with the rest of the line.</summary>

@@ -2,6 +2,8 @@
 // SceneBuilder, and each test drives it with the lines a user would type, reading back the output.
 using System;
 using System.IO;
+using Draverix;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -45,6 +47,18 @@ public static class Player
 
     /// <summary>The scene's component of a type.</summary>
     public static T Get<T>() where T : UnityEngine.Component => Host.Scene.Get<T>();
+
+    /// <summary>A frame as ws_script hands it on (16 bytes a point: x, y, z, a fourth float, and 4 extra
+    /// ints a point: channel, scan line, index, ROI), then one frame run; the mesh instance it filled.</summary>
+    public static PointsMeshInstance Feed(Vector3[] pts, int topic = 1, int[] refl = null, int[] extra = null, PointAttributes pa = null, int frameIndex = 7)
+    {
+        var bytes = new byte[pts.Length * 16];
+        for (int i = 0; i < pts.Length; i++) Buffer.BlockCopy(new[] { pts[i].x, pts[i].y, pts[i].z }, 0, bytes, i * 16, 12);
+        pa ??= new PointAttributes(pts.Length) { upperLimit = 0 };
+        PointCloud.Instance.LoadMeshFromWSWithTopic(bytes, bytes.Length, extra, extra?.Length ?? 0, topic, 0, frameIndex, refl ?? new int[pts.Length], extra != null, pa, 0);
+        Host.Frames(1);
+        return PointCloud.Instance.CurrentFramePMI;
+    }
 
     /// <summary>A new empty folder for a test's files.</summary>
     public static string TempDir(string name)

@@ -15,21 +15,6 @@ public class ToolsTests
 {
     static string Show(string path) => Player.Run("show " + path).Trim().Split('\n').Last().Split(" = ", 2)[1].Trim();
 
-    /// <summary>A frame of points (x, y, z) on topic 1, 16 bytes a point, as ws_script hands it on.</summary>
-    static void Feed(params Vector3[] pts)
-    {
-        _ = Player.Host;
-        var bytes = new byte[pts.Length * 16];
-        for (int i = 0; i < pts.Length; i++)
-        {
-            BitConverter.GetBytes(pts[i].x).CopyTo(bytes, i * 16);
-            BitConverter.GetBytes(pts[i].y).CopyTo(bytes, i * 16 + 4);
-            BitConverter.GetBytes(pts[i].z).CopyTo(bytes, i * 16 + 8);
-        }
-        PointCloud.Instance.LoadMeshFromWSWithTopic(bytes, bytes.Length, null, 0, 1, 0, 7, new int[pts.Length], false, new Draverix.PointAttributes(pts.Length) { upperLimit = 0 }, 0);
-        Player.Host.Frames(1);
-    }
-
     static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < 1e-4f;
 
     static object Call(object target, string method, params object[] args) =>
@@ -162,7 +147,7 @@ public class ToolsTests
             Texture2D fused = null;
             for (int i = 0; i < 40 && fused == null; i++)
             {
-                Feed(new Vector3(0, 0, 10), new Vector3(1, 0, 10));
+                Player.Feed(new[] { new Vector3(0, 0, 10), new Vector3(1, 0, 10) });
                 Player.Run("wait 0.05");
                 fused = MeshesManager.Instance.pointsMaterial[0].GetTexture("_RainbowTex") as Texture2D;
                 if (fused != null && fused.width != 64) fused = null;
@@ -293,9 +278,9 @@ public class ToolsTests
         Vector3[] pts = Enumerable.Range(0, 10).Select(i => new Vector3(i, 0, 5)).ToArray();
         // Capturing pauses the source and stopping resumes it: a local player that was paused is paused again after.
         bool paused = lordalio.LocalDataPlayer.Instance.Pause;
-        Feed(pts);
+        Player.Feed(pts);
         Player.Run("click SuperSlowMotion.Button_CaptureCurrentFrame");
-        Feed(pts);
+        Player.Feed(pts);
         var s = SuperSlowMotion.Instance;
         string colour = Show("GlobalRef.ColorModeSelector");
         try

@@ -21,21 +21,7 @@ public class ViewTests
     // Four ints a point: channel, scanline, index, region.
     static readonly int[] Extra = { 1, 10, 100, 0, 2, 11, 101, 1, 3, 12, 102, 2 };
 
-    /// <summary>A frame as ws_script hands it on: 16 bytes a point (x, y, z, a fourth float).</summary>
-    static PointsMeshInstance Feed(int topic, Vector3[] pts, int[] refl, int[] extra = null, PointAttributes pa = null)
-    {
-        var bytes = new byte[pts.Length * 16];
-        for (int i = 0; i < pts.Length; i++)
-        {
-            BitConverter.GetBytes(pts[i].x).CopyTo(bytes, i * 16);
-            BitConverter.GetBytes(pts[i].y).CopyTo(bytes, i * 16 + 4);
-            BitConverter.GetBytes(pts[i].z).CopyTo(bytes, i * 16 + 8);
-        }
-        pa ??= new PointAttributes(pts.Length) { upperLimit = 0 };
-        PointCloud.Instance.LoadMeshFromWSWithTopic(bytes, bytes.Length, extra, extra?.Length ?? 0, topic, 0, 7, refl, extra != null, pa, 0);
-        Player.Host.Frames(1);
-        return PointCloud.Instance.CurrentFramePMI;
-    }
+    static PointsMeshInstance Feed(int topic, Vector3[] pts, int[] refl, int[] extra = null, PointAttributes pa = null) => Player.Feed(pts, topic, refl, extra, pa);
 
     /// <summary>The test frame on topic 1, fed twice so that no older frame of the topic stays shown.</summary>
     static PointsMeshInstance Feed()

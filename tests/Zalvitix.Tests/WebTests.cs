@@ -41,19 +41,6 @@ public class WebTests
         run();
     });
 
-    static void Feed(params Vector3[] pts)
-    {
-        var bytes = new byte[pts.Length * 16];
-        for (int i = 0; i < pts.Length; i++)
-        {
-            BitConverter.GetBytes(pts[i].x).CopyTo(bytes, i * 16);
-            BitConverter.GetBytes(pts[i].y).CopyTo(bytes, i * 16 + 4);
-            BitConverter.GetBytes(pts[i].z).CopyTo(bytes, i * 16 + 8);
-        }
-        PointCloud.Instance.LoadMeshFromWSWithTopic(bytes, bytes.Length, null, 0, 1, 0, 7, new int[pts.Length], false, new Draverix.PointAttributes(pts.Length) { upperLimit = 0 }, 0);
-        Player.Host.Frames(1);
-    }
-
     /// <summary>Runs the lines with the sudo stand-in (stubs/Sudo) first on PATH, taking password.</summary>
     static void WithSudo(string password, Action run)
     {
@@ -201,7 +188,7 @@ public class WebTests
             Player.Run("click PanelState.OpenFunction Performance", "wait 0.2");
             try
             {
-                Feed(new Vector3(0, 1, 0), new Vector3(0, -2, 0));
+                Player.Feed(new[] { new Vector3(0, 1, 0), new Vector3(0, -2, 0) });
                 Vector3 a = Camera.main.WorldToScreenPoint(new Vector3(1, 0, 0)), b = Camera.main.WorldToScreenPoint(new Vector3(-2, 0, 0));
                 Player.Run(FormattableString.Invariant($"drag {a.x} {a.y} {b.x} {b.y} 0 M"), "frames 2");
             }

@@ -89,7 +89,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Dropdown : Selectable, IUserValue
+    /// <summary>What Dropdown and TMPro's TMP_Dropdown share; TCaption is the text showing the choice.</summary>
+    public abstract class DropdownBase<TCaption> : Selectable, IUserValue where TCaption : Component, IUserValue
     {
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
         [Serializable]
@@ -101,10 +102,10 @@ namespace UnityEngine.UI
             public Sprite image { get; set; }
         }
         int m_Value;
-        [SerializeField] Text m_CaptionText;
+        [SerializeField] TCaption m_CaptionText;
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
         public List<OptionData> options { get; set; } = new List<OptionData>();
-        public Text captionText { get => m_CaptionText; set => m_CaptionText = value; }
+        public TCaption captionText { get => m_CaptionText; set => m_CaptionText = value; }
         public int value { get => m_Value; set => Set(value, true); }
         public void SetValueWithoutNotify(int input) => Set(input, false);
         void Set(int input, bool notify)
@@ -121,7 +122,7 @@ namespace UnityEngine.UI
         /// <summary>Shows the chosen option's text in the caption.</summary>
         public void RefreshShownValue()
         {
-            if (m_CaptionText != null) m_CaptionText.text = m_Value < options.Count ? options[m_Value].text ?? "" : "";
+            if (m_CaptionText != null) m_CaptionText.UserValue = m_Value < options.Count ? options[m_Value].text ?? "" : "";
         }
         /// <summary>The chosen index; a user choosing the entry at an index.</summary>
         public string UserValue
@@ -130,6 +131,8 @@ namespace UnityEngine.UI
             set { if (IsInteractable()) this.value = int.Parse(value, CultureInfo.InvariantCulture); }
         }
     }
+
+    public class Dropdown : DropdownBase<Text> { }
 
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour
