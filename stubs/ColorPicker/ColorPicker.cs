@@ -15,7 +15,6 @@ public class ColorPicker : MonoBehaviour
     bool m_UseAlpha;
     public bool IsOpen { get; private set; }
     public string Message { get; private set; }
-    public Color CurrentColor => m_Current;
 
     /// <summary>The scene's picker, made on first use if the scene has none.</summary>
     public static ColorPicker Instance => s_Instance != null ? s_Instance : (s_Instance = FindObjectOfType<ColorPicker>(true) ?? new GameObject("ColorPicker").AddComponent<ColorPicker>());
@@ -70,7 +69,6 @@ public class GradientPicker : MonoBehaviour
     Action<Gradient> m_OnChanged, m_OnSelected;
     public bool IsOpen { get; private set; }
     public string Message { get; private set; }
-    public Gradient CurrentGradient => m_Current;
 
     public static GradientPicker Instance => s_Instance != null ? s_Instance : (s_Instance = FindObjectOfType<GradientPicker>(true) ?? new GameObject("GradientPicker").AddComponent<GradientPicker>());
     void Awake() { if (s_Instance == null) s_Instance = this; }

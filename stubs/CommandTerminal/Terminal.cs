@@ -15,7 +15,6 @@ namespace CommandTerminal
     {
         public string Name { get; set; }
         public string Help { get; set; }
-        public string Hint { get; set; }
         public int MinArgCount { get; set; } = 0;
         public int MaxArgCount { get; set; } = -1;
         public RegisterCommandAttribute() { }
@@ -74,7 +73,6 @@ namespace CommandTerminal
                 return s_Commands;
             }
         }
-        public static bool HasCommand(string name) => Commands.ContainsKey(name);
 
         /// <summary>Runs one typed line; false when it names no command.</summary>
         public static bool RunCommand(string line)

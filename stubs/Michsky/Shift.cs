@@ -100,8 +100,6 @@ namespace Michsky.UI.Shift
         {
             if (label != null && index >= 0 && index < itemList.Count) label.text = itemList[index].itemTitle;
         }
-        public void ForwardClick() { if (itemList.Count > 0) Select((index + 1) % itemList.Count); }
-        public void PreviousClick() { if (itemList.Count > 0) Select((index - 1 + itemList.Count) % itemList.Count); }
         void Select(int i)
         {
             if (i < 0 || i >= itemList.Count) throw new ArgumentOutOfRangeException(nameof(i), i, name + " has " + itemList.Count + " items");

@@ -27,14 +27,12 @@ namespace UnityEngine
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
         /// <summary>The normalized viewport rect on the screen.</summary>
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height);
-        public int pixelWidth => (int)pixelRect.width;
         public int pixelHeight => (int)pixelRect.height;
         /// <summary>Width over height of the viewport unless set.</summary>
         public float aspect { get => m_Aspect ?? (pixelHeight > 0 ? pixelRect.width / pixelRect.height : 1f); set => m_Aspect = value; }

@@ -157,7 +157,6 @@ namespace UnityEngine
             get => m_Materials.Length > 0 ? m_Materials[0] : null;
             set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; m_OwnerId = 0; }
         }
-        public Material[] sharedMaterials { get => (Material[])m_Materials.Clone(); set { m_Materials = (Material[])(value ?? new Material[0]).Clone(); m_OwnerId = 0; } }
         /// <summary>This object's own copy of its first material (a blank one stands in for the scene's material when none is set).</summary>
         public Material material
         {

@@ -125,7 +125,6 @@ namespace UnityEngine
     {
         readonly string m_Name;
         internal AnimatorStateInfo(string name) { m_Name = name; }
-        public bool IsName(string name) => m_Name == name;
     }
 
     /// <summary>Keeps the state played and the parameters set; no clips are played.</summary>
@@ -134,13 +133,9 @@ namespace UnityEngine
         List<(string name, object value)> m_Params = new List<(string, object)>();
         string m_State = "";
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => m_State = stateName;
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(m_State);
         void Set(string name, object value) { m_Params.RemoveAll(p => p.name == name); m_Params.Add((name, value)); }
         T Get<T>(string name) { foreach (var p in m_Params) if (p.name == name && p.value is T v) return v; return default; }
         public void SetBool(string name, bool value) => Set(name, value);
-        public bool GetBool(string name) => Get<bool>(name);
-        public void SetTrigger(string name) => Set(name, true);
-        public void ResetTrigger(string name) => Set(name, false);
         public void SetFloat(string name, float value) => Set(name, value);
         public float GetFloat(string name) => Get<float>(name);
         public void SetInteger(string name, int value) => Set(name, value);
@@ -165,10 +160,6 @@ namespace UnityEngine.Profiling
 {
     public static class Profiler
     {
-        public static long GetTotalAllocatedMemoryLong() => GC.GetTotalMemory(false);
-        public static long GetTotalReservedMemoryLong() => System.Diagnostics.Process.GetCurrentProcess().WorkingSet64;
-        public static void BeginSample(string name) { }
-        public static void EndSample() { }
     }
 }
 

@@ -84,8 +84,6 @@ namespace UnityEngine.Networking
         /// <summary>Decodes %xx escapes and '+' as a space.</summary>
         public static string UnEscapeURL(string s) => System.Net.WebUtility.UrlDecode(s);
 
-        public void SetRequestHeader(string name, string value) => m_Headers[name] = value;
-        public string GetResponseHeader(string name) { lock (m_ResponseHeaders) return m_ResponseHeaders.TryGetValue(name, out string v) ? v : null; }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {

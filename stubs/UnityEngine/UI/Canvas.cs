@@ -10,7 +10,6 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
         public float scaleFactor { get; set; } = 1f;
     }
 
@@ -105,6 +104,5 @@ namespace UnityEngine.UI
 
     public static class LayoutRebuilder
     {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
     }
 }

@@ -63,8 +63,6 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
         public InputButton button { get; set; }
-        public GameObject pointerEnter { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
     }
 
     public struct RaycastResult

@@ -38,13 +38,10 @@ namespace UnityEngine.UI
         float m_FillAmount = 1f;
         public Sprite sprite { get; set; }
         public Type type { get; set; }
-        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
-        public bool preserveAspect { get; set; }
     }
 
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
     }
 }

@@ -40,7 +40,6 @@ namespace UnityEngine.UI
         bool m_IsOn;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public bool isOn { get => m_IsOn; set => Set(value, true); }
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
         void Set(bool value, bool notify)
         {
             if (m_IsOn == value) return;
@@ -105,7 +104,6 @@ namespace UnityEngine.UI
         [SerializeField] TCaption m_CaptionText;
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
         public List<OptionData> options { get; set; } = new List<OptionData>();
-        public TCaption captionText { get => m_CaptionText; set => m_CaptionText = value; }
         public int value { get => m_Value; set => Set(value, true); }
         public void SetValueWithoutNotify(int input) => Set(input, false);
         void Set(int input, bool notify)
@@ -139,7 +137,5 @@ namespace UnityEngine.UI
     {
         float m_Horizontal, m_Vertical = 1f;
         public RectTransform content { get; set; }
-        public float horizontalNormalizedPosition { get => m_Horizontal; set => m_Horizontal = Mathf.Clamp01(value); }
-        public float verticalNormalizedPosition { get => m_Vertical; set => m_Vertical = Mathf.Clamp01(value); }
     }
 }
