@@ -2,7 +2,8 @@
 // the target format selector with the seven formats in the order ChangeTargetFileTypeShow indexes them,
 // the same widget LocalDataController reads the choice from (HorizontalSelector_TargetType), each item
 // handing its choice on (Convertor_ChangeTargetType); and LocalDataController's window manager
-// (WM_LocalData), the LocalData panel's one that SceneMain builds (its "Convertor" window is 1).
+// (WM_LocalData), the LocalData panel's one that SceneMain builds (its "Convertor" window is 1); the
+// opened file's name text, one widget for both components.
 // Setups run in class-name order, so this one (SceneWindow...) runs after SceneMain.
 using System.Reflection;
 using Michsky.UI.Shift;
@@ -32,6 +33,8 @@ static class SceneWindowConvertor
         }
         typeof(LocalDataConverterUIController).GetField("targetConverterTypeSelector", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ui, selector);
         ldc.HorizontalSelector_TargetType = selector;
+        // The window's opened-file text, which the converter fills and its guide reads on re-entering.
+        ldc.Tip_FileName_Convertor = ui.ConvertorOpenedFileName = b.Widget<TextMeshProUGUI>("OpenedFileName", ui.transform);
 
         foreach (WindowManager wm in Object.FindObjectsOfType<WindowManager>(true))
             if (wm.windows.Exists(w => w.windowName == "Convertor")) ldc.WM_LocalData = wm;
