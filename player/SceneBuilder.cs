@@ -36,9 +36,6 @@ public class SceneBuilder
     /// <summary>The image effects on the main camera that the code fetches from it.</summary>
     public static readonly string[] CameraEffects = { "UnityStandardAssets.ImageEffects.Bloom", "UnityEngine.Rendering.PostProcessing.PostProcessLayer", "LeTai.Asset.TranslucentImage.TranslucentImageSource" };
 
-    /// <summary>Sizes of inspector arrays that the saved scene fills (field -> count); others load empty.</summary>
-    public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>();
-
     public readonly List<Component> Placed = new List<Component>();
     public GameObject Root;
     readonly HashSet<object> wired = new HashSet<object>(ReferenceEqualityComparer.Instance);
@@ -116,7 +113,7 @@ public class SceneBuilder
                 Type ft = f.FieldType;
                 if (v == null || (v is Object o && o == null))
                 {
-                    v = Make(ft, f.Name, parent, t.Name + "." + f.Name);
+                    v = Make(ft, f.Name, parent);
                     if (v != null) f.SetValue(owner, v);
                 }
                 if (v is Component pc && !Placed.Contains(pc)) Wire(pc, depth + 1);
@@ -127,16 +124,13 @@ public class SceneBuilder
         }
     }
 
-    object Make(Type ft, string name, Transform parent, string key)
+    object Make(Type ft, string name, Transform parent)
     {
         if (ft == typeof(string)) return "";
         if (ft.IsArray)
         {
-            Type et = ft.GetElementType();
-            ArraySizes.TryGetValue(key, out int n);
-            Array a = Array.CreateInstance(et, ft.GetArrayRank() == 1 ? n : 0);
-            if (typeof(Object).IsAssignableFrom(et) || et == typeof(string)) for (int i = 0; i < a.Length; i++) a.SetValue(Make(et, name + i, parent, null), i);
-            return ft.GetArrayRank() == 1 ? a : null;
+            // An inspector array the saved scene leaves empty (a Scene.<Area> setup fills those the code indexes).
+            return ft.GetArrayRank() == 1 ? Array.CreateInstance(ft.GetElementType(), 0) : null;
         }
         if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
         if (typeof(Component).IsAssignableFrom(ft))
