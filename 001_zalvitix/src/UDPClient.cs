@@ -25,9 +25,6 @@ public class UDPClient : MonoBehaviour
 {
     public static UDPClient Instance;
 
-    /// <summary>The SDK's point record kinds; its records carry reflectance and intensity both.</summary>
-    public enum beltarix_lidar_point_type { kReflectivity }
-
     public LidarMessage lidarAMsg, lidarBMsg, lidarCMsg, lidarDMsg;
     /// <summary>Covers the net type switch while a source is connected.</summary>
     public GameObject NetTypeSwitchBlocker;
@@ -55,6 +52,9 @@ public class UDPClient : MonoBehaviour
     {
         public UdpClient udp;
         public readonly byte[] xyz = new byte[65535];
+        /// <summary>The frame being gathered; its values go to the LidarMessage's arrays when it is shown.</summary>
+        public PointAttributes pa;
+        public int[] extra, reflectance;
         public bool frameOpen;
         public ulong frameIdx, frameIdxLoss;
         public int points;
@@ -87,17 +87,8 @@ public class UDPClient : MonoBehaviour
     }
 
     #region SDK calls
-    public static int beltarix_lidar_get_xyzpointcloudsize(beltarix_lidar_point_type type, byte[] src, out int size)
-    {
-        size = BeltarixSdk.CountXyzPoints(src, true);
-        return 0;
-    }
-
     public static int beltarix_lidar_convert_to_xyz_pointcloud(byte[] src, byte[] dst, int dstLen, bool allPackets) =>
         BeltarixSdk.ConvertToXyz(src, dst, dstLen, allPackets);
-
-    public static int beltarix_lidar_convert_to_xyz_pointcloud(byte[] src, IntPtr[] dst, int count, bool allPackets) =>
-        BeltarixSdk.ConvertToXyzPointers(src, dst, count, allPackets);
 
     public static int beltarix_lidar_convert_to_xyz_pointcloud2(byte[] src, byte[] dst, int dstLen, bool allPackets, byte[] anglehvTable) =>
         BeltarixSdk.ConvertToXyz(src, dst, dstLen, allPackets, anglehvTable);
@@ -147,7 +138,7 @@ public class UDPClient : MonoBehaviour
         msg.PointBytesArrayQueue.Clear();
         msg.tokenSource = new CancellationTokenSource();
         msg.cancellationToken = msg.tokenSource.Token;
-        live[msg] = new Live { udp = udp };
+        live[msg] = new Live { udp = udp, pa = new PointAttributes(msg.reflectance_POINTs.Length), extra = new int[msg.extra.Length], reflectance = new int[msg.reflectance_POINTs.Length] };
         msg.canRecvMsg = true;
         CancellationToken token = msg.cancellationToken;
         msg.ParseDataTask = Task.Factory.StartNew(() => Receive(msg, udp, lidar, token), TaskCreationOptions.LongRunning);
@@ -285,17 +276,17 @@ public class UDPClient : MonoBehaviour
             return;
         int max = SysConfig.Instance.MAXPOINTS;
         msg.message0 ??= new byte[max * 16];
-        int[] intensity = msg.pa.intAttributeDic["intensity"], second = msg.pa.intAttributeDic["is_2nd_return"];
-        byte[] facet = msg.pa.byteAttributeDic["facet"];
+        int[] intensity = st.pa.intAttributeDic["intensity"], second = st.pa.intAttributeDic["is_2nd_return"];
+        byte[] facet = st.pa.byteAttributeDic["facet"];
         for (int i = 0, o = BeltarixSdk.XyzHeaderSize; i < count && st.points < max && o + itemSize <= xyz.Length; i++, o += itemSize)
         {
             int n = st.points++;
             Buffer.BlockCopy(xyz, o, msg.message0, n * 16, 16);
-            msg.extra[4 * n] = xyz[o + 35];
-            msg.extra[4 * n + 1] = BinaryPrimitives.ReadUInt16LittleEndian(xyz.AsSpan(o + 18));
-            msg.extra[4 * n + 2] = BinaryPrimitives.ReadUInt16LittleEndian(xyz.AsSpan(o + 20));
-            msg.extra[4 * n + 3] = xyz[o + 37];
-            msg.reflectance_POINTs[n] = BinaryPrimitives.ReadUInt16LittleEndian(xyz.AsSpan(o + 30));
+            st.extra[4 * n] = xyz[o + 35];
+            st.extra[4 * n + 1] = BinaryPrimitives.ReadUInt16LittleEndian(xyz.AsSpan(o + 18));
+            st.extra[4 * n + 2] = BinaryPrimitives.ReadUInt16LittleEndian(xyz.AsSpan(o + 20));
+            st.extra[4 * n + 3] = xyz[o + 37];
+            st.reflectance[n] = BinaryPrimitives.ReadUInt16LittleEndian(xyz.AsSpan(o + 30));
             intensity[n] = BinaryPrimitives.ReadUInt16LittleEndian(xyz.AsSpan(o + 32));
             facet[n] = xyz[o + 34];
             second[n] = xyz[o + 38];
@@ -308,6 +299,12 @@ public class UDPClient : MonoBehaviour
         if (st.points == 0)
             return;
         msg.pa.timestamp = st.tsUs / 1000000.0;
+        // The shown frame keeps its values while the next one is gathered.
+        Array.Copy(st.extra, msg.extra, st.points * 4);
+        Array.Copy(st.reflectance, msg.reflectance_POINTs, st.points);
+        foreach (string key in new[] { "intensity", "is_2nd_return" })
+            Array.Copy(st.pa.intAttributeDic[key], msg.pa.intAttributeDic[key], st.points);
+        Array.Copy(st.pa.byteAttributeDic["facet"], msg.pa.byteAttributeDic["facet"], st.points);
         PointCloud.Instance.LoadMeshFromWSWithTopic(msg.message0, st.points * 16, msg.extra, st.points * 4, msg.LidarTopic, 0, (int)st.frameIdx, msg.reflectance_POINTs, true, msg.pa, 0);
         if (DataMonitor.Instance.IsDataMonitorPage)
         {

@@ -22,7 +22,6 @@
 // angle table of convert2 is not read: the blocks carry their own angles.
 using System;
 using System.Buffers.Binary;
-using System.Runtime.InteropServices;
 
 namespace LidarSdk
 {
@@ -32,8 +31,6 @@ namespace LidarSdk
         public const int XyzHeaderSize = 70;
         public const int XyzItemSize = 40;
         const double RadPerAngleUnit = Math.PI / 32768;
-
-        static IntPtr s_Points;
 
         static bool IsXyzType(byte type) => type == 4 || type == 6 || type == 8 || type == 10 || type == 12 || type == 15;
         static bool IsRawPointType(byte type) => type == 1 || type == 5 || type == 7 || type == 9 || type == 11 || type == 13 || type == 14 || type == 16;
@@ -194,41 +191,6 @@ namespace LidarSdk
             if (written == 0 && end >= 2)
                 dst[0] = dst[1] = 0;
             return written;
-        }
-
-        /// <summary>
-        /// Converts src into memory the SDK keeps (until the next call) and points dst[i] at the i-th
-        /// 40-byte point; the pointers set.
-        /// </summary>
-        public static int ConvertToXyzPointers(byte[] src, IntPtr[] dst, int count, bool allPackets)
-        {
-            if (s_Points != IntPtr.Zero)
-                Marshal.FreeHGlobal(s_Points);
-            s_Points = IntPtr.Zero;
-            int total = 0;
-            for (int at = 0, size; (size = PacketSize(src, at)) > 0; at += size)
-            {
-                byte type = src[at + 38];
-                total += IsXyzType(type) ? size : IsRawPointType(type) ? XyzHeaderSize + CountPoints(src, at, size) * XyzItemSize : 0;
-                if (!allPackets)
-                    break;
-            }
-            byte[] xyz = new byte[total];
-            int written = ConvertToXyz(src, xyz, xyz.Length, allPackets);
-            if (written == 0)
-                return 0;
-            s_Points = Marshal.AllocHGlobal(written);
-            Marshal.Copy(xyz, 0, s_Points, written);
-            int n = 0, limit = Math.Min(count, dst.Length);
-            for (int at = 0, size; n < limit && (size = PacketSize(xyz, at)) > 0; at += size)
-            {
-                int items = xyz[at + 39] | xyz[at + 40] << 8 | xyz[at + 41] << 16;
-                int itemSize = BinaryPrimitives.ReadUInt16LittleEndian(xyz.AsSpan(at + 42));
-                int hs = xyz[at + 38] == 4 ? 54 : XyzHeaderSize;
-                for (int i = 0; i < items && n < limit; i++)
-                    dst[n++] = s_Points + at + hs + i * itemSize;
-            }
-            return n;
         }
     }
 }

@@ -78,14 +78,19 @@ public class LiveTests
     [Fact]
     public void UdpPacketsReachTheViewThroughTheSdkAndTheNetTypeSwitches()
     {
-        using var d = new Device(Frame);
+        // Two frames of other values: the frame shown keeps its own while the next one comes in.
+        using var d = new Device("1 2 10 90\n-1 0.5 20 180\n0 0 5 30\n\n1 0 5 10\n2 0 5 20\n3 0 5 30\n4 0 5 40\n5 0 5 50\n");
         Connect(d, false, () =>
         {
             Assert.True(Player.Get<UDPClient>().lidarAMsg.canRecvMsg);
-            Assert.Equal(4, View.pointsNum);
+            foreach (int[] frame in new[] { new[] { 90, 180, 30 }, new[] { 10, 20, 30, 40, 50 } })
+            {
+                DateTime end = DateTime.UtcNow.AddSeconds(5);
+                while (View.pointsNum != frame.Length && DateTime.UtcNow < end) Player.Run("frames 1");
+                Assert.Equal(frame, View.intensities.Take(View.pointsNum));
+            }
             Vector3 p = View.points[0];
-            Assert.True(Vector3.Distance(new Vector3(1, -2, 10), p) < 0.01f, p.ToString());
-            Assert.Equal(100, View.intensities[0]);
+            Assert.True(Vector3.Distance(new Vector3(1, 0, 5), p) < 0.01f, p.ToString());
             // An address that is none is refused.
             Assert.Contains(": 300.1.1.1:", Player.Run("set GlobalRef.NetSwitch 0", "set GlobalRef.LiDARIPInputField 300.1.1.1", "set GlobalRef.NetSwitch 1"));
             Assert.False(Player.Get<UDPClient>().lidarAMsg.canRecvMsg);
