@@ -17,11 +17,12 @@ public class SceneSetupAttribute : Attribute { }
 
 public class SceneBuilder
 {
-    /// <summary>The scene components, by type name, in the order their Awake methods need.</summary>
+    /// <summary>The scene components, by type name, in the order their Awake and Start methods need (the scene's script
+    /// execution order: ColorManager and UIHandlers load their saved values before Global.Start applies SysConfig's).</summary>
     public static readonly string[] SceneComponents =
     {
-        "SysConfig", "GlobalRef", "Global", "PointCloud", "VisualEnhancement", "MeshesManager", "ColorManager", "PanelState", "MultiLanguage",
-        "ResolutionControl", "SubCanvasController", "UIHandlers", "UserInput", "TutorialsMessages", "MouseRViz",
+        "SysConfig", "GlobalRef", "ColorManager", "UIHandlers", "Global", "PointCloud", "VisualEnhancement", "MeshesManager", "PanelState", "MultiLanguage",
+        "ResolutionControl", "SubCanvasController", "UserInput", "TutorialsMessages", "MouseRViz",
         "MouseOrbitImproved", "DirectAxisControl", "RadialGridController", "LeftSectorController", "PointsRotater",
         "ShowIntensityValue", "TextsManager", "SuperSlowMotion", "PointCloudFilter", "FitPlane",
         "PointCloudPerformance", "BlindZoneAnalysis", "DilateQuantification", "PerformanceEvaluation", "LabelInfomation",

@@ -69,17 +69,31 @@ public class MainTests
     [Fact]
     public void StartRestoresTheSavedSettingsIntoTheWidgetsAndMaterials()
     {
-        Run("click Global.ReloadApp", "wait 4");
-        SysConfig c = Player.Get<SysConfig>();
-        GlobalRef r = Player.Get<GlobalRef>();
-        Global g = Player.Get<Global>();
-        Assert.Equal(float.Parse(c.IntensityRangeLimit), r.IntensityRangeLimitSlider.mainSlider.value);
-        Assert.Equal(float.Parse(c.DistanceRangeLimit), Points(0).GetFloat("_RepeatDistance"));
-        Assert.Equal(float.Parse(c.PixelSize), r.PixelSizeSlider.mainSlider.value);
-        Assert.Equal(6, g.FontSize);
-        Assert.Equal(c.RecordPort, r.LiDARPortInputField.text);
-        Assert.Equal(c.O_RecordPort, r.WebSocket_Zalvitix.Port);
-        Assert.Equal(c.ColorMode, g.ColorMode.ToString());
+        try
+        {
+            // A colour preset, then a custom gradient, saved and brought back by a restart.
+            Run("set GlobalRef.Mode_FixedMulticolor 5", "wait 1.3", "click Global.ReloadApp", "wait 4");
+            Assert.Equal(new[] { 5, 5 }, Player.Get<MeshesManager>().pcTextureIdx);
+            Assert.Same(Player.Get<Global>().textures[5], Points(0).GetTexture("_RainbowTex"));
+            Run("set GlobalRef.ColorModeSelector 1", "set GlobalRef.Mode_CustomGradient 1", "wait 1.3", "click Global.ReloadApp", "wait 4");
+            SysConfig c = Player.Get<SysConfig>();
+            GlobalRef r = Player.Get<GlobalRef>();
+            Global g = Player.Get<Global>();
+            Assert.Equal((1, 1, "1"), (r.ColorModeSelector.index, r.Mode_CustomGradient.index, c.DefaultCustomGradientIndex));
+            Assert.Same(Player.Get<ColorManager>().CustomTexture2DGroup, Points(0).GetTexture("_RainbowTex"));
+            Assert.Equal(0.11f, Points(0).GetFloat("_CustomColorID"), 3);
+            Assert.Equal(float.Parse(c.IntensityRangeLimit), r.IntensityRangeLimitSlider.mainSlider.value);
+            Assert.Equal(float.Parse(c.DistanceRangeLimit), Points(0).GetFloat("_RepeatDistance"));
+            Assert.Equal(float.Parse(c.PixelSize), r.PixelSizeSlider.mainSlider.value);
+            Assert.Equal(6, g.FontSize);
+            Assert.Equal(c.RecordPort, r.LiDARPortInputField.text);
+            Assert.Equal(c.O_RecordPort, r.WebSocket_Zalvitix.Port);
+            Assert.Equal(c.ColorMode, g.ColorMode.ToString());
+        }
+        finally
+        {
+            Run("set GlobalRef.Mode_CustomGradient 0", "set GlobalRef.ColorModeSelector 0", "set GlobalRef.Mode_FixedMulticolor 0", "wait 1.3");
+        }
     }
 
     [Fact]
