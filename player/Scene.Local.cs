@@ -1,7 +1,7 @@
 // The saved scene's content for local data playback (LocalDataController, LocalDataPlayer): the file
 // list entry prefab with the children PointCloudFileDetials finds by name, the Apollo channel
 // dropdowns with the item the code copies (its selection wired to the channel change), the list's
-// name and marker/format filters, and the player's frame slider in whole frames.
+// name and marker/format filters, the play speed and its label, and the player's frame slider in whole frames.
 using Michsky.UI.ModernUIPack;
 using TMPro;
 using UnityEngine;
@@ -47,6 +47,11 @@ static class SceneLocal
             sm.OnEvents.AddListener(filter);
             sm.OffEvents.AddListener(filter);
         }
+
+        // Playback starts at the speed its label shows.
+        ldc.PlaySpeed = 1;
+        ldc.Tip_PlaySpeed = b.Widget<TextMeshProUGUI>("Tip_PlaySpeed", ldc.transform);
+        ldc.Tip_PlaySpeed.text = "1.00X";
 
         // The progress slider counts whole frames.
         ldp.Slider_DataPlayer = b.Widget<Shift.SliderManager>("Slider_DataPlayer", ldp.transform);

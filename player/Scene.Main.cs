@@ -52,6 +52,7 @@ static class SceneMain
         // The canvas Global finds by name, with the Shift canvas parts MultiLanguage and the panels use.
         GameObject shift = b.Named("ShiftCanvas");
         shift.AddComponent<Canvas>();
+        shift.AddComponent<GraphicRaycaster>();
         shift.AddComponent<CanvasManager>();
         b.Get<MultiLanguage>().ShiftCanvas = shift.AddComponent<EditorDemoPositionFix>();
 
@@ -217,6 +218,7 @@ static class SceneMain
         {
             GameObject c = b.Named(s, home);
             c.AddComponent<Canvas>();
+            c.AddComponent<GraphicRaycaster>();
             sub.HomepagePanelSubCanvas.Add(c.transform);
             sub.SubCanvasScaler.Add(c.AddComponent<CanvasScaler>());
         }

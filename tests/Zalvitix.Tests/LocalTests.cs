@@ -124,6 +124,16 @@ public class LocalTests
     }
 
     [Fact]
+    public void AfterAStartAPacketFilePlaysEveryFrameAtTheSpeedItsLabelShows()
+    {
+        string file = Make("beltarix_pc", Player.TempDir("start"), 4);
+        Player.Run("click Global.ReloadApp", "wait 4", "click LocalDataController.FileList_DeleteAllFileStruct", "click Global.LocalData_CloseOnlineBeforeLocalPlay",
+            "choose " + file, "click LocalDataController.OpenFilesAsync true", "wait 1.1");
+        Assert.Equal("1.00X", Ldc.Tip_PlaySpeed.text);
+        Assert.Equal((4, LocalFiles.PointsOf(4)), PlayOnePass(4));
+    }
+
+    [Fact]
     public void FromSpeedTwoOnlyEveryNthFrameIsShown()
     {
         // 70-byte packet headers: the packets of a skipped frame are passed over whole.

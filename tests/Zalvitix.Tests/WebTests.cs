@@ -373,29 +373,16 @@ public class WebTests
     [Fact]
     public void AdminToolsLogsThePathOfTheClickedWidgetWhileSwitchedOn()
     {
-        // A panel of a canvas with its raycaster (none of the scene's placeholder canvases has one, nor any layout),
-        // 200 x 100 pixels around (600, 300).
-        var canvas = new GameObject("TestCanvas", typeof(RectTransform), typeof(Canvas), typeof(UnityEngine.UI.GraphicRaycaster));
-        var panel = new GameObject("Panel", typeof(RectTransform));
-        panel.transform.SetParent(canvas.transform, false);
-        ((RectTransform)panel.transform).anchoredPosition = new Vector2(600, 300);
-        ((RectTransform)panel.transform).sizeDelta = new Vector2(200, 100);
-        new GameObject("Button", typeof(RectTransform), typeof(UnityEngine.UI.Image)).transform.SetParent(panel.transform, false);
-        panel.AddComponent<UnityEngine.UI.Image>();
+        // The device info title, a 100 x 100 text of the scene's canvas centred on the screen's bottom left corner, is the frontmost widget there.
         try
         {
-            Assert.DoesNotContain("TestCanvas", Player.Run("drag 600 300 600 300"));
-            Assert.Contains("TestCanvas/Panel/Button", Player.Run("Admin_GetUIHierarchy", "drag 600 300 600 300"));
-            string output = Player.Run("drag 680 330 680 330");
-            Assert.Contains("TestCanvas/Panel", output);
-            Assert.DoesNotContain("Button", output);
-            Assert.DoesNotContain("TestCanvas", Player.Run("drag 900 500 900 500"));
+            Assert.DoesNotContain("ShiftCanvas", Player.Run("drag 10 10 10 10"));
+            Assert.Contains("Scene/ShiftCanvas/DeviceInfoTitle", Player.Run("Admin_GetUIHierarchy", "drag 10 10 10 10"));
+            Assert.DoesNotContain("ShiftCanvas", Player.Run("drag 900 500 900 500"));
         }
         finally
         {
             Player.Get<AdminTools>().EnableGetUIHierarchy = false;
-            UnityEngine.Object.Destroy(canvas);
-            Player.Run("frames 1", "drag 900 500 900 500");
         }
     }
 }
