@@ -912,6 +912,9 @@ public class MeshesManager : MonoBehaviour
 
         tpms.Clear();
         tmpols.Clear();
+        PointCloudPerformance.Instance.ARVec3List.Clear();
+        PointCloudPerformance.Instance.ARScanLineList.Clear();
+        PointCloudPerformance.Instance.ARScanIndexList.Clear();
 
         // Corners are placed 10 units in front of the camera in world space. These are the
         // positions passed to CarculatePPD2.

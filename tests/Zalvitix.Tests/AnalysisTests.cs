@@ -112,10 +112,12 @@ public class AnalysisTests
     {
         // A wall at z = 8 across the forward axis, intensities 10 and 30 in turn.
         var pts = Plane((i, j) => 0f, 0f).Select(p => new Vector3(p.x, p.y, 8)).ToList();
-        Frame(pts, null, k => k % 2 == 0 ? 10 : 30);
+        // Two points beside it, selected first: too few to use, and not kept for the next selection.
+        var two = new List<Vector3> { new Vector3(3, 0, 8), new Vector3(3.1f, 0.1f, 8) };
+        Frame(pts.Concat(two).ToList(), null, k => k % 2 == 0 ? 10 : 30);
         PerformancePage(() =>
         {
-            Player.Run(Around(pts, "0 C"), "frames 2");
+            Player.Run(Around(two, "0 C"), "frames 2", Around(pts, "0 C"), "frames 2");
             float[] d = Numbers(Show("PointCloudPerformance.DistanceValue"));
             var ranges = pts.Select(p => p.magnitude).ToList();
             Assert.Equal(new[] { ranges.Min(), ranges.Max(), ranges.Average() }, d, new Tolerance(0.001f));
