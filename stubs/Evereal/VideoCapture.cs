@@ -2,8 +2,9 @@
 // FFmpeg lookup). Its enums, constants and interfaces are the project's own files, in the project's
 // assembly, which this one cannot see: the error codes are named in the log. Frames go to
 // Debian's ffmpeg found on PATH: StartCapture starts ffmpeg reading raw RGBA frames on its standard
-// input and writing an H.264 MP4 into saveFolder (named customFileName, else time-stamped), each engine frame while capturing feeds it one
-// frame (blank: the renderer is not rebuilt), StopCapture closes the input and waits for the file.
+// input and writing an H.264 MP4 into saveFolder (named customFileName, else time-stamped), each engine frame while capturing feeds it the
+// frames (blank: the renderer is not rebuilt) that frameRate has due by the real time since the start, so the video lasts as
+// long as the capture, StopCapture closes the input and waits for the file.
 // Without ffmpeg, StartCapture fails with FFMPEG_NOT_FOUND (false, and an error in the log). The
 // asset is not on this machine.
 using System;
@@ -88,6 +89,8 @@ namespace Evereal.VideoCapture
         /// <summary>The finished video of the last capture.</summary>
         public string lastVideoFile { get; private set; }
         FFmpegEncoder m_Encoder;
+        float m_StartTime;
+        int m_FramesSent;
 
         public bool StartCapture()
         {
@@ -98,13 +101,17 @@ namespace Evereal.VideoCapture
             m_Encoder.fileName = customFileName;
             if (!m_Encoder.StartVodCapture(frameWidth, frameHeight, frameRate, bitrate)) return Fail("VIDEO_CAPTURE_START_FAILED");
             isCapturing = true;
+            m_StartTime = Time.realtimeSinceStartup;
+            m_FramesSent = 0;
             return true;
         }
         bool Fail(string errorCode) { Debug.LogError("[VideoCapture] capture failed: " + errorCode); return false; }
 
         void LateUpdate()
         {
-            if (isCapturing) m_Encoder.EncodeFrame();
+            if (!isCapturing) return;
+            float elapsed = Time.realtimeSinceStartup - m_StartTime;
+            for (; m_FramesSent < elapsed * frameRate; m_FramesSent++) m_Encoder.EncodeFrame();
         }
 
         public bool StopCapture()

@@ -2,6 +2,8 @@
 // flythrough routes (PegasusControl over the Pegasus stand-in), ShowCase, the banner, the effects the
 // scene places, and the demo scripts' computations, driven with the player's lines and read back.
 using System;
+using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Evereal.VideoCapture;
@@ -30,11 +32,17 @@ public class ShowTests
         try
         {
             string output = Player.Run("click Recorder.UI_SetRecordResolution 0", "click Recorder.UI_SetRecordFrameRate 1", "click Recorder.UI_SetRecordBitrate 0",
-                "click Recorder.UI_SetSavePath 2", "set VideoFileName " + name, "click Recorder.UI_CheckFFmpeg", "click Recorder.UI_StartRecording", "frames 10", "click Recorder.UI_StartRecording");
+                "click Recorder.UI_SetSavePath 2", "set VideoFileName " + name, "click Recorder.UI_CheckFFmpeg");
+            var clock = Stopwatch.StartNew();
+            output += Player.Run("click Recorder.UI_StartRecording", "wait 1.5");
+            double recorded = clock.Elapsed.TotalSeconds;
+            output += Player.Run("click Recorder.UI_StartRecording");
             // The bitrate notification tells the bitrate chosen, and the typed name reaches the video file.
             Assert.Contains("800kbps", output);
             Assert.Contains("video saved to " + file, output);
-            Assert.True(new FileInfo(file).Length > 0);
+            // The video lasts as long as the recording ran, whatever the frames run meanwhile.
+            using Process probe = Process.Start(new ProcessStartInfo("ffprobe", "-v error -show_entries format=duration -of csv=p=0 \"" + file + "\"") { RedirectStandardOutput = true });
+            Assert.Equal(recorded, double.Parse(probe.StandardOutput.ReadToEnd(), CultureInfo.InvariantCulture), 0.2);
             VideoCapture vc = rec.GetComponent<VideoCapture>();
             Assert.Equal((854, 480, 20, 800), (vc.frameWidth, vc.frameHeight, vc.frameRate, vc.bitrate));
             Assert.False(rec.NoFFmpegTip.activeSelf);
