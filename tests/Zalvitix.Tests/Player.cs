@@ -45,6 +45,16 @@ public static class Player
         return output.ToString();
     }
 
+    /// <summary>Runs frames until the condition holds (at most 10 s of real time); returns what was printed.</summary>
+    public static string Until(Func<bool> done, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
+    {
+        var printed = new StringWriter();
+        DateTime end = DateTime.UtcNow.AddSeconds(10);
+        while (!done() && DateTime.UtcNow < end) printed.Write(Run("frames 1"));
+        Assert.True(done(), "not done by line " + line);
+        return printed.ToString();
+    }
+
     /// <summary>The scene's component of a type.</summary>
     public static T Get<T>() where T : UnityEngine.Component => Host.Scene.Get<T>();
 

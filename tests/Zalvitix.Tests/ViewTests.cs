@@ -153,7 +153,8 @@ public class ViewTests
         Feed();
         Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(1, 0, 0));
         string drag = FormattableString.Invariant($"drag {p.x - 20} {p.y - 20} {p.x + 20} {p.y + 20} 0 Z");
-        Player.Run(drag, "wait 0.5");
+        Player.Run(drag);
+        Player.Until(() => MouseRViz.Instance.FindPoints == null);
         Assert.Contains("0.00  ", Show("GlobalRef.PointsSelectorText"));
         foreach (string f in Directory.GetFiles(Application.streamingAssetsPath, "SelectedData*.csv")) File.Delete(f);
         Player.Run("click MeshesManager.SaveCSV");
