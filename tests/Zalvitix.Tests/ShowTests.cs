@@ -156,16 +156,22 @@ public class ShowTests
     {
         Transform rot = Player.Get<Rotator>().transform, cam = Camera.main.transform;
         Quaternion before = rot.rotation;
+        // Snow and dissolve on a new object: each frame shows the value for the time run before it.
+        var fx = new GameObject("Effects", typeof(MeshRenderer), typeof(U10PS_SnowOverTime), typeof(U10PS_DissolveOverTime));
+        fx.GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+        Player.Run("frames 1");
+        float start = Time.time - Time.deltaTime;
         Player.Run("wait 0.2");
+        float t = Time.time - Time.deltaTime - start;
         Assert.True(Quaternion.Angle(before, rot.rotation) > 0.05f);
         Transform look = Player.Get<AlwaysLookAt>().transform;
         Assert.True(Near(look.forward, (cam.position - look.position).normalized));
         Vector3 probe = Player.Get<LOGO_RefelectionProbe>().transform.position;
         Assert.True(Near(probe, new Vector3(cam.position.x, -cam.position.y, cam.position.z)));
-        float snow = Player.Get<U10PS_SnowOverTime>().GetComponent<MeshRenderer>().sharedMaterial.GetFloat("_SnowAmount");
-        float cutoff = Player.Get<U10PS_DissolveOverTime>().GetComponent<MeshRenderer>().sharedMaterial.GetFloat("_Cutoff");
-        Assert.InRange(snow, 0f, 1f);
-        Assert.InRange(cutoff, -1f, 1f);
+        Material shaded = fx.GetComponent<MeshRenderer>().sharedMaterial;
+        Assert.Equal((Mathf.Sin(4.71f + 0.6f * t) + 1) / 2, shaded.GetFloat("_SnowAmount"), 3);
+        Assert.Equal(Mathf.Sin(0.5f * t), shaded.GetFloat("_Cutoff"), 3);
+        UnityEngine.Object.Destroy(fx);
         try
         {
             Player.Run("select MyRTEditorEventListener");
