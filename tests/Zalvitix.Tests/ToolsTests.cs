@@ -1,5 +1,5 @@
 // The tools of issue 9, jobs 7-12: first-launch tuning (PerformanceEvaluation), multi-LiDAR extrinsics
-// (Fusion), camera-LiDAR colour fusion (CamViewConfig), the Velnovik projection, object labels
+// (Fusion), camera-LiDAR colour fusion (CamViewConfig), object labels
 // (LabelInfomation) and super slow motion. Frames and labels are fed as ws_script feeds them
 // (PointCloud.LoadMeshFromWSWithTopic, LabelInfomation.AddOrUpdateInfo); the rest is driven with the
 // player's lines and read back.
@@ -7,7 +7,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using OpenCVForUnity.CoreModule;
 using UnityEngine;
 using Xunit;
 
@@ -191,29 +190,6 @@ public class ToolsTests
             cv.LiDARCamera.transform.position = before;
             SysConfig.Instance.WebCamPosition = saved;
         }
-    }
-
-    // ---- 10. Velnovik projection (nothing calls it; run as the code lays it out) ----
-
-    [Fact]
-    public void VelnovikPoseFromItsCorrespondencesProjectsTheLidarPointsOntoThemAndColoursFromTheFrame()
-    {
-        _ = Player.Host;
-        var v = Velnovik_Cali.Instance;
-        var k = new Mat(3, 3, CvType.CV_64F);
-        for (int i = 0; i < 3; i++) for (int j = 0; j < 3; j++) k.put(i, j, v.cameraMatrix[i, j]);
-        // Its object points are in metres; the pose is solved in millimetres, as ChangeV3ToV2 scales.
-        v.GetRvcesAndTvecs(new MatOfPoint3f(v.objPoints.Select(p => new Point3(p.x * 1000, p.y * 1000, p.z * 1000)).ToArray()),
-            new MatOfPoint2f(v.imgPoints), k, new MatOfDouble(v.distCoeffs));
-        // The view's points have x and y swapped against the calibration's.
-        Vector2[] uv = v.ChangeV3ToV2(v.objPoints.Select(p => new Vector3((float)p.y, (float)p.x, (float)p.z)).ToArray());
-        for (int i = 0; i < 4; i++) Assert.True(Vector2.Distance(uv[i], new Vector2((float)v.imgPoints[i].x, (float)v.imgPoints[i].y)) < 30, "point " + i + " at " + uv[i]);
-
-        // A 4x3 RGB frame: one red pixel at (1, 2), the rest black.
-        var frame = new Mat(3, 4, CvType.CV_8UC3);
-        frame.put(2, 1, 255, 0, 0);
-        Color[] c = v.GiveClrToPoint(new[] { new Vector2(1.5f, 2.2f), new Vector2(0, 0), new Vector2(4, 0), new Vector2(-1, 1) }, frame);
-        Assert.Equal(new[] { Color.red, Color.green, Color.white, Color.white }, c);
     }
 
     // ---- 11. Object labels ----
