@@ -137,9 +137,9 @@ public class ConvertTests
         printed += Player.Run("choose " + output, "click LocalDataController.Convertor_StartConverting");
         for (int i = 0; i < 100 && Show("LocalDataConverterUIController.openTargetFolder.gameObject.activeSelf") != "True"; i++)
             printed += Player.Run("frames 1");
-        // A pcap's pcd is put together a second after the conversion (PcapToPCD).
+        // A pcap's pcd is put together a second after the conversion (PcapToPCD), which then deletes its temp.txt.
         if (source.EndsWith(".pcap") && target.StartsWith("pcd"))
-            printed += Player.Run("wait 1.2");
+            printed += Player.Until(() => !File.Exists(Path.Combine(UnityEngine.Application.streamingAssetsPath, "temp.txt")));
         Assert.Equal("True", Show("LocalDataConverterUIController.openTargetFolder.gameObject.activeSelf"));
         return printed + Player.Run("click PanelState.OpenFunction DataPlayer", "wait 0.15");
     }
@@ -236,8 +236,7 @@ public class ConvertTests
         Assert.Equal("False", Show("LocalDataConverterUIController.beginConverter.gameObject.activeSelf"));
         Assert.Equal("pcd_ascii pcd_ascii_split pcd_binary pcd_binary_split beltarix_pc_xyz csv", string.Join(" ", Player.Get<LocalDataController>().HorizontalSelector_TargetType.itemList.Select(i => i.itemTitle)));
         // Third step, 2.4 s on: Convert offered, the shown format taken.
-        Player.Run("wait 2.5");
-        Assert.Equal("True", Show("LocalDataConverterUIController.beginConverter.gameObject.activeSelf"));
+        Player.Until(() => Show("LocalDataConverterUIController.beginConverter.gameObject.activeSelf") == "True");
         Assert.Equal("pcd_ascii", Show("LocalDataController.targetFileType"));
         // A cancelled save dialog: the user is told, nothing is written.
         Assert.Contains("The file saving path is not selected", Player.Run("click LocalDataController.Convertor_StartConverting", "frames 3"));

@@ -15,12 +15,21 @@ public class MainTests
     static string Run(params string[] lines) => Player.Run(lines);
     static Material Points(int i) => Player.Get<MeshesManager>().pointsMaterial[i];
 
+    /// <summary>Runs frames until no settings write is pending (SysConfig writes a second after a change).</summary>
+    static void Written() => Player.Until(() => typeof(SysConfig).GetField("RewriteCoroutine", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Player.Get<SysConfig>()) == null);
+
+    /// <summary>Runs frames until the scene is built anew and has taken its saved settings.</summary>
+    static void Reloaded(Global before) => Player.Until(() => Player.Get<Global>() != before
+        && !(bool)typeof(Global).GetField("DataInitialization", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Player.Get<Global>()));
+
     /// <summary>A one-frame pcd opened from the file list and paused on, so the view holds its points.</summary>
     static void OpenFrame()
     {
         string pcd = Path.Combine(Player.TempDir("frame"), "frame.pcd");
         File.WriteAllText(pcd, "VERSION 0.7\nFIELDS x y z intensity\nSIZE 4 4 4 4\nTYPE F F F F\nCOUNT 1 1 1 1\nWIDTH 3\nHEIGHT 1\nPOINTS 3\nDATA ascii\n10 0 0 50\n10 1 0.5 60\n20 3 -1 70\n");
-        Run("choose " + pcd, "click LocalDataController.OpenFilesAsync true", "wait 1.2", "click lordalio.LocalDataPlayer.Player_Pause", "frames 3");
+        Run("choose " + pcd, "click LocalDataController.OpenFilesAsync true");
+        Player.Until(() => Player.Get<PointCloud>().CurrentFramePMI?.points[0] == new Vector3(10, 0, 0));
+        Run("click lordalio.LocalDataPlayer.Player_Pause", "frames 3");
     }
 
     [Fact]
@@ -28,10 +37,11 @@ public class MainTests
     {
         string dir = Player.TempDir("sysconfig"), stray = Path.GetFullPath(".txt");
         File.Delete(stray);
-        Run("wait 1.1", "set GlobalRef.LiDARIPInputField_Secondary 127.0.0.9", "frames 2");
+        Written();
+        Run("set GlobalRef.LiDARIPInputField_Secondary 127.0.0.9", "frames 2");
         Assert.Equal("127.0.0.9", Player.Get<UDPClient>().lidarAMsg.LidarIP);
         Assert.DoesNotContain("RecordIP:127.0.0.9", Config);
-        Run("wait 1.3");
+        Written();
         Assert.Contains("RecordIP:127.0.0.9", Config);
         Assert.Contains("camMatrixData:1000,0,960,0,1000,540,0,0,1", Config);
         Assert.Contains("roi:0,0,1920,1080", Config);
@@ -53,7 +63,9 @@ public class MainTests
         try
         {
             Assert.Contains("[notification] Load SysConfig", Run("choose " + other, "click SysConfig.OpenSysConfigFile", "frames 2"));
-            Run("choose " + picked, "click SysConfig.OpenSysConfigFile", "wait 4");
+            Global before = Player.Get<Global>();
+            Run("choose " + picked, "click SysConfig.OpenSysConfigFile");
+            Reloaded(before);
             Assert.Equal("8100", Player.Get<GlobalRef>().LiDARPortInputField.text);
             Assert.Equal(MultiLanguage.PresetLanguage.Chinese, Player.Get<MultiLanguage>().CurrentLanguage);
             Assert.Equal("0", Player.Get<SysConfig>().Language);
@@ -61,7 +73,8 @@ public class MainTests
         finally
         {
             Environment.SetEnvironmentVariable("ZALVITIX_LANGUAGE", null);
-            Run("click MultiLanguage.SwitchLanguage 1", "set GlobalRef.LiDARPortInputField_Secondary 8000", "wait 1.3");
+            Run("click MultiLanguage.SwitchLanguage 1", "set GlobalRef.LiDARPortInputField_Secondary 8000");
+            Written();
         }
         Assert.Contains("RecordPort:8000", Config);
     }
@@ -69,7 +82,9 @@ public class MainTests
     [Fact]
     public void StartRestoresTheSavedSettingsIntoTheWidgetsAndMaterials()
     {
-        Run("click Global.ReloadApp", "wait 4");
+        Global before = Player.Get<Global>();
+        Run("click Global.ReloadApp");
+        Reloaded(before);
         SysConfig c = Player.Get<SysConfig>();
         GlobalRef r = Player.Get<GlobalRef>();
         Global g = Player.Get<Global>();
@@ -333,14 +348,13 @@ public class MainTests
     {
         PanelState ps = Player.Get<PanelState>();
         SysConfig c = Player.Get<SysConfig>();
-        Run("click PanelState.OpenFunction Filter", "wait 0.2");
-        Assert.True(ps.IsPanelOpened(PanelState.AnalysisEnum.Filter));
+        Run("click PanelState.OpenFunction Filter");
+        Player.Until(() => ps.IsPanelOpened(PanelState.AnalysisEnum.Filter));
         ps.CG_Analysis.transform.parent.GetComponent<FriendsPanelManager>().WindowOut();
         ps.OpenFunction(PanelState.AnalysisEnum.Performance);
-        Run("wait 0.2");
-        Assert.True(ps.IsPanelOpened(PanelState.AnalysisEnum.Performance));
-        Run("press 0 PanelState.QuickButtonBehaviour FunctionQuickOpen/Quick_Grid", "wait 0.2");
-        Assert.True(ps.IsPanelOpened(PanelState.FunctionPanels.Configuration) && ps.WM_Configuration.currentWindowIndex == 3);
+        Player.Until(() => ps.IsPanelOpened(PanelState.AnalysisEnum.Performance));
+        Run("press 0 PanelState.QuickButtonBehaviour FunctionQuickOpen/Quick_Grid");
+        Player.Until(() => ps.IsPanelOpened(PanelState.FunctionPanels.Configuration) && ps.WM_Configuration.currentWindowIndex == 3);
         string before = c.CustomShotcutFunctions;
         Run("click PanelState.AddToQuickList FunctionQuickOpen/Quick_Net");
         Assert.Equal(before, c.CustomShotcutFunctions);

@@ -425,8 +425,8 @@ public class ViewTests
         VisualEnhancement ve = VisualEnhancement.Instance;
         // Data that is not PS32 turns the switch back off, with a notification.
         ws_script.Instance.NewPS32 = false;
-        Assert.Contains("do not support visual reinforcement", Player.Run("set VisualEnhancement.RoadEnhancementSwitch 1", "wait 0.5"));
-        Assert.False(ve.EnableRoadEnhancement);
+        string printed = Player.Run("set VisualEnhancement.RoadEnhancementSwitch 1");
+        Assert.Contains("do not support visual reinforcement", printed + Player.Until(() => !ve.EnableRoadEnhancement));
         ws_script.Instance.NewPS32 = true;
         try
         {
