@@ -18,7 +18,12 @@ public class LocalTests
         "click Global.LocalData_CloseOnlineBeforeLocalPlay", "click LocalDataController.Player_ResetPlaySpeed", "click DataMonitor.DataMonitorTypeSwitch 0", "frames 2" }.Concat(lines).ToArray());
 
     /// <summary>Files opened from the list's open dialog and played (the first, or the set's modal window).</summary>
-    static string Open(params string[] files) => Fresh("choose " + string.Join(" ", files), "click LocalDataController.OpenFilesAsync true", "wait 1.1");
+    static string Open(params string[] files)
+    {
+        string printed = Fresh("choose " + string.Join(" ", files), "click LocalDataController.OpenFilesAsync true");
+        // One file plays a second later; a set opens its modal window at once.
+        return files.Length > 1 ? printed : printed + Player.Until(() => !Ldp.Pause);
+    }
 
     static string Step(bool previous) => Player.Run("click lordalio.LocalDataPlayer.Player_StepFrame " + previous);
 
@@ -151,19 +156,22 @@ public class LocalTests
         // Packet times are microseconds: the list shows their date.
         Player.Run("click LocalDataController.FileList_UpdateWindowInfo PointCloudFileList.2.PointCloudFileButtonObject");
         Assert.Equal(TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)).AddMilliseconds(1.7e12 + 10).ToString("yyyy/MM/dd HH:mm:ss"), Ldc.WindowDetails_Date.text);
-        Player.Run("click LocalDataController.Player_ClickPlayButton", "wait 1.2");
+        Player.Run("click LocalDataController.Player_ClickPlayButton");
+        Player.Until(() => !Ldp.Pause);
         Assert.Equal("three.beltarix_pc", Ldc.Tip_FileName_Player.text);
-        Player.Run("click LocalDataController.FileList_QuickPlayThisFile PointCloudFileList.0.PointCloudFileButtonObject", "wait 1.2", "click lordalio.LocalDataPlayer.Player_Pause");
-        Assert.Equal("one.pcd", Ldc.Tip_FileName_Player.text);
+        Player.Run("click LocalDataController.FileList_QuickPlayThisFile PointCloudFileList.0.PointCloudFileButtonObject");
+        Player.Until(() => Ldc.Tip_FileName_Player.text == "one.pcd");
+        Player.Run("click lordalio.LocalDataPlayer.Player_Pause");
 
         bool[] Shown() => Ldc.PointCloudFileList.Select(e => e.PointCloudFileButtonObject.activeSelf).ToArray();
-        Player.Run("set LocalDataController.PointCloudFileList.2.PointCloudFileMarker 1", "set FileNameSearch tw", "wait 0.5");
-        Assert.Equal(new[] { false, true, false }, Shown());
-        Player.Run("set FileNameSearch", "set FilterOnlyFavorite 1", "wait 0.5");
-        Assert.Equal(new[] { false, false, true }, Shown());
-        Player.Run("set FilterOnlyFavorite 0", "set FilterPCD 1", "set FilterBAG 1", "wait 0.5");
-        Assert.Equal(new[] { true, true, false }, Shown());
-        Player.Run("set FilterPCD 0", "set FilterBAG 0", "wait 0.5");
+        Player.Run("set LocalDataController.PointCloudFileList.2.PointCloudFileMarker 1", "set FileNameSearch tw");
+        Player.Until(() => Shown().SequenceEqual(new[] { false, true, false }));
+        Player.Run("set FileNameSearch", "set FilterOnlyFavorite 1");
+        Player.Until(() => Shown().SequenceEqual(new[] { false, false, true }));
+        Player.Run("set FilterOnlyFavorite 0", "set FilterPCD 1", "set FilterBAG 1");
+        Player.Until(() => Shown().SequenceEqual(new[] { true, true, false }));
+        Player.Run("set FilterPCD 0", "set FilterBAG 0");
+        Player.Until(() => Shown().All(s => s));
 
         Player.Run("click LocalDataController.FileList_DeleteThisFileStruct PointCloudFileList.0.PointCloudFileButtonObject");
         string details = File.ReadAllText(Path.Combine(UnityEngine.Application.streamingAssetsPath, "LocalFileDetails.txt"));
@@ -186,7 +194,8 @@ public class LocalTests
         Assert.True(Ldc.CombineSaveButton.activeSelf);
         Player.Run("click LocalDataController.DragDrop_SaveCombine");
         Assert.Equal(pcds[0] + ";f2.pcd;f3.pcd;", Ldc.PointCloudFileList[0].PointCloudFileFullPath);
-        Player.Run("click LocalDataController.FileList_QuickPlayThisFile PointCloudFileList.0.PointCloudFileButtonObject", "wait 1.1");
+        Player.Run("click LocalDataController.FileList_QuickPlayThisFile PointCloudFileList.0.PointCloudFileButtonObject");
+        Player.Until(() => !Ldp.Pause);
         Seek(1);
         var shown = new[] { Points }.ToList();
         Step(false); shown.Add(Points);
@@ -198,7 +207,8 @@ public class LocalTests
         Open(a, b);
         Player.Run("click LocalDataController.DragDrop_SaveCombine");
         Assert.Equal("5", Ldc.PointCloudFileList[0].PointCloudFrameCountText.text);
-        Player.Run("click LocalDataController.FileList_QuickPlayThisFile PointCloudFileList.0.PointCloudFileButtonObject", "wait 1.1");
+        Player.Run("click LocalDataController.FileList_QuickPlayThisFile PointCloudFileList.0.PointCloudFileButtonObject");
+        Player.Until(() => !Ldp.Pause);
         for (DateTime end = DateTime.UtcNow.AddSeconds(5); DateTime.UtcNow < end && Ldc.Tip_FileName_Player.text != "b.record";) Player.Run("frames 1");
         Player.Run("click lordalio.LocalDataPlayer.Player_Pause");
         Assert.Equal(3, Ldp.MaxFrameCount);
@@ -224,13 +234,17 @@ public class LocalTests
         string bag = LocalFiles.Bag(dir, "d.bag", 2), csv = LocalFiles.Csv(dir, "d.csv", 3);
         Fresh("drop " + bag);
         Assert.True(Ldc.DragDropMW_Single.isOn);
-        Player.Run("click LocalDataController.DragDrop_PlayData", "wait 1.2", "click lordalio.LocalDataPlayer.Player_Pause");
+        Player.Run("click LocalDataController.DragDrop_PlayData");
+        Player.Until(() => !Ldp.Pause);
+        Player.Run("click lordalio.LocalDataPlayer.Player_Pause");
         Assert.Equal("d.bag", Ldc.Tip_FileName_Player.text);
         Assert.Empty(Ldc.PointCloudFileList);
         Player.Run("drop " + bag + " " + csv, "click LocalDataController.DragDrop_SaveStandalone");
         Assert.Equal(new[] { "d", "d" }, Ldc.PointCloudFileList.Select(e => e.PointCloudFileName.text));
 
-        Player.Run("click LocalDataController.PlayData_ByCommondLine " + csv, "wait 1.2", "click lordalio.LocalDataPlayer.Player_Pause");
+        Player.Run("click LocalDataController.PlayData_ByCommondLine " + csv);
+        Player.Until(() => !Ldp.Pause);
+        Player.Run("click lordalio.LocalDataPlayer.Player_Pause");
         Assert.Equal("d.csv", Ldc.Tip_FileName_Player.text);
         Assert.Equal(3, Ldp.MaxFrameCount);
     }
@@ -242,7 +256,9 @@ public class LocalTests
         Fresh();
         foreach (string n in new[] { "s1", "s2" }) Player.Run("choose " + LocalFiles.Csv(dir, n + ".csv", 2), "click LocalDataController.OpenFilesAsync false", "frames 1");
         UnityEngine.Object.Destroy(Ldc.PointCloudFileList[0].PointCloudFileButtonObject);
-        Player.Run("frames 1", "choose " + LocalFiles.Csv(dir, "s3.csv", 2), "click LocalDataController.OpenFilesAsync true", "wait 1.2", "click lordalio.LocalDataPlayer.Player_Pause");
+        Player.Run("frames 1", "choose " + LocalFiles.Csv(dir, "s3.csv", 2), "click LocalDataController.OpenFilesAsync true");
+        Player.Until(() => !Ldp.Pause);
+        Player.Run("click lordalio.LocalDataPlayer.Player_Pause");
         Assert.Equal("s3.csv", Ldc.Tip_FileName_Player.text);
     }
 
@@ -280,7 +296,8 @@ public class LocalTests
         try
         {
             Player.Run("set lordalio.LocalDataPlayer.GenericHVTablesPath_RW " + Path.Combine(dir, "rw.txt"), "set lordalio.LocalDataPlayer.GenericHVTablesPath_REL " + Path.Combine(dir, "rel.txt"),
-                "click lordalio.LocalDataPlayer.LoadGenericHVTables", "wait 2.2");
+                "click lordalio.LocalDataPlayer.LoadGenericHVTables");
+            Player.Until(() => Ldp.GenericHVTable_REL_Byte != null && Ldp.GenericHVTable_REL_Byte.Length == 2);
             Assert.Equal(new byte[] { 1, 2, 3 }, Ldp.GenericHVTable_RW_Byte);
             Assert.Equal(new byte[] { 4, 5 }, Ldp.GenericHVTable_REL_Byte);
         }
