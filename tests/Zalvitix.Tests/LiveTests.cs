@@ -64,11 +64,11 @@ public class LiveTests
             float paused = View.FrameIndex;
             Player.Run("wait 0.5");
             Assert.Equal(paused, View.FrameIndex);
-            Player.Run("click Global.PointsPlayPause", "wait 1.5");
-            Assert.True(View.FrameIndex > paused);
+            Player.Run("click Global.PointsPlayPause");
+            Player.Until(() => View.FrameIndex > paused);
             int opened = d.Text.Split("WebSocket / opened").Length;
-            Player.Run("click ws_script.Reconnect", "wait 2.5");
-            Assert.Equal(opened + 1, d.Text.Split("WebSocket / opened").Length);
+            Player.Run("click ws_script.Reconnect");
+            Player.Until(() => d.Text.Split("WebSocket / opened").Length == opened + 1 && Player.Get<ws_script>().connected);
             Player.Run("set GlobalRef.NetSwitch 0");
             Assert.False(Player.Get<ws_script>().connected);
         });
@@ -104,26 +104,27 @@ public class LiveTests
         {
             LidarController lc = Player.Get<LidarController>();
             Player.Run("set LidarController.WorkModeDropdown 5", "set LidarController.ReflectanceDropdown 2", "set LidarController.ReturnModeDropdown 3",
-                "set LidarController.V_Angle_Slider -7", "click LidarController.EndDragROI", "wait 0.3", "set LidarController.H_Angle_IPF 12.5", "wait 0.3");
-            Assert.Equal(new[] { "5,3,0,0.1", "2", "3", "12.5,-7" }, new[] { d.Get("get_mode"), d.Get("get_reflectance_mode"), d.Get("get_return_mode"), d.Get("get_roi") });
+                "set LidarController.V_Angle_Slider -7", "click LidarController.EndDragROI", "wait 0.3", "set LidarController.H_Angle_IPF 12.5");
+            Player.Until(() => new[] { "5,3,0,0.1", "2", "3", "12.5,-7" }.SequenceEqual(new[] { d.Get("get_mode"), d.Get("get_reflectance_mode"), d.Get("get_return_mode"), d.Get("get_roi") }));
             // A typed angle that is no number keeps the last one (it went out as 0).
             Player.Run("set LidarController.V_Angle_IPF abc", "wait 0.3");
             Assert.Equal("12.5,-7", d.Get("get_roi"));
             // None is refused and the dropdown shows the mode again; the next choice still goes out.
             Assert.Contains("None", Player.Run("set LidarController.WorkModeDropdown 0"));
             Assert.Equal(5, lc.WorkModeDropdown.selectedItemIndex);
-            Player.Run("set LidarController.WorkModeDropdown 3", "wait 0.3");
-            Assert.StartsWith("3,", d.Get("get_mode"));
+            Player.Run("set LidarController.WorkModeDropdown 3");
+            Player.Until(() => d.Get("get_mode").StartsWith("3,"));
 
             // The device changed elsewhere is read back into the panel.
             d.Get("set_mode=2"); d.Get("set_reflectance_mode=1"); d.Get("set_roi=-3,4");
-            Player.Run("click LidarController.CheckAndUpdateOnceLidarState", "wait 0.5");
-            Assert.Equal((2, 1, "-3", "4"), (lc.WorkModeDropdown.selectedItemIndex, lc.ReflectanceDropdown.selectedItemIndex, lc.H_Angle_IPF.text, lc.V_Angle_IPF.text));
+            Player.Run("click LidarController.CheckAndUpdateOnceLidarState");
+            Player.Until(() => (lc.WorkModeDropdown.selectedItemIndex, lc.ReflectanceDropdown.selectedItemIndex, lc.H_Angle_IPF.text, lc.V_Angle_IPF.text) == (2, 1, "-3", "4"));
 
             // R held and a click on the point (1, 2, 10): its angles (atan 2/10, atan 1/10) become the ROI.
             Vector3 world = MeshesManager.Instance.localRotation * Quaternion.Euler(0, 0, 90) * View.points[0];
             Vector3 s = Camera.main.WorldToScreenPoint(world);
-            Player.Run($"drag {s.x:0} {s.y:0} {s.x:0} {s.y:0} 0 R", "wait 0.3");
+            Player.Run($"drag {s.x:0} {s.y:0} {s.x:0} {s.y:0} 0 R");
+            Player.Until(() => d.Get("get_roi") != "-3,4");
             float[] roi = d.Get("get_roi").Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
             Assert.Equal(11.31f, roi[0], 1);
             Assert.Equal(5.71f, roi[1], 1);
@@ -183,8 +184,7 @@ public class LiveTests
                 bool Recording() => k < 2 ? Player.Get<UDPClient>().fs_recordData != null : lc.recordPcap.p != null;
                 Player.Run("set SDKSaveFormat " + k, "set LidarController.RecordUnitIPF 1", "set LidarController.FileNameIPF liverec", "click LidarController.StartRecordingData");
                 Assert.True(Recording());
-                Player.Run("wait 1.5");
-                Assert.False(Recording());
+                Player.Until(() => !Recording());
                 string file = Path.Combine(dir, "liverec." + ext[k]);
                 byte[] b = File.ReadAllBytes(file);
                 File.Delete(file);
@@ -217,12 +217,14 @@ public class LiveTests
         Connect(d, false, () =>
         {
             Player.Run("set LidarController.SourceLiDARIP ", "click LidarController.UI_AutoFillIPPort", "set LidarController.SourceLiDARPort " + d.Port,
-                "set LidarController.LiDARCURLDropDown get_sn", "click LidarController.UI_ExecuteCURL", "wait 0.3");
+                "set LidarController.LiDARCURLDropDown get_sn", "click LidarController.UI_ExecuteCURL");
             Assert.Equal("127.0.0.1", lc.SourceLiDARIP.text);
-            Assert.Equal("SN-STANDIN-0001", lc.getLidarReturnMsg.text);
+            Player.Until(() => lc.getLidarReturnMsg.text == "SN-STANDIN-0001");
             Player.Run("set LidarController.LiDARCURLDropDown set_mode");
             Assert.Equal("3", lc.Parameter.text);
-            Player.Run("set LidarController.Parameter 6", "click LidarController.UI_ExecuteCURL", "wait 0.3", "click LidarController.UI_SaveAndOpenCURLResponse");
+            Player.Run("set LidarController.Parameter 6", "click LidarController.UI_ExecuteCURL");
+            Player.Until(() => lc.getLidarReturnMsg.text == "OK");
+            Player.Run("click LidarController.UI_SaveAndOpenCURLResponse");
             Assert.StartsWith("6,", d.Get("get_mode"));
             string saved = Path.Combine(Environment.CurrentDirectory, "CURL_set_mode.txt");
             Assert.Equal("OK", File.ReadAllText(saved));
@@ -240,9 +242,9 @@ public class LiveTests
             Assert.Contains("Response Data: firmware: fw.img (18 bytes)", log);
             Assert.Equal("http://127.0.0.1/cgi-bin/index.cgi", lc.OpenUpgradePage.EnglishURL);
 
-            Player.Run("click LidarController.UI_RebootLiDAR", "wait 1.5");
+            Player.Run("click LidarController.UI_RebootLiDAR");
+            Player.Until(() => lc.getLidarReturnMsg.text == "rebooting");
             Assert.Contains("set_reboot=1", d.Text);
-            Assert.Equal("rebooting", lc.getLidarReturnMsg.text);
             Assert.False(Player.Get<GlobalRef>().NetSwitch.isOn);
         });
     }
@@ -259,10 +261,10 @@ public class LiveTests
         {
             Player.Run("click LiveDataController.LiveList_GenerateDataInfoList", $"set {row}.LiveDataIP 127.0.0.1", $"set {row}.LiveDataPort {d.Port}",
                 $"set {row}.LiveDataNote bench", $"set {row}.LiveDataMarker 1", "click LiveDataController.LiveList_RecordDetailInfoToLocal",
-                $"click LiveDataController.LiveList_CheckStabilityAfterChangeIP LiveDataDetialsList.{n}.LiveDataStability", "wait 1");
+                $"click LiveDataController.LiveList_CheckStabilityAfterChangeIP LiveDataDetialsList.{n}.LiveDataStability");
             Assert.Contains($"LiveDataIP=127.0.0.1\nLiveDataPort={d.Port}\nLiveDataNote=bench\nLiveDataMarker=Yes", File.ReadAllText(file));
             Image icon = ld.LiveDataDetialsList[n].LiveDataStability.GetChild(0).GetComponent<Image>();
-            Assert.Equal(ld.Color3, icon.color);
+            Player.Until(() => icon.color == ld.Color3);
             // The file is read back as written.
             Player.Run("click LiveDataController.LiveList_ReadDetailInfoFromLocal");
             Assert.Equal((n + 1, "bench", "True"), (ld.LiveDataDetialsList.Count, ld.LiveDataDetialsList[n].LiveDataNote.text, ld.LiveDataDetialsList[n].LiveDataMarker.UserValue));
@@ -273,9 +275,9 @@ public class LiveTests
             Assert.Equal(4, View.pointsNum);
 
             // An address that does not answer rates 0.
-            Player.Run($"set {row}.LiveDataIP 999.1.1.1", $"click LiveDataController.LiveList_CheckStabilityAfterChangeIP LiveDataDetialsList.{n}.LiveDataStability", "wait 1.5");
+            Player.Run($"set {row}.LiveDataIP 999.1.1.1", $"click LiveDataController.LiveList_CheckStabilityAfterChangeIP LiveDataDetialsList.{n}.LiveDataStability");
             icon = ld.LiveDataDetialsList[n].LiveDataStability.GetChild(0).GetComponent<Image>();
-            Assert.Equal(ld.Color0, icon.color);
+            Player.Until(() => icon.color == ld.Color0);
 
             Player.Run($"click LiveDataController.LiveList_DeleteDataSource LiveDataDetialsList.{n}.LiveDataButtonObject");
             Assert.Equal(n, ld.LiveDataDetialsList.Count);

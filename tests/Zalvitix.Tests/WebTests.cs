@@ -160,9 +160,9 @@ public class WebTests
         // Nothing listening: not connected, and no success claimed while the attempts fail.
         Connecting(Device.FreePort(IPAddress.Loopback), () =>
         {
-            string output = Player.Run("wait 0.5");
-            Assert.Contains("Conection broken because", output);
-            Assert.DoesNotContain("Connect zalvitix success", output);
+            Printed.Clear();
+            Until(() => Printed.ToString().Contains("Conection broken because"));
+            Assert.DoesNotContain("Connect zalvitix success", Printed.ToString());
             Assert.False(WebConnection.Instance.Connected);
         });
 
