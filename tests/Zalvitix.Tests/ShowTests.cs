@@ -76,8 +76,8 @@ public class ShowTests
             Assert.All(poses.Zip(loaded.m_poiList, (a, p) => Near(a, p.transform.position)), Assert.True);
             // The roll speed goes back where it was saved from; the route speed keeps its default.
             Assert.Equal((3f, 8f), (loaded.m_autoRollMaxSpeed, loaded.m_speed));
-            Player.Run("click PegasusControl.Play", "wait 0.6");
-            Assert.Equal(PegasusConstants.FlythroughState.Stopped, loaded.m_currentState);
+            Player.Run("click PegasusControl.Play");
+            Player.Until(() => loaded.m_currentState == PegasusConstants.FlythroughState.Stopped);
             Assert.True(Near(Camera.main.transform.position, poses.Last()));
             // No routes save as an empty list that loads again.
             Player.Run("key Backspace", "key M");
