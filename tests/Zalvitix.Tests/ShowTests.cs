@@ -2,6 +2,8 @@
 // flythrough routes (PegasusControl over the Pegasus stand-in), ShowCase, the banner, the effects the
 // scene places, and the demo scripts' computations, driven with the player's lines and read back.
 using System;
+using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Evereal.VideoCapture;
@@ -30,11 +32,17 @@ public class ShowTests
         try
         {
             string output = Player.Run("click Recorder.UI_SetRecordResolution 0", "click Recorder.UI_SetRecordFrameRate 1", "click Recorder.UI_SetRecordBitrate 0",
-                "click Recorder.UI_SetSavePath 2", "set VideoFileName " + name, "click Recorder.UI_CheckFFmpeg", "click Recorder.UI_StartRecording", "frames 10", "click Recorder.UI_StartRecording");
+                "click Recorder.UI_SetSavePath 2", "set VideoFileName " + name, "click Recorder.UI_CheckFFmpeg");
+            var clock = Stopwatch.StartNew();
+            output += Player.Run("click Recorder.UI_StartRecording", "wait 1.5");
+            double recorded = clock.Elapsed.TotalSeconds;
+            output += Player.Run("click Recorder.UI_StartRecording");
             // The bitrate notification tells the bitrate chosen, and the typed name reaches the video file.
             Assert.Contains("800kbps", output);
             Assert.Contains("video saved to " + file, output);
-            Assert.True(new FileInfo(file).Length > 0);
+            // The video lasts as long as the recording ran, whatever the frames run meanwhile.
+            using Process probe = Process.Start(new ProcessStartInfo("ffprobe", "-v error -show_entries format=duration -of csv=p=0 \"" + file + "\"") { RedirectStandardOutput = true });
+            Assert.Equal(recorded, double.Parse(probe.StandardOutput.ReadToEnd(), CultureInfo.InvariantCulture), 0.2);
             VideoCapture vc = rec.GetComponent<VideoCapture>();
             Assert.Equal((854, 480, 20, 800), (vc.frameWidth, vc.frameHeight, vc.frameRate, vc.bitrate));
             Assert.False(rec.NoFFmpegTip.activeSelf);
@@ -68,8 +76,8 @@ public class ShowTests
             Assert.All(poses.Zip(loaded.m_poiList, (a, p) => Near(a, p.transform.position)), Assert.True);
             // The roll speed goes back where it was saved from; the route speed keeps its default.
             Assert.Equal((3f, 8f), (loaded.m_autoRollMaxSpeed, loaded.m_speed));
-            Player.Run("click PegasusControl.Play", "wait 0.6");
-            Assert.Equal(PegasusConstants.FlythroughState.Stopped, loaded.m_currentState);
+            Player.Run("click PegasusControl.Play");
+            Player.Until(() => loaded.m_currentState == PegasusConstants.FlythroughState.Stopped);
             Assert.True(Near(Camera.main.transform.position, poses.Last()));
             // No routes save as an empty list that loads again.
             Player.Run("key Backspace", "key M");
@@ -148,16 +156,22 @@ public class ShowTests
     {
         Transform rot = Player.Get<Rotator>().transform, cam = Camera.main.transform;
         Quaternion before = rot.rotation;
+        // Snow and dissolve on a new object: each frame shows the value for the time run before it.
+        var fx = new GameObject("Effects", typeof(MeshRenderer), typeof(U10PS_SnowOverTime), typeof(U10PS_DissolveOverTime));
+        fx.GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+        Player.Run("frames 1");
+        float start = Time.time - Time.deltaTime;
         Player.Run("wait 0.2");
+        float t = Time.time - Time.deltaTime - start;
         Assert.True(Quaternion.Angle(before, rot.rotation) > 0.05f);
         Transform look = Player.Get<AlwaysLookAt>().transform;
         Assert.True(Near(look.forward, (cam.position - look.position).normalized));
         Vector3 probe = Player.Get<LOGO_RefelectionProbe>().transform.position;
         Assert.True(Near(probe, new Vector3(cam.position.x, -cam.position.y, cam.position.z)));
-        float snow = Player.Get<U10PS_SnowOverTime>().GetComponent<MeshRenderer>().sharedMaterial.GetFloat("_SnowAmount");
-        float cutoff = Player.Get<U10PS_DissolveOverTime>().GetComponent<MeshRenderer>().sharedMaterial.GetFloat("_Cutoff");
-        Assert.InRange(snow, 0f, 1f);
-        Assert.InRange(cutoff, -1f, 1f);
+        Material shaded = fx.GetComponent<MeshRenderer>().sharedMaterial;
+        Assert.Equal((Mathf.Sin(4.71f + 0.6f * t) + 1) / 2, shaded.GetFloat("_SnowAmount"), 3);
+        Assert.Equal(Mathf.Sin(0.5f * t), shaded.GetFloat("_Cutoff"), 3);
+        UnityEngine.Object.Destroy(fx);
         try
         {
             Player.Run("select MyRTEditorEventListener");

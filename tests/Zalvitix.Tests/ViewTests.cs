@@ -153,7 +153,8 @@ public class ViewTests
         Feed();
         Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(1, 0, 0));
         string drag = FormattableString.Invariant($"drag {p.x - 20} {p.y - 20} {p.x + 20} {p.y + 20} 0 Z");
-        Player.Run(drag, "wait 0.5");
+        Player.Run(drag);
+        Player.Until(() => MouseRViz.Instance.FindPoints == null);
         Assert.Contains("0.00  ", Show("GlobalRef.PointsSelectorText"));
         foreach (string f in Directory.GetFiles(Application.streamingAssetsPath, "SelectedData*.csv")) File.Delete(f);
         Player.Run("click MeshesManager.SaveCSV");
@@ -424,8 +425,8 @@ public class ViewTests
         VisualEnhancement ve = VisualEnhancement.Instance;
         // Data that is not PS32 turns the switch back off, with a notification.
         ws_script.Instance.NewPS32 = false;
-        Assert.Contains("do not support visual reinforcement", Player.Run("set VisualEnhancement.RoadEnhancementSwitch 1", "wait 0.5"));
-        Assert.False(ve.EnableRoadEnhancement);
+        string printed = Player.Run("set VisualEnhancement.RoadEnhancementSwitch 1");
+        Assert.Contains("do not support visual reinforcement", printed + Player.Until(() => !ve.EnableRoadEnhancement));
         ws_script.Instance.NewPS32 = true;
         try
         {
