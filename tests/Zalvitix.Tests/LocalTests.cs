@@ -132,9 +132,7 @@ public class LocalTests
     public void AfterAStartAPacketFilePlaysEveryFrameAtTheSpeedItsLabelShows()
     {
         string file = Make("beltarix_pc", Player.TempDir("start"), 4);
-        Global before = Player.Get<Global>();
-        Player.Run("click Global.ReloadApp");
-        MainTests.Reloaded(before);
+        MainTests.Restart();
         Player.Run("click LocalDataController.FileList_DeleteAllFileStruct", "click Global.LocalData_CloseOnlineBeforeLocalPlay", "choose " + file, "click LocalDataController.OpenFilesAsync true");
         Player.Until(() => !Ldp.Pause);
         Assert.Equal("1.00X", Ldc.Tip_PlaySpeed.text);

@@ -19,11 +19,11 @@ public class MainTests
     static void Written() => Player.Until(() => typeof(SysConfig).GetField("RewriteCoroutine", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Player.Get<SysConfig>()) == null);
 
     /// <summary>Runs frames until the scene is built anew and has taken its saved settings.</summary>
-    internal static void Reloaded(Global before) => Player.Until(() => Player.Get<Global>() != before
+    static void Reloaded(Global before) => Player.Until(() => Player.Get<Global>() != before
         && !(bool)typeof(Global).GetField("DataInitialization", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Player.Get<Global>()));
 
     /// <summary>The settings written, then the program restarted.</summary>
-    static void Restart()
+    internal static void Restart()
     {
         Written();
         Global before = Player.Get<Global>();

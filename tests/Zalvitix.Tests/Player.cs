@@ -45,12 +45,13 @@ public static class Player
         return output.ToString();
     }
 
-    /// <summary>Runs frames until the condition holds (at most 10 s of real time); returns what was printed.</summary>
-    public static string Until(Func<bool> done, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
+    /// <summary>Runs frames until the condition holds (at most 10 s of real time); returns what was printed (kept in printed
+    /// as it comes, if given).</summary>
+    public static string Until(Func<bool> done, System.Text.StringBuilder printed = null, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
     {
-        var printed = new StringWriter();
+        printed ??= new System.Text.StringBuilder();
         DateTime end = DateTime.UtcNow.AddSeconds(10);
-        while (!done() && DateTime.UtcNow < end) printed.Write(Run("frames 1"));
+        while (!done() && DateTime.UtcNow < end) printed.Append(Run("frames 1"));
         Assert.True(done(), "not done by line " + line);
         return printed.ToString();
     }

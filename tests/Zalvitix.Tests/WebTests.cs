@@ -27,12 +27,7 @@ public class WebTests
     static readonly StringBuilder Printed = new StringBuilder();
 
     /// <summary>Runs frames until the condition holds (at most 10 s of real time).</summary>
-    static void Until(Func<bool> done, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
-    {
-        DateTime end = DateTime.UtcNow.AddSeconds(10);
-        while (!done() && DateTime.UtcNow < end) Printed.Append(Player.Run("frames 1"));
-        Assert.True(done(), "not done by line " + line);
-    }
+    static void Until(Func<bool> done, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0) => Player.Until(done, Printed, line);
 
     /// <summary>A frame as ws_script hands it on: 16 bytes a point (x, y, z, a fourth float).</summary>
     static void Connected(WebPlatformServer server, Action run) => Connecting(server.Port, () =>
