@@ -762,6 +762,8 @@ public class MeshesManager : MonoBehaviour
             Global.Instance.BoxSelectedDataNew(sb2.ToString());
         }
         // The handle stays set for the whole scan, across every yield.
+        // A frame's wait lets StartCoroutine store it first even when the scan reached no yield.
+        yield return null;
         MouseRViz.Instance.FindPoints = null;
     }
 

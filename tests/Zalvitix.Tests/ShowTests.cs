@@ -169,8 +169,8 @@ public class ShowTests
         Vector3 probe = Player.Get<LOGO_RefelectionProbe>().transform.position;
         Assert.True(Near(probe, new Vector3(cam.position.x, -cam.position.y, cam.position.z)));
         Material shaded = fx.GetComponent<MeshRenderer>().sharedMaterial;
-        Assert.Equal((Mathf.Sin(4.71f + 0.6f * t) + 1) / 2, shaded.GetFloat("_SnowAmount"), 3);
-        Assert.Equal(Mathf.Sin(0.5f * t), shaded.GetFloat("_Cutoff"), 3);
+        Assert.Equal((Mathf.Sin(4.71f + 0.6f * t) + 1) / 2, shaded.GetFloat("_SnowAmount"), 1e-3f);
+        Assert.Equal(Mathf.Sin(0.5f * t), shaded.GetFloat("_Cutoff"), 1e-3f);
         UnityEngine.Object.Destroy(fx);
         try
         {

@@ -149,10 +149,13 @@ public class ViewTests
     [Fact]
     public void BoxSelectListsTheDraggedPointsAndSavesThemAsCsv()
     {
+        // First on the empty view of a new start: a count that finds no mesh still lets the next one run.
+        MainTests.Restart();
         Player.Run("key Home");
-        Feed();
         Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(1, 0, 0));
         string drag = FormattableString.Invariant($"drag {p.x - 20} {p.y - 20} {p.x + 20} {p.y + 20} 0 Z");
+        Player.Run(drag);
+        Feed();
         Player.Run(drag);
         Player.Until(() => MouseRViz.Instance.FindPoints == null);
         Assert.Contains("0.00  ", Show("GlobalRef.PointsSelectorText"));
