@@ -22,13 +22,15 @@ public class MainTests
     static void Reloaded(Global before) => Player.Until(() => Player.Get<Global>() != before
         && !(bool)typeof(Global).GetField("DataInitialization", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Player.Get<Global>()));
 
-    /// <summary>The settings written, then the program restarted.</summary>
+    /// <summary>The settings written, then the program restarted and past its first two seconds, as a first start is
+    /// (the filter takes its saved ranges after one).</summary>
     internal static void Restart()
     {
         Written();
         Global before = Player.Get<Global>();
         Run("click Global.ReloadApp");
         Reloaded(before);
+        for (float start = Time.time; Time.time < start + 2f;) Player.Host.Frames(1);
     }
 
     /// <summary>A one-frame pcd opened from the file list and paused on, so the view holds its points.</summary>
