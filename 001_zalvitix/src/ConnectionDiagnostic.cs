@@ -380,8 +380,8 @@ public class ConnectionDiagnostic : MonoBehaviour
     {
         AddDiagnosticLog("Log", "Start IP diagnostic");
         string ip = $"{TargetIP.text}"; // IP you want to ping
-        StartCoroutine(PingBehaviour(ip));
         DP_IP.StartTest();
+        StartCoroutine(PingBehaviour(ip));
     }
     /// <summary>
     /// Waits up to about 2.5 s, polling every 0.5 s and failing once PingCount passes 3. A reply
