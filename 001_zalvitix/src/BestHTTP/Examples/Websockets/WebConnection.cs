@@ -249,7 +249,7 @@ namespace BestHTTP.Examples.Websockets
 
         public void EnableWebconnection(Toggle toggle)
         {
-            EnableWebConnection = !toggle.isOn;
+            EnableWebConnection = toggle.isOn;
             Debug.Log("EnableWebConnection " + toggle.isOn);
         }
 
