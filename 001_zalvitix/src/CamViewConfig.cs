@@ -429,6 +429,7 @@ public class CamViewConfig : MonoBehaviour
             Utils.texture2DToMat(CamTexture, CameraMat, true);
             if (matQueue.Count > 0)
             {
+                CameraMatDst.Dispose();
                 CameraMatDst = matQueue.Dequeue();
                 Utils.matToTexture2D(CameraMatDst, CamTextureAfter, true);
                 MeshesManager.Instance.pointsMaterial[0].SetTexture("_RainbowTex", CamTextureAfter);
@@ -438,7 +439,10 @@ public class CamViewConfig : MonoBehaviour
                 // the stream.
                 if (matQueue.Count > 5)
                 {
-                    matQueue.Clear();
+                    while (matQueue.Count > 0)
+                    {
+                        matQueue.Dequeue().Dispose();
+                    }
                 }
             }
             newCameraMatCreated = true;
@@ -526,9 +530,9 @@ public class CamViewConfig : MonoBehaviour
         if (!string.IsNullOrEmpty(SysConfig.Instance.WebCamPosition))
         {
             globalList = SysConfig.Instance.WebCamPosition.Split('/').ToList();
-            xvalue = float.Parse(globalList[0]);
-            yvalue = float.Parse(globalList[1]);
-            zvalue = float.Parse(globalList[2]);
+            float.TryParse(globalList[0], out xvalue);
+            float.TryParse(globalList[1], out yvalue);
+            float.TryParse(globalList[2], out zvalue);
             RelativeXPInputField.text = xvalue.ToString();
             RelativeYPInputField.text = yvalue.ToString();
             RelativeZPInputField.text = zvalue.ToString();
@@ -540,9 +544,9 @@ public class CamViewConfig : MonoBehaviour
         if (!string.IsNullOrEmpty(SysConfig.Instance.WebCamRotation))
         {
             globalList = SysConfig.Instance.WebCamRotation.Split('/').ToList();
-            xvalue = float.Parse(globalList[0]);
-            yvalue = float.Parse(globalList[1]);
-            zvalue = float.Parse(globalList[2]);
+            float.TryParse(globalList[0], out xvalue);
+            float.TryParse(globalList[1], out yvalue);
+            float.TryParse(globalList[2], out zvalue);
             RelativeXRInputField.text = xvalue.ToString();
             RelativeYRInputField.text = yvalue.ToString();
             RelativeZRInputField.text = zvalue.ToString();

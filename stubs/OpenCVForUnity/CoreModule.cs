@@ -58,6 +58,8 @@ namespace OpenCVForUnity.CoreModule
         public int channels() => CvType.channels(m_Type);
         public int depth() => CvType.depth(m_Type);
         public long total() => (long)m_Rows * m_Cols;
+        /// <summary>Releases the data; the Mat is empty afterwards.</summary>
+        public void Dispose() { m_Rows = m_Cols = 0; m_Data = new byte[0]; }
 
         /// <summary>Writes the values one after the other from element (row, col), channel 0, on across the row and into the next rows.</summary>
         public int put(int row, int col, params double[] data)
