@@ -13,6 +13,11 @@ public class CheckDotNet : MonoBehaviour
     /// The menu item shows on the component's context menu in the editor.
     /// </summary>
     [ContextMenu("DotNetCheck")]
+    private void CheckDNetFromMenu()
+    {
+        CheckDNet();
+    }
+
     public static void CheckDNet()
     {
         if (!IsDotNetInstalled())
