@@ -65,6 +65,7 @@ public class DataMonitor : MonoBehaviour
     [HideInInspector] public int CurrentAIType;
     bool Expanded; // AI数据面板放大状态
     int Count; // 图表统计数量，用于key值
+    int AICount; // AI图表的key值
 
     /// <summary>
     /// Only the first instance registers. Later ones are kept but never become Instance.
@@ -161,8 +162,7 @@ public class DataMonitor : MonoBehaviour
                 DataMonitorChartC.DataSource.AddPointToCategoryRealtime("Data3", Count, Frequency_AIDataFrequency);
                 break;
         }
-        // Count is the x key. UpdateAIStatistics and ClearAIStatistics change the same field, so
-        // both charts move it forward or reset it.
+        // Count is the x key of the monitor charts. The AI chart keeps its own key in AICount.
         Count++;
     }
 
@@ -250,11 +250,11 @@ public class DataMonitor : MonoBehaviour
     public void UpdateAIStatistics()
     {
         NoAIDataTip.SetActive(false);
-        AIChart.DataSource.AddPointToCategoryRealtime("AIData", Count, AIStatisticsCount);
+        AIChart.DataSource.AddPointToCategoryRealtime("AIData", AICount, AIStatisticsCount);
         // The tally restarts after each plotted point, so callers add to AIStatisticsCount between
         // calls.
         AIStatisticsCount = 0;
-        Count++;
+        AICount++;
     }
 
     /// <summary>
@@ -287,7 +287,7 @@ public class DataMonitor : MonoBehaviour
     {
         NoAIDataTip.SetActive(true);
         AIChart.DataSource.ClearCategory("AIData");
-        Count = AIStatisticsCount = 0;
+        AICount = AIStatisticsCount = 0;
     }
 
     /// <summary>
