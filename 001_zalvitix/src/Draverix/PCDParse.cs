@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -34,15 +35,15 @@ namespace Draverix
 				switch (filedsLineArr[i])
 				{
 					case "x":
-						// float.Parse uses the current culture, so a comma decimal culture
-						// misreads "1.5".
-						point.x = float.Parse(pcdStrData[i]);
+						// float.Parse uses the invariant culture, so "1.5" reads the same
+						// in every culture.
+						point.x = float.Parse(pcdStrData[i], CultureInfo.InvariantCulture);
 						break;
 					case "y":
-						point.y = float.Parse(pcdStrData[i]);
+						point.y = float.Parse(pcdStrData[i], CultureInfo.InvariantCulture);
 						break;
 					case "z":
-						point.z = float.Parse(pcdStrData[i]);
+						point.z = float.Parse(pcdStrData[i], CultureInfo.InvariantCulture);
 						break;
 					case "intensity":
 						point.intensity = (ushort)Utils.Instance.StringToDoubleNumber(pcdStrData[i]);
@@ -77,7 +78,7 @@ namespace Draverix
 						point.elongation = byte.Parse(pcdStrData[i]);
 						break;
 					case "timestamp":
-						point.ts_us_start = double.Parse(pcdStrData[i]);
+						point.ts_us_start = double.Parse(pcdStrData[i], CultureInfo.InvariantCulture);
 						break;
 					case "scanline":
 						point.scan_id = ushort.Parse(pcdStrData[i]);

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -339,9 +340,9 @@ namespace lordalio {
                             // Without a frame_id field every point gets frame 0, so the whole file
                             // becomes one frame.
                             innopcd.frame_id = elementType.frame_idIndex == -1 ? 0 : Draverix.Utils.Instance.StringToUintNumber(lines[elementType.frame_idIndex]);
-                            float.TryParse(lines[elementType.xIndex], out innopcd.x);
-                            float.TryParse(lines[elementType.yIndex], out innopcd.y);
-                            float.TryParse(lines[elementType.zIndex], out innopcd.z);
+                            float.TryParse(lines[elementType.xIndex], NumberStyles.Float, CultureInfo.InvariantCulture, out innopcd.x);
+                            float.TryParse(lines[elementType.yIndex], NumberStyles.Float, CultureInfo.InvariantCulture, out innopcd.y);
+                            float.TryParse(lines[elementType.zIndex], NumberStyles.Float, CultureInfo.InvariantCulture, out innopcd.z);
                             
                             if (elementType.refl_Index >= 0) { innopcd.refl = Draverix.Utils.Instance.StringToUShortNumber(lines[elementType.refl_Index]); }
                             if (elementType.intensity_Index >= 0) { innopcd.intensity = Draverix.Utils.Instance.StringToUShortNumber(lines[elementType.intensity_Index]); }

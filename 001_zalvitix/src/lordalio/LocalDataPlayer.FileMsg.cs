@@ -2,6 +2,7 @@
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using Draverix;
@@ -136,7 +137,7 @@ namespace lordalio
                 {
                     string[] w = l.Split(seps, StringSplitOptions.RemoveEmptyEntries);
                     if (first && idx.timestampIndex >= 0 && idx.timestampIndex < w.Length)
-                        double.TryParse(w[idx.timestampIndex], out ts);
+                        double.TryParse(w[idx.timestampIndex], NumberStyles.Float, CultureInfo.InvariantCulture, out ts);
                     double id = 0;
                     if (idx.frame_idIndex >= 0 && idx.frame_idIndex < w.Length)
                         double.TryParse(w[idx.frame_idIndex], out id);
