@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Crosstales.FB;
 using Michsky.UI.Shift;
@@ -434,6 +435,9 @@ Fusion : MonoBehaviour
             return;
         UDPClient.Instance.ifPause = false;
 
+        if (!selected)
+            return;
+
         // A malformed transform line makes StringToMatrix throw before the count check is reached.
         var Matrixs = ParseYamlFile(singleFile);
         if (Matrixs.Count == 0)
@@ -617,13 +621,13 @@ Fusion : MonoBehaviour
     {
         // This produces seven values: local position x, y and z, then the rotation quaternion x,
         // y, z and w. StringToTransform reads them in the same order.
-        return $"{transform.localPosition.x}" + "," +
-               $"{transform.localPosition.y}" + "," +
-               $"{transform.localPosition.z}" + "," +
-               $"{transform.localRotation.x}" + "," +
-               $"{transform.localRotation.y}" + "," +
-               $"{transform.localRotation.z}" + "," +
-               $"{transform.localRotation.w}";
+        return transform.localPosition.x.ToString(CultureInfo.InvariantCulture) + "," +
+               transform.localPosition.y.ToString(CultureInfo.InvariantCulture) + "," +
+               transform.localPosition.z.ToString(CultureInfo.InvariantCulture) + "," +
+               transform.localRotation.x.ToString(CultureInfo.InvariantCulture) + "," +
+               transform.localRotation.y.ToString(CultureInfo.InvariantCulture) + "," +
+               transform.localRotation.z.ToString(CultureInfo.InvariantCulture) + "," +
+               transform.localRotation.w.ToString(CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -685,11 +689,11 @@ Fusion : MonoBehaviour
         }
 
         // 解析位置和旋转
-        Vector3 position = new Vector3(float.Parse(elements[0]), float.Parse(elements[1]), float.Parse(elements[2]));
+        Vector3 position = new Vector3(float.Parse(elements[0], CultureInfo.InvariantCulture), float.Parse(elements[1], CultureInfo.InvariantCulture), float.Parse(elements[2], CultureInfo.InvariantCulture));
         // The quaternion is used as read, so values that were not saved normalized are applied
         // unnormalized.
-        Quaternion rotation = new Quaternion(float.Parse(elements[3]), float.Parse(elements[4]), float.Parse(elements[5]),
-            float.Parse(elements[6]));
+        Quaternion rotation = new Quaternion(float.Parse(elements[3], CultureInfo.InvariantCulture), float.Parse(elements[4], CultureInfo.InvariantCulture), float.Parse(elements[5], CultureInfo.InvariantCulture),
+            float.Parse(elements[6], CultureInfo.InvariantCulture));
 
         // 设置变换
         transform.localPosition = position;
