@@ -186,7 +186,8 @@ public class LocalDataConverterUIController : MonoSingleton<LocalDataConverterUI
             case "pcd":
                 string convertorfilepath = LocalDataController.Instance.FilePath_Convertor;
                 string filetype = "ascii";
-                // The tenth line is read as the PCD DATA line, which says ascii or binary. A file
+                // The tenth line, or the first later line starting with DATA, is read as the PCD
+                // DATA line, which says ascii or binary. A file
                 // with fewer lines makes filetype null, and Contains then throws.
                 using (StreamReader sr = new StreamReader(convertorfilepath))
                 {
@@ -200,6 +201,15 @@ public class LocalDataConverterUIController : MonoSingleton<LocalDataConverterUI
                     sr.ReadLine();
                     sr.ReadLine();
                     filetype = sr.ReadLine();
+                    string dataLine = filetype;
+                    while (dataLine != null && !dataLine.StartsWith("DATA"))
+                    {
+                        dataLine = sr.ReadLine();
+                    }
+                    if (dataLine != null)
+                    {
+                        filetype = dataLine;
+                    }
                 }
 
                 // A PCD file whose line is neither ascii nor binary leaves the selector empty.
