@@ -114,6 +114,7 @@ public partial class LocalDataConvertor : MonoBehaviour
         // FileMode.Open requires the target file to already exist.
         using (var openfilefs = new FileStream(innopcfile, FileMode.Open, FileAccess.Write))
         {
+            openfilefs.SetLength(0);
             byte[] bytes = Encoding.Default.GetBytes(str);
             openfilefs.Write(bytes, 0, bytes.Length);
             byte[] bytes1 = new byte[50 * 1024 * 1024];
