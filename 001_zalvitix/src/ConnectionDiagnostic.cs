@@ -1335,13 +1335,13 @@ public class ConnectionDiagnostic : MonoBehaviour
             case RuntimePlatform.WindowsPlayer:
             case RuntimePlatform.WindowsEditor:
                 app_path = Application.streamingAssetsPath + "/get_pcd/get_pcd.exe";
-                result = ExecuteCommand(app_path);
+                result = ExecuteCommand("'" + app_path + "'");
                 Debug.Log("Get PCD Double Check: \n" + result);
                 break;
             case RuntimePlatform.LinuxEditor:
             case RuntimePlatform.LinuxPlayer:
                 app_path = Application.streamingAssetsPath + "/get_pcd/get_pcd";
-                result = ExecuteCommand(app_path);
+                result = ExecuteCommand("'" + app_path + "'");
                 Debug.Log("Get PCD Double Check: \n" + result);
                 break;
         }

@@ -55,7 +55,7 @@ public class MacTerminal : MonoBehaviour
         {
             //先申请读写权限，否则可能没有复制权限
             string path = Application.streamingAssetsPath + "/arm";
-            process1.StartInfo.Arguments = "-c \"" + "sudo -S cp -R " + path + "/* " + sysDirectory + ";" + "sudo xattr -d com.apple.quarantine " + sysDirectory + "/*" + "\"";
+            process1.StartInfo.Arguments = "-c \"" + "sudo -S cp -R '" + path + "'/* " + sysDirectory + ";" + "sudo xattr -d com.apple.quarantine " + sysDirectory + "/*" + "\"";
             process1.StartInfo.UseShellExecute = false;
             process1.StartInfo.RedirectStandardOutput = true;
             process1.StartInfo.RedirectStandardInput = true;
@@ -67,7 +67,7 @@ public class MacTerminal : MonoBehaviour
         else if (cpuType.Trim().Contains("x64"))
         {
             string path = Application.streamingAssetsPath + "/x64";
-            process1.StartInfo.Arguments = "-c \"" + "sudo -S cp -R " + path + "/* " + sysDirectory + ";" + "sudo xattr -d com.apple.quarantine " + sysDirectory + "/*" + "\"";
+            process1.StartInfo.Arguments = "-c \"" + "sudo -S cp -R '" + path + "'/* " + sysDirectory + ";" + "sudo xattr -d com.apple.quarantine " + sysDirectory + "/*" + "\"";
             process1.StartInfo.UseShellExecute = false;
             process1.StartInfo.RedirectStandardOutput = true;
             process1.StartInfo.RedirectStandardInput = true;
