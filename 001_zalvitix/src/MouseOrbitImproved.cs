@@ -130,7 +130,7 @@ public class MouseOrbitImproved : MonoBehaviour
 				float zoom = distance + Input.GetAxis("Mouse ScrollWheel") * mouseScrollSpeed * Time.deltaTime;
 				if (zoom != distance)
 				{
-					distance = zoom;
+					distance = Mathf.Clamp(zoom, distanceMin, distanceMax);
 					changed = true;
 				}
 			}
