@@ -86,14 +86,15 @@ public class Recorder : MonoBehaviour
         videoCapture.frameWidth = width;
         videoCapture.frameHeight = height;
         videoCapture.customFileName = videoName;
+        videoCapture.saveFolder = videoPath;
         videoCapture.StartCapture();
 
 
     }
 
     /// <summary>
-    /// This overload stores the values but does not copy them into VideoCapture or set isRecording,
-    /// so capture runs with whatever settings VideoCapture already holds.
+    /// This overload stores the values, then starts through StartRecord(), which copies them into
+    /// VideoCapture and sets isRecording.
     /// </summary>
     public void StartRecord(string videoPath, string videoName, int width, int height, short rate = 25)
     {
@@ -103,7 +104,7 @@ public class Recorder : MonoBehaviour
         Height = height;
         Rate = rate;
 
-        videoCapture.StartCapture();
+        StartRecord();
 
     }
 
