@@ -22,7 +22,8 @@ public class ShowCase : MonoBehaviour
             index++;
         }
         if (Input.GetMouseButtonDown(1)) { index--; }
-        // index is never clamped, so outside 0..childc-1 every child stays hidden.
+        // index is clamped to 0..childc-1 so one child always stays shown.
+        index = Mathf.Clamp(index, 0, childc - 1);
         for(int i=0;i<childc;i++)
         {
             if (i == index)
