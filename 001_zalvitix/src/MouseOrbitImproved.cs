@@ -80,8 +80,8 @@ public class MouseOrbitImproved : MonoBehaviour
 				// defaults, distance 150.05 gives 0.5.
 				float sens = angularSensitivty * (1 - (distance - distanceMin) / (distanceMax - distanceMin));
 
-				x = x - startX - Input.GetAxis("Mouse X") * xSpeed * Time.deltaTime * sens;
-				y = y - startY - Input.GetAxis("Mouse Y") * ySpeed * Time.deltaTime * sens;
+				x = x - Input.GetAxis("Mouse X") * xSpeed * Time.deltaTime * sens;
+				y = y - Input.GetAxis("Mouse Y") * ySpeed * Time.deltaTime * sens;
 
 				startX = Input.GetAxis("Mouse X");
 				startY = Input.GetAxis("Mouse Y");

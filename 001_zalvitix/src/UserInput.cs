@@ -28,8 +28,8 @@ public class UserInput : MonoBehaviour
 
         if (Input.GetMouseButton(1))
         {
-            rotationX = rotationX - startX + Input.GetAxis("Mouse X") * cameraSensitivity * Time.deltaTime;
-            rotationY = rotationY - startY + Input.GetAxis("Mouse Y") * cameraSensitivity * Time.deltaTime;
+            rotationX = rotationX + Input.GetAxis("Mouse X") * cameraSensitivity * Time.deltaTime;
+            rotationY = rotationY + Input.GetAxis("Mouse Y") * cameraSensitivity * Time.deltaTime;
             rotationY = Mathf.Clamp(rotationY, -90f, 90f);
             startX = Input.GetAxis("Mouse X");
             startY = Input.GetAxis("Mouse Y");
