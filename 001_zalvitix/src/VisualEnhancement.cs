@@ -253,6 +253,7 @@ public class VisualEnhancement : MonoBehaviour
             }
             currentIndex++;
         }
+        RoadMeshFilter.mesh.Clear();
         RoadMeshFilter.mesh.vertices = vector.ToArray();
         RoadMeshFilter.mesh.triangles = RoadTriangleIndex.ToArray();
     }
@@ -370,7 +371,7 @@ public class VisualEnhancement : MonoBehaviour
                 {
                     // Color.black marks "no second colour yet". A segment whose real second colour
                     // is black keeps re-entering this branch.
-                    if (color1 != Colors[StartIndex + j] && color2 == Color.black)
+                    if (color1 != Colors[StartIndex + j] * HDR && color2 == Color.black)
                     {
                         color2 = Colors[StartIndex + j] * HDR;
                         time = j / 100f;
