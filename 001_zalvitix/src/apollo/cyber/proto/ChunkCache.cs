@@ -406,16 +406,16 @@ namespace apollo.cyber.proto
 
 
         /// <summary>
-        /// Builds the object by marshalling raw bytes into Header, not by protobuf decoding, so the
-        /// bytes go through the interop layout rules rather than the wire format.
+        /// Builds the object by protobuf decoding, so the bytes are read according to the wire
+        /// format.
         /// </summary>
         public static Header ParseFrom(byte[] bytes)
         {
-            return Convert<Header>(bytes);
+            return global::ProtoBuf.Serializer.Deserialize<Header>(new global::System.IO.MemoryStream(bytes));
         }
 
         /// <summary>
-        /// Shared helper behind ParseFrom; T decides the layout used to read input.
+        /// Marshalling helper; T decides the layout used to read input.
         /// </summary>
         private static T Convert<T>(byte[] input)
         {
