@@ -87,7 +87,7 @@ namespace lordalio
                         // Every 50000 rows the current row's frame id is checked; once it is past
                         // the wanted offset, the scan stops and warns that frames are missing. A
                         // file that never reaches the offset is scanned to its end.
-                        if ((iii % 50000 == 0) && (ReadFileOffset > int.Parse(strs[index.frame_idIndex])))
+                        if ((iii % 50000 == 0) && (ReadFileOffset < int.Parse(strs[index.frame_idIndex])))
                         {
                             bExistEffectivePoint = false;
                             // 查看点云Frame id不连续文件，可以通过这个功能改
