@@ -257,6 +257,7 @@ public partial class LocalDataConvertor : MonoBehaviour
             }
             byte[] beltarix_data_packet_Header = new byte[innodatapacketheadcount];
 
+            beltarix_pc_Type = Beltarix_pc_Type.Default;
             if (Utils.Instance.Beltarix_BitConvertToUint16(innodatapacketheader, 0) == 0x176A)
             {
                 var ptp_msg_type = innodatapacketheader[38];

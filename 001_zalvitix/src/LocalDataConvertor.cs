@@ -237,7 +237,8 @@ public partial class LocalDataConvertor : MonoBehaviour
                 }
             }
             // Byte 38 of a header with magic 5994 picks the decoder. Any other value leaves
-            // beltarix_pc_Type as the previous file set it.
+            // beltarix_pc_Type at Default, whatever the previous file set.
+            beltarix_pc_Type = lordalio.LocalDataPlayer.Beltarix_pc_Type.Default;
             if (Utils.Instance.Beltarix_BitConvertToUint16(headerBytes, 0) == 5994)
             {
                 switch (headerBytes[38])

@@ -56,13 +56,11 @@ namespace lordalio
                         // is played for it.
                         if (fileStream.Read(headerBytes, 0, 54) < 54)
                             break;
-                        elnoVoHeaderRead = true;
-                        // On a magic mismatch elnoVoHeaderRead is already true, so playback still
-                        // runs with whatever beltarix_pc_Type was left from before.
+                        // On a magic mismatch elnoVoHeaderRead stays false, so nothing is played.
                         if (Utils.Instance.Beltarix_BitConvertToUint16(headerBytes, 0) != 0x176A)
                             break;
-                        // Item types not listed here leave beltarix_pc_Type unchanged from any earlier
-                        // file.
+                        elnoVoHeaderRead = true;
+                        // Item types not listed here play as Default, as after a fresh start.
                         switch (headerBytes[38])
                         {
                             case 0x05:
@@ -79,6 +77,9 @@ namespace lordalio
                                 beltarix_pc_Type = Beltarix_pc_Type.Co_beltarix_pc;
                                 break;
                             case 0x01:
+                                beltarix_pc_Type = Beltarix_pc_Type.Default;
+                                break;
+                            default:
                                 beltarix_pc_Type = Beltarix_pc_Type.Default;
                                 break;
 
@@ -329,6 +330,8 @@ namespace lordalio
                         innocframepcd.pcd_cpoints = new beltarix_point_pcd[item_number];
                         Array.Copy(pcd_cpoints_pcap_elnovo_bag, innocframepcd.pcd_cpoints, item_number);
                         yield return innocframepcd;
+                        innocframepcd = new beltarix_cframe_pcd();
+                        item_number = 0;
 
                     }
                     // Item types 13 and 16 with the magic value need an angle table to convert,
@@ -715,11 +718,11 @@ namespace lordalio
                                 ushort temp16 = (ushort)(temp8 | temp9 << 8);
                                 // This layout uses narrower fields than the other packed layout.
                                 // scan_id is 9 bits, roi is in bits 9–10, facet is in bits 11–13,
-                                // and multi_return is in bit 9 of the high byte.
+                                // and multi_return is in bit 14.
                                 ipp.scan_id = (ushort)(temp16 & 0x1FF);        //[8:0]
                                 ipp.roi = (byte)((temp16 >> 9) & 0x03);
                                 ipp.facet = (byte)((temp16 >> 11) & 0x07);
-                                ipp.multi_return = (byte)((temp9 >> 1) & 0x01);
+                                ipp.multi_return = (byte)((temp9 >> 6) & 0x01);
 
                                 byte temp10 = dstBytes[itembase + 20];
                                 byte temp11 = dstBytes[itembase + 21];

@@ -252,14 +252,13 @@ namespace lordalio
                                     beltarix_point_pcd.radius = System.BitConverter.ToSingle(dstBytes, offset + 12);
 
                                     // Older bit packing: a 9-bit scan id, 2-bit roi at 9, 3-bit
-                                    // facet at 11, and multi return at bit 9 of the high byte (bit
-                                    // 1 of byte 19).
+                                    // facet at 11, and multi return at bit 14 (bit 6 of byte 19).
                                     bytestemp16 = (UInt16)((UInt16)dstBytes[offset + 18] |
                                         (((UInt16)dstBytes[offset + 18 + 1]) << 8));
                                     beltarix_point_pcd.scan_id = (UInt16)((bytestemp16 >> 0) & 0x1FF);
                                     beltarix_point_pcd.roi = (byte)((bytestemp16 >> 9) & 0x3);
                                     beltarix_point_pcd.facet = (byte)((bytestemp16 >> 11) & 0x7);
-                                    beltarix_point_pcd.multi_return = (byte)((dstBytes[offset + 18 + 1] >> 1) & 0x1);
+                                    beltarix_point_pcd.multi_return = (byte)((dstBytes[offset + 18 + 1] >> 6) & 0x1);
 
                                     // A little-endian 32-bit word from bytes 20–23. Bit 0 is
                                     // second return, bits 1–14 are the scan index, 15–23 refl,
