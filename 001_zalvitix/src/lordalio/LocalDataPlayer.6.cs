@@ -256,7 +256,7 @@ namespace lordalio
                 };
 
                 // One item is 33 bytes: a 17-byte block header followed by four 4-byte channel
-                // points. If item_size is larger than 33 the read overruns this buffer.
+                // points. If item_size is larger than 33 the buffer is enlarged before the read.
                 byte[] tempInnodatapacketBytes = new byte[33];
                 short h_angle = 0;
                 short v_angle = 0;
@@ -339,6 +339,8 @@ namespace lordalio
                         {
                             // The return value is not checked, so a truncated item leaves zeros
                             // from the Array.Clear below in the rest of the buffer.
+                            if (tempInnodatapacketBytes.Length < item_size)
+                                tempInnodatapacketBytes = new byte[item_size];
                             fs.Read(tempInnodatapacketBytes, 0, item_size);
                             
                             h_angle = BitConverter.ToInt16(tempInnodatapacketBytes, 0);
