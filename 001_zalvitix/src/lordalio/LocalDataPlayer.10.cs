@@ -54,6 +54,7 @@ namespace lordalio
 
                 beltarix_point_pcd cpoint = new beltarix_point_pcd();
                 uint pre_frame_id = 0;
+                bool frameStarted = false;
                 bool bReardHeader = true;
                 int[] getChannelValue = new int[60];
                 // A leading column name is added to the header before matching, so the indexes
@@ -129,18 +130,18 @@ namespace lordalio
                     cpoint.ts_us_start = (index.timestampIndex == -1) ? (double)(0) : (Utils.Instance.StringToDoubleNumber((strs[index.timestampIndex])));
                     cpoint.scan_id = (index.scanlineIndex == -1) ? ((ushort)0) : (Utils.Instance.StringToUShortNumber((strs[index.scanlineIndex])));
                     cpoint.scan_idx = (index.scan_idxIndex == -1) ? ((ushort)0) : (Utils.Instance.StringToUShortNumber((strs[index.scan_idxIndex])));
-                    // pre_frame_id of 0 means no frame has started yet, so the first point's
-                    // timestamp becomes the frame start. A frame whose id really is 0 is always
-                    // treated this way.
-                    if (pre_frame_id == 0)
+                    // Until a frame has started, the first point's timestamp becomes the frame
+                    // start.
+                    if (!frameStarted)
                     {
                         cframe.ts_us_start = cpoint.ts_us_start;
                         pre_frame_id = cpoint.frame_id;
+                        frameStarted = true;
                     }
 
                     // A new frame id closes the current frame: it is handed out before the new
                     // point is added, and the new point then begins the next frame.
-                    if ((pre_frame_id != cpoint.frame_id) && (pre_frame_id != 0))
+                    if (pre_frame_id != cpoint.frame_id)
                     {
                         cframe.pcd_cpoints = temp_pcd;
                         yield return cframe;
@@ -204,13 +205,14 @@ namespace lordalio
                     cpoint.ts_us_start = (index.timestampIndex == -1) ? (double)(0) : (Utils.Instance.StringToDoubleNumber((strs[index.timestampIndex])));
                     cpoint.scan_id = (index.scanlineIndex == -1) ? ((ushort)0) : (Utils.Instance.StringToUShortNumber((strs[index.scanlineIndex])));
                     cpoint.scan_idx = (index.scan_idxIndex == -1) ? ((ushort)0) : (Utils.Instance.StringToUShortNumber((strs[index.scan_idxIndex])));
-                    if (pre_frame_id == 0)
+                    if (!frameStarted)
                     {
                         cframe.ts_us_start = cpoint.ts_us_start;
                         pre_frame_id = cpoint.frame_id;
+                        frameStarted = true;
                     }
 
-                    if ((pre_frame_id != cpoint.frame_id) && (pre_frame_id != 0))
+                    if (pre_frame_id != cpoint.frame_id)
                     {
                         cframe.pcd_cpoints = temp_pcd;
                         yield return cframe;

@@ -35,11 +35,9 @@ namespace lordalio {
                     //2.读取最前面的长度字段的大小
                     int bufferSize = sizeof(int);
                     buffer = new byte[bufferSize];
-                    // A short read at end of file leaves the rest of the new buffer zero, so a
-                    // zero first byte stops the loop; a length whose first byte is zero also ends
-                    // reading.
-                    fs.Read(buffer, 0, bufferSize);
-                    if (buffer[0] == 0)
+                    // A short read at end of file, with fewer bytes than a full length field,
+                    // stops the loop.
+                    if (fs.Read(buffer, 0, bufferSize) < bufferSize)
                     {
                         yield break;
                     }
@@ -205,6 +203,7 @@ namespace lordalio {
 
                     beltarix_point_pcd innopcd = new beltarix_point_pcd();
                     uint currentFrameCount = 0;
+                    bool frameStarted = false;
                     bool showProgress = true;
                     List<int> ints = new List<int>();
 
@@ -364,14 +363,15 @@ namespace lordalio {
 
                             // The first point fixes the current frame number and the frame start
                             // time.
-                            if (currentFrameCount == 0)
+                            if (!frameStarted)
                             {
                                 Cframepcd.ts_us_start = innopcd.ts_us_start;
                                 currentFrameCount = innopcd.frame_id;
+                                frameStarted = true;
                             }
                             // A change of frame_id closes the current frame; the point that
                             // triggered it is kept and becomes the first point of the next frame.
-                            if (currentFrameCount != innopcd.frame_id && currentFrameCount != 0)
+                            if (currentFrameCount != innopcd.frame_id)
                             {
                                 Cframepcd.pcd_cpoints = pcd_cpoints_pcap_elnovo_bag;
                                 Cframepcd.ts_us_start = innopcd.ts_us_start;
@@ -446,9 +446,10 @@ namespace lordalio {
 
                             // Binary frames change only when frame_id changes; without a frame_id
                             // field it stays at its last value, so all points fall into one frame.
-                            if (currentFrameCount == 0)
+                            if (!frameStarted)
                             {
                                 currentFrameCount = innopcd.frame_id;
+                                frameStarted = true;
                             }
                             if (currentFrameCount != innopcd.frame_id)
                             {

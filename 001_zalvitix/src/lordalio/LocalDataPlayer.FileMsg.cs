@@ -75,9 +75,8 @@ namespace lordalio
 
         /// <summary>
         /// Frames of a pcd (ascii or binary) or csv file as LoadCframePCD and the csv reader cut
-        /// them: a new frame starts where frame_id changes, and leading frame_id 0 points join the
-        /// next frame. Without a frame_id field the file is one frame. ts is the first point's
-        /// timestamp field (seconds), 0 when there is none.
+        /// them: a new frame starts where frame_id changes. Without a frame_id field the file is
+        /// one frame. ts is the first point's timestamp field (seconds), 0 when there is none.
         /// </summary>
         int CountTextOrBinaryFrames(string path, bool csv, out double ts)
         {
@@ -171,7 +170,7 @@ namespace lordalio
         {
             if (first)
                 frames = 1;
-            else if (prev != 0 && id != prev)
+            else if (id != prev)
                 frames++;
             first = false;
             prev = id;
