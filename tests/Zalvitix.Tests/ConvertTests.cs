@@ -91,11 +91,11 @@ public class ConvertTests
     /// <summary>A csv of the given columns (comma-separated, a header row first).</summary>
     static string Csv(string[] columns) => string.Join(",", columns) + "\n" + string.Concat(Points().Select(p => string.Join(",", columns.Select(c => Value(p, c))) + "\n"));
 
-    /// <summary>A pcd (ascii or binary) with the converter's own 17 fields.</summary>
+    /// <summary>A pcd (ascii or binary) with the converter's own 17 fields; the binary one has a VERSION line, so its DATA line is the eleventh.</summary>
     static byte[] Pcd(bool binary)
     {
         var s = new MemoryStream();
-        s.Write(Encoding.ASCII.GetBytes("# .PCD v.7 - Point Cloud Data file format\nFIELDS " + string.Join(" ", Fields) + "\nSIZE 4 4 4 2 2 1 1 1 1 1 1 1 1 8 2 2 4\nTYPE F F F U U U U U U U U U U F U U U\nCOUNT 1 1 1 1 1 1 1 1 1 1 1 1 1 1 1 1 1\n"
+        s.Write(Encoding.ASCII.GetBytes("# .PCD v.7 - Point Cloud Data file format\n" + (binary ? "VERSION .7\n" : "") + "FIELDS " + string.Join(" ", Fields) + "\nSIZE 4 4 4 2 2 1 1 1 1 1 1 1 1 8 2 2 4\nTYPE F F F U U U U U U U U U U F U U U\nCOUNT 1 1 1 1 1 1 1 1 1 1 1 1 1 1 1 1 1\n"
             + $"WIDTH 7\nHEIGHT 1\nVIEWPOINT 0 0 0 1 0 0 0\nPOINTS 7\nDATA {(binary ? "binary" : "ascii")}\n"));
         foreach (var p in Points())
             s.Write(binary ? Utils.Convert_PCD_to_ByteArray(p with { intensity = (ushort)(p.refl + 100) }) : Encoding.ASCII.GetBytes(string.Join(" ", Fields.Select(c => Value(p, c))) + "\n"));

@@ -48,6 +48,7 @@ public class LocalTests
         switch (kind)
         {
             case "pcd ascii": return LocalFiles.Pcd(dir, "a.pcd", frames, false);
+            case "pcd ascii from 0": return LocalFiles.Pcd(dir, "z.pcd", frames, false, 0);
             case "pcd binary": return LocalFiles.Pcd(dir, "b.pcd", frames, true);
             case "csv": return LocalFiles.Csv(dir, "a.csv", frames);
             case "bag": return LocalFiles.Bag(dir, "a.bag", frames);
@@ -65,6 +66,7 @@ public class LocalTests
 
     [Theory]
     [InlineData("pcd ascii")]
+    [InlineData("pcd ascii from 0")]
     [InlineData("pcd binary")]
     [InlineData("csv")]
     [InlineData("bag")]

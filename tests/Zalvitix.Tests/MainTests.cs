@@ -465,6 +465,7 @@ public class MainTests
     {
         Transform t = Player.Get<UserInput>().transform;
         Vector3 start = t.position;
+        Quaternion rotation = t.rotation;
         Player.Host.FrameSeconds = 1 / 60f;
         try
         {
@@ -474,8 +475,13 @@ public class MainTests
             float fast = t.position.z - start.z - slow;
             Run("key Q 20");
             Assert.True(slow > 0 && fast > slow && t.position.y > start.y, slow + " " + fast);
+            // A right drag to the right turns it to the right, however short the frames.
+            Player.Host.FrameSeconds = 0;
+            float yaw = t.eulerAngles.y;
+            Run("drag 960 540 1460 540 1");
+            Assert.InRange((t.eulerAngles.y - yaw + 360f) % 360f, 0.001f, 90f);
         }
-        finally { Player.Host.FrameSeconds = 0; t.position = start; }
+        finally { Player.Host.FrameSeconds = 0; t.position = start; t.rotation = rotation; Run("set ShowCase.index 0", "key Home"); }
     }
 
     [Fact]
