@@ -1,4 +1,4 @@
-// The saved scene's content for live data (issue 8): the LiDAR panel's dropdowns, ROI fields and
+// The saved scene's content for live data: the LiDAR panel's dropdowns, ROI fields and
 // sliders, record and CURL widgets (with the events the designers wired to LidarController), the
 // DataMonitor's AI panel, the saved-source row template LiveDataController copies, and the name
 // "WebSockets" that MouseRViz finds ws_script by.

@@ -1,4 +1,4 @@
-// The saved scene's content for start-up, settings and the main UI (issue 4): the modal windows and
+// The saved scene's content for start-up, settings and the main UI: the modal windows and
 // notification Global indexes, the widgets GlobalRef holds (selector items, slider ranges, the events
 // the designers wired to Global), PanelState's panels, windows and shortcut bar, the sub-canvases,
 // the resolution and language selectors, and the "ShiftCanvas" object Global finds by name.

@@ -1,4 +1,4 @@
-// The saved scene's content for recording, flythroughs and the show scripts (issue 11): the Recorder's
+// The saved scene's content for recording, flythroughs and the show scripts: the Recorder's
 // VideoCapture and file-name field, PegasusControl's path dropdown, POI slider, scrubber and the tips
 // that run along the selected path, ShowCase's children, the banner's field, size slider, colour
 // selector and colours, and the small objects the effects and listener scripts sit on. Only names,

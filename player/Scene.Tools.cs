@@ -1,4 +1,4 @@
-// The saved scene's content for the tools of issue 9 (jobs 7-12): the multi-LiDAR fusion panel
+// The saved scene's content for the tools: the multi-LiDAR fusion panel
 // (Fusion, which the scene holds though SceneComponents does not list it), the camera fusion panel
 // (CamViewConfig: its camera, image quads, media player and its prefab, fields and sliders), the
 // label panel (LabelInfomation: its switches, the font size and ignore-list dropdowns, the label

@@ -1,4 +1,4 @@
-// The saved scene's content for the 3D view (issue 5): what the view's scripts find by name, by
+// The saved scene's content for the 3D view: what the view's scripts find by name, by
 // GetChild or in their inspector arrays. No art: blank objects, with only the values the code needs
 // (sizes, ranges, names, the events a widget fires).
 using System;

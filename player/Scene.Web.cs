@@ -1,4 +1,4 @@
-// The saved scene's content for the diagnostics (issue 10): the connection diagnostic's six result
+// The saved scene's content for the diagnostics: the connection diagnostic's six result
 // rows (child 0 of each row's result the spinner, 1-3 the pass, warning and fail icons), the
 // background colours it switches between and the end-edit events the inspector wired to its IP and
 // port fields.

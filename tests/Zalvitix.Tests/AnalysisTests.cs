@@ -1,4 +1,4 @@
-// The analysis tools (issue 9): frames handed on as ws_script does (PointCloud.LoadMeshFromWSWithTopic),
+// The analysis tools: frames handed on as ws_script does (PointCloud.LoadMeshFromWSWithTopic),
 // then the drags, clicks, keys and fields a user would use, read back from the panels' texts, the
 // shader values, SysConfig and the files written.
 using System;
@@ -59,7 +59,7 @@ public class AnalysisTests
         return pts;
     }
 
-    // ---- 1. plane fit ----
+    // ---- plane fit ----
 
     [Fact]
     public void PlaneFitFromCDragShowsThreePlanesAndTheFitRate()
@@ -159,7 +159,7 @@ public class AnalysisTests
         Assert.Contains("Distance Between Two Points: 5.09902 M", text);
     }
 
-    // ---- 13. angle calculator ----
+    // ---- angle calculator ----
 
     [Fact]
     public void AngleCalculatorGivesTheAnglesBetweenItsTwoPointsUpToItsLimit()
@@ -182,7 +182,7 @@ public class AnalysisTests
         finally { ac.pointA.position = a0; ac.pointB.position = b0; Player.Run("frames 1"); }
     }
 
-    // ---- 4. blind zone ----
+    // ---- blind zone ----
 
     /// <summary>A point at horizontal angle h, vertical angle v (degrees) and range d, as BlindZoneAnalysis reads them.</summary>
     static Vector3 At(float h, float v, float d)
@@ -250,7 +250,7 @@ public class AnalysisTests
         AssertBlindZoneFigures();
     }
 
-    // ---- 5. dilation ----
+    // ---- dilation ----
 
     [Fact]
     public void DilationMarksAreasCountsAndRemovesOnlyTheChosenArea()
@@ -291,7 +291,7 @@ public class AnalysisTests
         finally { Player.Run("click DilateQuantification.UI_SelectPoints CenterBoard", "set DilateQuantification.CaptruePointsSwitch 0"); }
     }
 
-    // ---- 6. filter ----
+    // ---- filter ----
 
     [Fact]
     public void FilterSpaceBoxToShaderAndConfigCtrlFExtraFilterPerFrameAndSector()

@@ -1,4 +1,4 @@
-// The format converter (issue 7): each conversion run as a user runs it (the converter window, a
+// The format converter: each conversion run as a user runs it (the converter window, a
 // source picked, a target format, Convert and the save dialog), its output read back by the
 // program's own reader for that format and its points compared with the source's.
 using System;
@@ -180,33 +180,33 @@ public class ConvertTests
     static string Key(beltarix_point_pcd p) => $"{p.x:F3} {p.y:F3} {p.z:F3} {p.refl} {p.intensity} {p.frame_id}";
 
     [Theory]
-    // 1. beltarix_pc: raw type 1 (the converter's own decoder) and type 5 (through the SDK).
+    // beltarix_pc: raw type 1 (the converter's own decoder) and type 5 (through the SDK).
     [InlineData("beltarix_pc1", "pcd_ascii")]
     [InlineData("beltarix_pc5", "pcd_binary")]
     [InlineData("beltarix_pc1", "pcd_ascii_split")]
     [InlineData("beltarix_pc5", "pcd_binary_split")]
     [InlineData("beltarix_pc1", "csv")]
     [InlineData("beltarix_pc1", "beltarix_pc_xyz")]
-    // 2. beltarix_pc_xyz
+    // beltarix_pc_xyz
     [InlineData("beltarix_pc_xyz", "pcd_binary")]
     [InlineData("beltarix_pc_xyz", "pcd_ascii")]
     [InlineData("beltarix_pc_xyz", "csv")]
-    // 3. pcd, ascii or binary
+    // pcd, ascii or binary
     [InlineData("pcd_ascii", "pcd_binary")]
     [InlineData("pcd_ascii", "csv")]
     [InlineData("pcd_binary", "pcd_ascii")]
     [InlineData("pcd_binary", "csv")]
-    // 4. csv: the 15 columns its pcd_binary branch reads, and the converter's own 17
+    // csv: the 15 columns its pcd_binary branch reads, and the converter's own 17
     [InlineData("csv15", "pcd_binary")]
     [InlineData("csv", "pcd_ascii")]
-    // 5. pcap of raw type 1 (decoded to 24-byte xyz points by the converter) and type 5 (SDK)
+    // pcap of raw type 1 (decoded to 24-byte xyz points by the converter) and type 5 (SDK)
     [InlineData("pcap1", "pcd_ascii")]
     [InlineData("pcap5", "pcd_binary")]
     [InlineData("pcap1", "csv")]
     [InlineData("pcap1", "beltarix_pc")]
     [InlineData("pcap1", "beltarix_pc_xyz")]
     [InlineData("pcap5", "beltarix_pc_xyz")]
-    // 6. bag (a pcd_ascii output is a folder of a file a frame)
+    // bag (a pcd_ascii output is a folder of a file a frame)
     [InlineData("bag", "csv")]
     [InlineData("bag", "pcd_ascii")]
     [InlineData("bag", "pcd_binary")]

@@ -1,4 +1,4 @@
-// Live data from a LiDAR (issue 8): the LiDAR stand-in (stubs/LidarDevice) runs as a process on
+// Live data from a LiDAR: the LiDAR stand-in (stubs/LidarDevice) runs as a process on
 // loopback ports; the player's lines point the program at it, and the results are read back from
 // the view, the files written, the device's own state and the log.
 using System;

@@ -1,4 +1,4 @@
-// Start-up, settings and the main UI (issue 4): SysConfig, Global, GlobalRef, PanelState, MultiLanguage,
+// Start-up, settings and the main UI: SysConfig, Global, GlobalRef, PanelState, MultiLanguage,
 // ResolutionControl, SubCanvasController, UIHandlers, UserInput, TutorialsMessages, driven as the player's lines do.
 using System;
 using System.Collections.Generic;

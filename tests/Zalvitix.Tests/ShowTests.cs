@@ -1,4 +1,4 @@
-// Issue 11: screen recording (Recorder over the VideoCapture stand-in and Debian's ffmpeg), camera
+// Screen recording (Recorder over the VideoCapture stand-in and Debian's ffmpeg), camera
 // flythrough routes (PegasusControl over the Pegasus stand-in), ShowCase, the banner, the effects the
 // scene places, and the demo scripts' computations, driven with the player's lines and read back.
 using System;

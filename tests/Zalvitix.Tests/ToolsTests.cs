@@ -1,4 +1,4 @@
-// The tools of issue 9, jobs 7-12: first-launch tuning (PerformanceEvaluation), multi-LiDAR extrinsics
+// The tools: first-launch tuning (PerformanceEvaluation), multi-LiDAR extrinsics
 // (Fusion), camera-LiDAR colour fusion (CamViewConfig), object labels
 // (LabelInfomation) and super slow motion. Frames and labels are fed as ws_script feeds them
 // (PointCloud.LoadMeshFromWSWithTopic, LabelInfomation.AddOrUpdateInfo); the rest is driven with the
@@ -19,7 +19,7 @@ public class ToolsTests
     static object Call(object target, string method, params object[] args) =>
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
 
-    // ---- 7. First-launch tuning ----
+    // ---- First-launch tuning ----
 
     [Fact]
     public void PerformanceDetectScoresThisMachineAndAppliesTheLowSettings()
@@ -67,7 +67,7 @@ public class ToolsTests
         finally { for (int i = 0; i < widgets.Length; i++) Player.Run("set GlobalRef." + widgets[i] + " " + before[i]); }
     }
 
-    // ---- 8. Multi-LiDAR extrinsics ----
+    // ---- Multi-LiDAR extrinsics ----
 
     [Fact]
     public void PosesEditedInVehicleAxesAreSavedAndLoadBackFromTheMatrixFile()
@@ -122,7 +122,7 @@ public class ToolsTests
         Assert.False(UDPClient.Instance.ifPause);
     }
 
-    // ---- 9. Camera-LiDAR colour fusion ----
+    // ---- Camera-LiDAR colour fusion ----
 
     [Fact]
     public void CameraFramesAreUndistortedWithTheLoadedCalibrationIntoTheTrueColourTexture()
@@ -192,7 +192,7 @@ public class ToolsTests
         }
     }
 
-    // ---- 11. Object labels ----
+    // ---- Object labels ----
 
     [Fact]
     public void LabelsFromTextFramesFillSlotsTogglesLinesAndStopWhenLabelsAreOff()
@@ -246,7 +246,7 @@ public class ToolsTests
         finally { Player.Run("set LabelInfomation.FontSizeDropdown " + size, "set LabelInfomation.InfoFilterGameobject " + ignore); }
     }
 
-    // ---- 12. Super slow motion ----
+    // ---- Super slow motion ----
 
     [Fact]
     public void ACapturedFrameIsSteppedThroughByPlayButtonsAndSlider()

@@ -1,4 +1,4 @@
-// The 3D view (issue 5): frames fed as ws_script feeds them (PointCloud.LoadMeshFromWSWithTopic),
+// The 3D view: frames fed as ws_script feeds them (PointCloud.LoadMeshFromWSWithTopic),
 // then the view's jobs driven with the player's lines and read back from the meshes, materials,
 // textures, texts and files.
 using System;

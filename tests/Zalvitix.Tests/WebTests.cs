@@ -1,4 +1,4 @@
-// The web platform, the terminal commands and the diagnostics (issue 10): terminal commands typed,
+// The web platform, the terminal commands and the diagnostics: terminal commands typed,
 // the web platform stand-in (stubs/WebPlatform) and the chat stand-in (stubs/OpenAI) run in-process
 // on free loopback ports, fences received, edited with the gizmo events and sent back, the sample
 // clients pointed at the stand-in by their address settings.
