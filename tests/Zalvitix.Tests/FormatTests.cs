@@ -48,7 +48,7 @@ public class FormatTests
 
         var point = new beltarix_point_pcd { x = 1.5f, y = -2f, z = 3.25f, refl = 12, intensity = 77, channel = 2, roi = 1, facet = 3, scan_id = 120, frame_id = 9 };
         byte[] record = Utils.Convert_PCD_to_ByteArray(point);
-        // The header the converter writes for these records (LocalDataConvertor.3.cs Write_Header).
+        // The header the converter writes for these records (LocalDataConvertor.PcapXyz.cs Write_Header).
         string[] fields = "FIELDS x y z reflectance intensity channel roi facet is_2nd_return multi_return confid_level flag elongation timestamp scanline scan_idx frame_id".Split(' ');
         int[] sizes = { 4, 4, 4, 2, 2, 1, 1, 1, 1, 1, 1, 1, 1, 8, 2, 2, 4 };
         pcdElementIndex layout = Utils.JudgePcdType(fields, sizes, null);
