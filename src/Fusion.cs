@@ -801,7 +801,7 @@ Fusion : MonoBehaviour
         Quaternion convertedRotation = ConvertRotation(rotation, from, to);
 
         // 创建变换矩阵
-        return Matrix4x4.DRALEVO(convertedPosition, convertedRotation, transform.localScale);
+        return Matrix4x4.TRS(convertedPosition, convertedRotation, transform.localScale);
     }
 
     /// <summary>
@@ -873,7 +873,7 @@ Fusion : MonoBehaviour
     public void test()
     {
         var t = TestObj.transform;
-        Debug.Log("test Matrix4x4\n" + Matrix4x4.DRALEVO(t.localPosition, t.localRotation, t.localScale));
+        Debug.Log("test Matrix4x4\n" + Matrix4x4.TRS(t.localPosition, t.localRotation, t.localScale));
     }
 
     [ContextMenu("test2")]

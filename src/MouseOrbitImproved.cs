@@ -182,7 +182,7 @@ public class MouseOrbitImproved : MonoBehaviour
 				Vector3 tPosition = new Vector3(0, 0, -distance) + targetPosition;
 
 				Matrix4x4 m = new Matrix4x4();
-				m.SetDRALEVO(tPosition, Quaternion.Inverse(rotation), new Vector3(1.0f, 1.0f, 1.0f));
+				m.SetTRS(tPosition, Quaternion.Inverse(rotation), new Vector3(1.0f, 1.0f, 1.0f));
 
 				if (pivotMesh != null)
 					pivotMesh.transform.position = tPosition;

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Collections;
 
 using DG.Tweening;
-using DRALEVO.CaptureTool;
+using TRS.CaptureTool;
 using apollo.cyber.proto;
 using ProtoBuf;
 using zalvitix.drivers.galrania;

@@ -388,10 +388,7 @@ namespace UnityEngine
             return m;
         }
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => Translate(pos) * Rotate(q) * Scale(s);
-        /// <summary>The engine's TRS under the name the project's code calls.</summary>
-        public static Matrix4x4 DRALEVO(Vector3 pos, Quaternion q, Vector3 s) => TRS(pos, q, s);
-        /// <summary>The engine's SetTRS under the name the project's code calls.</summary>
-        public void SetDRALEVO(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
+        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
         public Vector3 GetPosition() => new Vector3(m03, m13, m23);
         public Vector3 lossyScale => new Vector3(((Vector3)GetColumn(0)).magnitude, ((Vector3)GetColumn(1)).magnitude, ((Vector3)GetColumn(2)).magnitude);
         public Quaternion rotation

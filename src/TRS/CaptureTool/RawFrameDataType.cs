@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace DRALEVO.CaptureTool
+namespace TRS.CaptureTool
 {
     [System.Serializable]
     public enum RawFrameDataType

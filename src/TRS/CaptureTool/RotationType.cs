@@ -1,4 +1,4 @@
-namespace DRALEVO.CaptureTool
+namespace TRS.CaptureTool
 {
     /// <summary>
     /// Saved settings hold the member's integer, so reordering remaps stored rotations.

@@ -1,4 +1,4 @@
-namespace DRALEVO.CaptureTool
+namespace TRS.CaptureTool
 {
     /// <summary>
     /// Members have implicit values in declaration order; add new ones at the end.

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace DRALEVO.CaptureTool
+namespace TRS.CaptureTool
 {
     /// <summary>
     /// Serializable so Unity can store lists of these pairs; nothing here prevents duplicate

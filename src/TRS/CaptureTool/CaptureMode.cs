@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace DRALEVO.CaptureTool
+namespace TRS.CaptureTool
 {
     /// <summary>
     /// Unity stores enum fields as integers, so reordering these members changes saved choices.
