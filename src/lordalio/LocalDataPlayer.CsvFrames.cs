@@ -68,10 +68,10 @@ namespace lordalio
                 string line_str = "";
                 // Frames are matched by exact text, so "5" does not match a row that stores "05".
                 string tempFrameID = ReadFileOffset.ToString();
-                int iii = 0;
+                int rowCount = 0;
                 while (bExistEffectivePoint)
                 {
-                    iii++;
+                    rowCount++;
                     line_str = sr.ReadLine();
                     // A null line or a line holding one space ends the file; an empty line does
                     // not and goes on to Split.
@@ -88,7 +88,7 @@ namespace lordalio
                         // Every 50000 rows the current row's frame id is checked; once it is past
                         // the wanted offset, the scan stops and warns that frames are missing. A
                         // file that never reaches the offset is scanned to its end.
-                        if ((iii % 50000 == 0) && (ReadFileOffset < int.Parse(strs[index.frame_idIndex])))
+                        if ((rowCount % 50000 == 0) && (ReadFileOffset < int.Parse(strs[index.frame_idIndex])))
                         {
                             bExistEffectivePoint = false;
                             // 查看点云Frame id不连续文件，可以通过这个功能改

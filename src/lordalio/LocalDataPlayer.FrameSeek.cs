@@ -631,7 +631,7 @@ namespace lordalio
             byte[] arr = new byte[20000];
             using (FileStream fs = new FileStream(openfile, FileMode.Open, FileAccess.Read))
             {
-                long lenSsss = fs.Length;
+                long fileLength = fs.Length;
                 byte[] arrays = new byte[24];
                 fs.Read(arrays, 0, 24);
                 // The result is discarded; only the link type at bytes 20..23 of the global header
@@ -1035,33 +1035,33 @@ namespace lordalio
                             return 0;
                         }
 
-                        string asdf = null;
+                        string separator = null;
 
                         _strItem = sr.ReadLine();
 
-                        if (asdf == null)
+                        if (separator == null)
                         {
                             // The separator is taken as the first run of characters that are not
                             // number characters in the first data line.
-                            string sss = "+-0123456789.";
+                            string numberChars = "+-0123456789.";
                             for (int i2 = 0; i2 < _strItem.Length; i2++)
                             {
 
-                                if (sss.Contains(_strItem[i2]))
+                                if (numberChars.Contains(_strItem[i2]))
                                 {
-                                    if (asdf != null)
+                                    if (separator != null)
                                     {
                                         break;
                                     }
                                 }
                                 else
                                 {
-                                    asdf += _strItem[i2] + "";
+                                    separator += _strItem[i2] + "";
                                 }
 
                             }
                         }
-                        string[] items = _strItem.Split(asdf);
+                        string[] items = _strItem.Split(separator);
 
                         int i1 = index.frame_idIndex == -1 ? 0 : (int)Utils.Instance.StringToUintNumber(items[index.frame_idIndex]);
 

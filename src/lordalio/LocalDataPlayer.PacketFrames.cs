@@ -79,7 +79,7 @@ namespace lordalio
                 int headerSize = 54;
                 using (FileStream FileReadStream = new FileStream(openFile, FileMode.Open, FileAccess.Read))
                 {
-                    ushort PacketSize = 5994;
+                    ushort magicnumber = 5994;
                     uint packetcount = 0, packetcount1 = 0;  //表示总共点计数
                     double ts_start = 0; //起始时间戳
                     ulong frameIdx = 0; //帧索引
@@ -139,8 +139,8 @@ namespace lordalio
                             }
                             break;
                         }
-                        ushort buffLen = (ushort)(headerBuff[0] | headerBuff[1] << 8);
-                        if (buffLen == PacketSize)
+                        ushort magic = (ushort)(headerBuff[0] | headerBuff[1] << 8);
+                        if (magic == magicnumber)
                         {
                             if (headerBuff[2] > 1 && headerSize != 70)
                             {
@@ -364,7 +364,7 @@ namespace lordalio
             {
                 packetHandlerContext.innocframe = new Draverix.beltarix_cframe();
                 int idxCount = 0;
-                ushort PacketSize = 5994;
+                ushort magicnumber = 5994;
                 packetHandlerContext.subframe_size = 0;
                 packetHandlerContext.lidar_mode = 0;
                 packetHandlerContext.lidar_status = 0;
@@ -437,7 +437,7 @@ namespace lordalio
                 packetHandlerContext.tempInnodatapacketBytes = new byte[0];
                 foreach (var innodatapacketBytes in Pcap_GetBytesFromReadFiles(FilePath))
                 {
-                    ushort buffLen = 0;
+                    ushort magic = 0;
                     var loopProcessingContext = new
                     {
                         packetHandlerContext = packetHandlerContext,
@@ -445,14 +445,14 @@ namespace lordalio
                     };
                     try
                     {
-                        buffLen = (ushort)(loopProcessingContext.innodatapacketBytes[0] | (loopProcessingContext.innodatapacketBytes[1] << 8));
+                        magic = (ushort)(loopProcessingContext.innodatapacketBytes[0] | (loopProcessingContext.innodatapacketBytes[1] << 8));
                     }
                     catch (Exception)
                     {
                         Debug.Log(loopProcessingContext.innodatapacketBytes.Length);
                         throw;
                     }
-                    if (buffLen == PacketSize)
+                    if (magic == magicnumber)
                     {
                         BeltarixItemType = loopProcessingContext.innodatapacketBytes[38];
                         if (BeltarixItemType == (int)BeltarixPacketType.BeltarixWaveType ||

@@ -14,7 +14,7 @@ namespace lordalio
         /// </summary>
         /// <param name="readState"></param>
         /// <param name="pcapInfo"></param>
-        private void KeyFrame_file_offset(ref ia readState, ref ib pcapInfo)
+        private void KeyFrame_file_offset(ref PcapReadState readState, ref PcapFileInfo pcapInfo)
         {
             //根据起始帧提前
             if (realFrameid == 1) return;

@@ -6,7 +6,7 @@ namespace lordalio
     /// Read state of a pcap being played: the open stream that LocalDataPlayer.KeyFrame_file_offset
     /// seeks to the packet of the wanted frame.
     /// </summary>
-    public struct ia
+    public struct PcapReadState
     {
         public FileStream fs_ReadPcap;
     }

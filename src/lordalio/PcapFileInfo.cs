@@ -4,7 +4,7 @@ namespace lordalio
     /// Facts of a pcap file: the link type from its global header (1 Ethernet, 113 Linux cooked
     /// capture), which sets where the packet headers sit.
     /// </summary>
-    public struct ib
+    public struct PcapFileInfo
     {
         public int linkType;
     }
