@@ -193,8 +193,8 @@ public partial class LocalDataConvertor : MonoBehaviour
                             UInt32 scanidTW = (UInt16)((pointsBytesArr[currentPos + 20]) | ((pointsBytesArr[currentPos + 21]) << 8));
                             xyzpoint.scan_idx = (ushort)((scanidTW >> 0) & 0x3fff);
                             xyzpoint.type = (byte)((scanidTW >> 14) & 0x3);
-                            xyzpoint.refl = (UInt16)Utils.Instance.Beltarix_BitConvertToUint16(pointsBytesArr, currentPos + 22);
-                            xyzpoint.intensity = (UInt16)Utils.Instance.Beltarix_BitConvertToUint16(pointsBytesArr, currentPos + 24);
+                            xyzpoint.refl = Utils.Instance.Beltarix_BitConvertToUint16(pointsBytesArr, currentPos + 22);
+                            xyzpoint.intensity = Utils.Instance.Beltarix_BitConvertToUint16(pointsBytesArr, currentPos + 24);
                             xyzpoint.elongation = (byte)(pointsBytesArr[currentPos + 26] & 0x7f);
                             xyzpoint.channel = (byte)(pointsBytesArr[currentPos + 27] & 0x7);
                             xyzpoint.is_2nd_return = (byte)(pointsBytesArr[currentPos + 26] >> 7);
@@ -546,7 +546,7 @@ public partial class LocalDataConvertor : MonoBehaviour
                         xyzpoint.scan_idx = Utils.Instance.Beltarix_BitConvertToUint16(data, currentPos + 20);
 
                         xyzpoint.refl = Utils.Instance.Beltarix_BitConvertToUint16(data, currentPos + 30);
-                        xyzpoint.intensity = (UInt16)Utils.Instance.Beltarix_BitConvertToUint16(data, currentPos + 32);
+                        xyzpoint.intensity = Utils.Instance.Beltarix_BitConvertToUint16(data, currentPos + 32);
 
                         xyzpoint.facet = data[currentPos + 34];
                         xyzpoint.channel = data[currentPos + 35];
@@ -581,7 +581,7 @@ public partial class LocalDataConvertor : MonoBehaviour
                         xyzpoint.scan_idx = (ushort)((scanidTW >> 0) & 0x3fff);
                         xyzpoint.type = (byte)((scanidTW >> 14) & 0x3);
                         xyzpoint.refl = Utils.Instance.Beltarix_BitConvertToUint16(data, currentPos + 22);
-                        xyzpoint.intensity = (UInt16)Utils.Instance.Beltarix_BitConvertToUint16(data, currentPos + 24);
+                        xyzpoint.intensity = Utils.Instance.Beltarix_BitConvertToUint16(data, currentPos + 24);
                         xyzpoint.ts_us_start = (double)ts_us_start / 1000000 + ((double)distCm / 100000);
 
                         xyzpoint.elongation = (byte)(data[currentPos + 26] & 0x7f);

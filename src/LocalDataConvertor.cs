@@ -409,7 +409,7 @@ public partial class LocalDataConvertor : MonoBehaviour
                                     // for it.
                                     if (uints > 0)
                                     {
-                                        var dis = (double)((double)uints / (double)kBeltarixDistanceUnitPerMeter);
+                                        var dis = (double)uints / kBeltarixDistanceUnitPerMeter;
                                         double y0, x0, xx, yy;
                                         // Both sign branches give the same result as using the
                                         // signed angle directly, because sin is odd and cos is
@@ -554,11 +554,11 @@ public partial class LocalDataConvertor : MonoBehaviour
                                     point1.y = Utils.Instance.Beltarix_BitConvertToFloat(beltarix_xyzps_buffer, _index + 4);
                                     point1.z = Utils.Instance.Beltarix_BitConvertToFloat(beltarix_xyzps_buffer, _index + 8);
                                     point1.radius = BitConverter.ToSingle(beltarix_xyzps_buffer, _index + 12);
-                                    ts_10us = (UInt16)Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 16);
-                                    point1.scan_id = (UInt16)Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 18);
-                                    point1.scan_idx = (UInt16)Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 20);
-                                    point1.refl = (ushort)Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 30);
-                                    point1.intensity = (ushort)Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 32);
+                                    ts_10us = Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 16);
+                                    point1.scan_id = Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 18);
+                                    point1.scan_idx = Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 20);
+                                    point1.refl = Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 30);
+                                    point1.intensity = Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 32);
                                     point1.facet = (byte)beltarix_xyzps_buffer[_index + 34];
                                     point1.channel = (byte)beltarix_xyzps_buffer[_index + 35];
                                     point1.roi = (byte)beltarix_xyzps_buffer[_index + 37];
@@ -583,7 +583,7 @@ public partial class LocalDataConvertor : MonoBehaviour
                                     point1.y = Utils.Instance.Beltarix_BitConvertToFloat(beltarix_xyzps_buffer, _index + 4);
                                     point1.z = Utils.Instance.Beltarix_BitConvertToFloat(beltarix_xyzps_buffer, _index + 8);
                                     point1.radius = BitConverter.ToSingle(beltarix_xyzps_buffer, _index + 12);
-                                    ts_10us = (UInt16)Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 16);
+                                    ts_10us = Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 16);
 
                                     var scan_id1 = (ushort)(beltarix_xyzps_buffer[_index + 18] | (beltarix_xyzps_buffer[_index + 19] << 8));
                                     point1.scan_id = (ushort)(scan_id1 & 1023);
@@ -595,15 +595,15 @@ public partial class LocalDataConvertor : MonoBehaviour
                                     point1.scan_idx = (ushort)(scan_id2 & 16383);
                                     point1.type = (byte)(scan_id2 >> 14 & 3);
 
-                                    point1.refl = (ushort)Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 22);
-                                    point1.intensity = (ushort)Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 24);
+                                    point1.refl = Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 22);
+                                    point1.intensity = Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 24);
                                     // Byte 26 holds a 7-bit elongation under the second-return
                                     // bit. Only the low 3 bits of byte 27 form the channel.
                                     point1.elongation = (byte)(beltarix_xyzps_buffer[_index + 26] & 127);
                                     point1.is_2nd_return = (byte)(beltarix_xyzps_buffer[_index + 26] >> 7);
                                     point1.channel = (byte)(beltarix_xyzps_buffer[_index + 27] & 7);
                                     point1.ts_us_start = cframeheader1.ts_us_start / 1000000.0 + ts_10us / 100000.0;
-                                    point1.ring_id = (UInt16)Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 28);
+                                    point1.ring_id = Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 28);
                                     point1.frame_id = cframeheader1.frame_id;
                                     yield return point1;
                                     _index = _index + item_size;
@@ -673,7 +673,7 @@ public partial class LocalDataConvertor : MonoBehaviour
                                 point1.y = Utils.Instance.Beltarix_BitConvertToFloat(beltarix_xyzps_buffer, _index + 4);
                                 point1.z = Utils.Instance.Beltarix_BitConvertToFloat(beltarix_xyzps_buffer, _index + 8);
                                 point1.radius = BitConverter.ToSingle(beltarix_xyzps_buffer, _index + 12);
-                                ts_10us = (UInt16)Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 16);
+                                ts_10us = Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 16);
 
                                 var scan_id1 = (ushort)(beltarix_xyzps_buffer[_index + 18] | (beltarix_xyzps_buffer[_index + 19] << 8));
                                 point1.scan_id = (ushort)(scan_id1 & 1023);
@@ -685,13 +685,13 @@ public partial class LocalDataConvertor : MonoBehaviour
                                 point1.scan_idx = (ushort)(scan_id2 & 16383);
                                 point1.type = (byte)(scan_id2 >> 14 & 3);
 
-                                point1.refl = (ushort)Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 22);
-                                point1.intensity = (ushort)Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 24);
+                                point1.refl = Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 22);
+                                point1.intensity = Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 24);
                                 point1.elongation = (byte)(beltarix_xyzps_buffer[_index + 26] & 127);
                                 point1.is_2nd_return = (byte)(beltarix_xyzps_buffer[_index + 26] >> 7);
                                 point1.channel = (byte)(beltarix_xyzps_buffer[_index + 27] & 7);
                                 point1.ts_us_start = cframeheader1.ts_us_start / 1000000.0 + ts_10us / 100000.0;
-                                point1.ring_id = (UInt16)Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 28);
+                                point1.ring_id = Utils.Instance.Beltarix_BitConvertToUint16(beltarix_xyzps_buffer, _index + 28);
                                 point1.frame_id = cframeheader1.frame_id;
                                 yield return point1;
                                 _index = _index + item_size;

@@ -218,12 +218,12 @@ namespace lordalio
                                     beltarix_point_pcd.type = (byte)((bytestemp >> 14) & 0x3);
 
 
-                                    beltarix_point_pcd.refl = (UInt16)Draverix.Utils.Instance.Beltarix_BitConvertToUint16(dstBytes, offset + 22);
+                                    beltarix_point_pcd.refl = Draverix.Utils.Instance.Beltarix_BitConvertToUint16(dstBytes, offset + 22);
                                     beltarix_point_pcd.intensity = Draverix.Utils.Instance.Beltarix_BitConvertToUint16(dstBytes, offset + 24);
                                     beltarix_point_pcd.elongation = (byte)((dstBytes[offset + 26] & 0x7F));
                                     beltarix_point_pcd.is_2nd_return = (byte)(dstBytes[offset + 26] >> 7);
                                     beltarix_point_pcd.channel = (byte)((dstBytes[offset + 27] & 0x07));
-                                    beltarix_point_pcd.ring_id = (UInt16)Draverix.Utils.Instance.Beltarix_BitConvertToUint16(dstBytes, offset + 28);
+                                    beltarix_point_pcd.ring_id = Draverix.Utils.Instance.Beltarix_BitConvertToUint16(dstBytes, offset + 28);
 
                                     beltarix_point_pcd.frame_id = innocframepcd.frame_id;
                                     beltarix_point_pcd.frame_id = innocframepcd.frame_id;
@@ -273,7 +273,7 @@ namespace lordalio
                                     beltarix_point_pcd.type = (byte)((bytestemp >> 24) & 0x3);
                                     beltarix_point_pcd.elongation = (byte)((bytestemp >> 26) & 0xF);
                                     beltarix_point_pcd.channel = (byte)((bytestemp >> 30) & 0x3);
-                                    beltarix_point_pcd.ring_id = (UInt16)Draverix.Utils.Instance.Beltarix_BitConvertToUint16(dstBytes, offset + 24);
+                                    beltarix_point_pcd.ring_id = Draverix.Utils.Instance.Beltarix_BitConvertToUint16(dstBytes, offset + 24);
 
                                     beltarix_point_pcd.frame_id = innocframepcd.frame_id;
                                     pcd_cpoints_pcap_elnovo_bag[innocframepoints++] = beltarix_point_pcd;
