@@ -3,7 +3,7 @@ using UnityEngine;
 public partial class LocalDataConvertor : MonoBehaviour
 {
     public static int kBeltarixDistanceUnitPerMeter = 200;
-    public static double[,,,] nps_adjustment_ = new double[16, 64, 4, 2];
+    public static double[,,,] nps_adjustment_ = new double[kVTableSize_, kHTableSize_, kBeltarixChannelNumber, kXZSize_];
     public static byte[] anglehv_table = new byte[300000];
     /// <summary>
     /// Writes the header, then every stored point block in list order, then closes the stream; with

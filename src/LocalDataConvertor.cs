@@ -216,7 +216,7 @@ public partial class LocalDataConvertor : MonoBehaviour
         {
             byte[] headerBytes = new byte[innodatapacketheadcount];
             // A file shorter than one 54-byte header yields nothing.
-            if (fs.Read(headerBytes, 0, 54) < 54)
+            if (fs.Read(headerBytes, 0, innodatapacketheadcount) < innodatapacketheadcount)
             {
                 yield break;
             }

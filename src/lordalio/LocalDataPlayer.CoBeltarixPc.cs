@@ -40,7 +40,7 @@ namespace lordalio
                 UInt32 innocframepoints = 0;
                 byte lidarType = 0;
                 UInt32 newFrameID = 0;
-                int offset = 70;
+                int offset = packheaderSizebytes;
                 // Starts at the offset chosen by ChioseStartFrameByType. An offset of zero reads
                 // from the first packet.
                 fs.Seek(ReadFileOffset, SeekOrigin.Begin);
@@ -147,7 +147,7 @@ namespace lordalio
                         // Size accumulates the packet lengths of every packet in this frame.
                         innocframepcd.size += Draverix.Utils.Instance.Beltarix_BitConvertToUint16(dstBytes, 10);
                         // Point items begin right after the 70-byte header.
-                        offset = 70;
+                        offset = packheaderSizebytes;
 
                         if (BeltarixItemType == 6
                             || BeltarixItemType == 8
