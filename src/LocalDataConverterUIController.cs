@@ -187,8 +187,8 @@ public class LocalDataConverterUIController : MonoSingleton<LocalDataConverterUI
                 string convertorfilepath = LocalDataController.Instance.FilePath_Convertor;
                 string filetype = "ascii";
                 // The tenth line, or the first later line starting with DATA, is read as the PCD
-                // DATA line, which says ascii or binary. A file
-                // with fewer lines makes filetype null, and Contains then throws.
+                // DATA line, which says ascii or binary. A file with fewer lines makes filetype
+                // null, and Contains then throws.
                 using (StreamReader sr = new StreamReader(convertorfilepath))
                 {
                     sr.ReadLine();

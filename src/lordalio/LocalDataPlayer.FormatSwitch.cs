@@ -77,8 +77,6 @@ namespace lordalio
                                 beltarix_pc_Type = Beltarix_pc_Type.Co_beltarix_pc;
                                 break;
                             case 0x01:
-                                beltarix_pc_Type = Beltarix_pc_Type.Default;
-                                break;
                             default:
                                 beltarix_pc_Type = Beltarix_pc_Type.Default;
                                 break;

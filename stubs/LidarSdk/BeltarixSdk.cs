@@ -1,8 +1,8 @@
 // Stand-in for the LiDAR maker's native SDK library (libinnolidarsdkclient) that UDPClient's static
 // beltarix_lidar_* calls reach: it turns raw LiDAR data packets into xyz packets, as the project's
-// readers (LocalDataConvertor*, LocalDataPlayer.FormatSwitch/.CoBeltarixPc) read them back. The library is not on this
-// machine. Packets are little-endian and start with the magic 0x176A.
-// Raw packet (as the project's own raw decoders read it, LocalDataPlayer.PcapParser PcapPacketParser and
+// readers (LocalDataConvertor*, LocalDataPlayer.FormatSwitch/.CoBeltarixPc) read them back. The
+// library is not on this machine. Packets are little-endian and start with the magic 0x176A.
+// Raw packet (as the project's own raw decoders read it, LocalDataPlayer's PcapPacketParser and
 // LocalDataConvertor.cs): header of 54 bytes, or 70 when byte 2 (version) > 1 and bytes 68-69 are 0;
 // u32 size at 10 (header included), f64 start time (us) at 16, u64 frame index at 26, u16 sub_idx at
 // 34, item type at 38 (point types 1, 5, 7, 9, 11, 13, 14, 16), 24-bit item count at 39, u16 item
