@@ -167,6 +167,8 @@ public class ConvertTests
                     ldp.ReadFileOffset = offset;
                     break;
                 case ".beltarix_pc_xyz":
+                    // The converter counts first; the count takes the file's reflectance mode, which the reader uses.
+                    LocalDataConvertor.GetpcdpointCount_From_beltarix_pc_xyz(file);
                     points.AddRange(LocalDataConvertor.Getpcdpoint_From_beltarix_pc_xyz(file));
                     break;
                 default:

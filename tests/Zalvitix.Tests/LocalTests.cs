@@ -294,9 +294,13 @@ public class LocalTests
         Player.Run("click lordalio.LocalDataPlayer.Player_Pause");
         Assert.True(Ldc.VideoImageBtn.activeSelf);
         Assert.Equal(2, Ldc.VideoImage.texture.width);
-        Player.Run("set LocalDataConverterUIController.bagTopicSelector 1", "click LocalDataConverterUIController.ChangeBagTopic", "frames 3", "click lordalio.LocalDataPlayer.Player_Pause");
-        Assert.Equal(1, Ldp.MaxFrameCount);
-        Assert.Equal(7, Points);
+        try
+        {
+            Player.Run("set LocalDataConverterUIController.bagTopicSelector 1", "click LocalDataConverterUIController.ChangeBagTopic", "frames 3", "click lordalio.LocalDataPlayer.Player_Pause");
+            Assert.Equal(1, Ldp.MaxFrameCount);
+            Assert.Equal(7, Points);
+        }
+        finally { Player.Run("set LocalDataConverterUIController.bagTopicSelector 0"); }
     }
 
     [Fact]

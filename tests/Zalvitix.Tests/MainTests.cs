@@ -190,6 +190,7 @@ public class MainTests
     {
         GlobalRef r = Player.Get<GlobalRef>();
         SysConfig c = Player.Get<SysConfig>();
+        string type = r.NetTypeSelector.index.ToString(), ip = r.LiDARIPInputField.text, port = r.LiDARPortInputField.text;
         try
         {
             Run("set GlobalRef.NetSwitch 0", "set GlobalRef.NetTypeSelector 2", "set GlobalRef.LiDARIPInputField 127.0.0.6", "set GlobalRef.LiDARPortInputField 8300/stream",
@@ -204,8 +205,8 @@ public class MainTests
         }
         finally
         {
-            Run("set GlobalRef.NetSwitch 0", "set GlobalRef.NetTypeSelector 1", "set GlobalRef.LiDARIPInputField_Secondary 127.0.0.1", "set GlobalRef.LiDARPortInputField_Secondary 8000",
-                "set GlobalRef.ZalvitixIPInputField 127.0.0.1", "click Global.Net_ZalvitixSwitch false", "wait 1.3");
+            Run("set GlobalRef.NetSwitch 0", "set GlobalRef.NetTypeSelector 2", "set GlobalRef.LiDARIPInputField " + ip, "set GlobalRef.LiDARPortInputField " + port,
+                "set GlobalRef.NetTypeSelector " + type, "set GlobalRef.ZalvitixIPInputField 127.0.0.1", "click Global.Net_ZalvitixSwitch false", "set GlobalRef.NetSwitch 1", "wait 1.3");
         }
     }
 
@@ -310,6 +311,7 @@ public class MainTests
     public void PlayPauseActsOnTheUdpOrWebSocketSourceThatIsOn()
     {
         UDPClient udp = Player.Get<UDPClient>();
+        string type = Player.Get<GlobalRef>().NetTypeSelector.index.ToString();
         try
         {
             Run("set GlobalRef.NetSwitch 0", "set GlobalRef.NetTypeSelector 1", "set GlobalRef.NetSwitch 1", "click Global.PointsPlayPause");
@@ -319,8 +321,12 @@ public class MainTests
             Run("set GlobalRef.NetSwitch 0", "set GlobalRef.NetTypeSelector 2", "set GlobalRef.NetSwitch 1");
             Assert.Contains("Now is", Run("click Global.PointsPlayPause"));
             Assert.True(udp.ifPause);
+            // Pressed again, the stream resumes: it tries once more to open and, switched off meanwhile, closes.
+            var printed = new System.Text.StringBuilder(Run("click Global.PointsPlayPause", "set GlobalRef.NetSwitch 0"));
+            Player.Until(() => printed.ToString().Contains("ws.Close()"), printed);
+            Assert.False(udp.ifPause);
         }
-        finally { Run("set GlobalRef.NetSwitch 0", "set GlobalRef.NetTypeSelector 1", "click Global.PointsPlayPause false"); }
+        finally { Run("set GlobalRef.NetSwitch 0", "set GlobalRef.NetTypeSelector " + type, "set GlobalRef.NetSwitch 1", "click Global.PointsPlayPause false"); }
     }
 
     [Fact]
