@@ -303,7 +303,8 @@ public class MainTests
         finally
         {
             view.focalPoint = focal;
-            Run("click LocalDataController.FileList_DeleteAllFileStruct");
+            // The click at 5 5 lands on the UI, which holds the camera's input until a click off it.
+            Run("click LocalDataController.FileList_DeleteAllFileStruct", "drag 900 500 900 500");
         }
     }
 
