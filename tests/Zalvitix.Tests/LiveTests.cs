@@ -59,16 +59,16 @@ public class LiveTests
             Assert.StartsWith("car 7", TextsManager.Instance.topics[0].Single().GetComponent<TMPro.TextMeshPro>().text);
             Assert.Equal(new Vector3(1, 1, 12), TextsManager.Instance.topics[1].Single().transform.position);
 
-            // Pause holds the frame, resume brings frames again; Reconnect opens one new stream.
+            // Pause holds the frame, resume brings frames again on one new stream; Reconnect opens one more.
+            int opened = d.Text.Split("WebSocket / opened").Length;
             Player.Run("click Global.PointsPlayPause", "wait 0.5");
             float paused = View.FrameIndex;
             Player.Run("wait 0.5");
             Assert.Equal(paused, View.FrameIndex);
             Player.Run("click Global.PointsPlayPause");
             Player.Until(() => View.FrameIndex > paused);
-            int opened = d.Text.Split("WebSocket / opened").Length;
             Player.Run("click ws_script.Reconnect");
-            Player.Until(() => d.Text.Split("WebSocket / opened").Length == opened + 1 && Player.Get<ws_script>().connected);
+            Player.Until(() => d.Text.Split("WebSocket / opened").Length == opened + 2 && Player.Get<ws_script>().connected);
             Player.Run("set GlobalRef.NetSwitch 0");
             Assert.False(Player.Get<ws_script>().connected);
         });

@@ -471,6 +471,8 @@ public class MainTests
     public void FlyCameraMovesForwardFasterWithShiftAndClimbsWithQ()
     {
         Transform t = Player.Get<UserInput>().transform;
+        // A first frame takes up the time since the last one, so the key frames below are short.
+        Run("frames 1");
         Vector3 start = t.position;
         Quaternion rotation = t.rotation;
         Player.Host.FrameSeconds = 1 / 60f;

@@ -20,6 +20,8 @@ public static class Player
             {
                 host = new Host { FrameSeconds = 0f };
                 host.Start();
+                // The start ends in coroutines (the saved settings are taken after 0.3 s): frames run until it has.
+                while (Time.time < 2f) host.Frames(1);
             }
             return host;
         }

@@ -197,7 +197,7 @@ public class ToolsTests
     [Fact]
     public void LabelsFromTextFramesFillSlotsTogglesLinesAndStopWhenLabelsAreOff()
     {
-        var l = LabelInfomation.Instance;
+        var l = Player.Get<LabelInfomation>();
         string mode = Show("LabelInfomation.LabelMode");
         try
         {
@@ -302,7 +302,7 @@ public class ToolsTests
     [Fact]
     public void HoldingTheLengthButtonRampsItUpWithinItsLimits()
     {
-        var s = SuperSlowMotion.Instance;
+        var s = Player.Get<SuperSlowMotion>();
         try
         {
             // Under 0.4 s nothing changes; then the step grows each frame (1, 2, 5, 10 a frame) up to 1000.
