@@ -14,12 +14,8 @@ public class AnalysisTests
 {
     static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
-    /// <summary>The scene past its first two seconds (the filter takes its saved ranges after one), the view reset.</summary>
-    static void Settled()
-    {
-        while (Time.time < 2f) Player.Host.Frames(1);
-        Player.Run("key Home");
-    }
+    /// <summary>The scene past its first two seconds (the player's start runs them; the filter takes its saved ranges after one), the view reset.</summary>
+    static void Settled() => Player.Run("key Home");
 
     /// <summary>A frame on topic 1 (16 bytes a point, 4 extra ints a point: channel, scan line, index, ROI), given
     /// in world positions as the view shows them: the mesh holds (x, -y, z) of the source, turned 90 degrees about z.</summary>

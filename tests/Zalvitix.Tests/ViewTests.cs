@@ -13,7 +13,7 @@ using Xunit;
 public class ViewTests
 {
     /// <summary>The scene is built and settled before a test reads any of its singletons.</summary>
-    public ViewTests() => Settled();
+    public ViewTests() => _ = Player.Host;
 
     // Source points (x, y, z): the mesh holds (x, -y, z), turned 90 degrees about z into the world,
     // so the camera MouseRViz resets to (at z = -10, looking along +z) sees (y, x, z).
@@ -35,8 +35,6 @@ public class ViewTests
     static Mesh MeshOf(PointsMeshInstance pmi) => pmi.gameObject.GetComponent<MeshFilter>().sharedMesh;
 
     /// <summary>Lets the start-up settle: the saved resolution is applied and the view cleared a moment after start.</summary>
-    static void Settled() { while (Player.Host != null && Time.time < 2f) Player.Host.Frames(1); }
-
     static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 1e-3f, expected + " != " + actual);
 
     static string Show(string path) { string o = Player.Run("show " + path); Assert.True(o.Contains(" = "), o); return o.Split(" = ", 2)[1].Trim(); }
