@@ -503,7 +503,7 @@ public class LocalDataController : MonoBehaviour
         }
         else
         {
-            return new string[] { Name };
+            return new string[] { Name, "" };
         }
     }
 
@@ -1695,8 +1695,7 @@ public class LocalDataController : MonoBehaviour
             }
 
             FilePath_Player = singleFile;
-            // An extensionless file throws here because Remove(0,1) runs on an empty string.
-            if (!extensionsArr.Contains(Path.GetExtension(FilePath_Player).Remove(0, 1)))
+            if (!extensionsArr.Contains(Path.GetExtension(FilePath_Player).Replace(".", "")))
             {
                 if (LocalDataPlayer.Instance.JudgeFileIsApollo(FilePath_Player))
                 {

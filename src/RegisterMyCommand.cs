@@ -125,7 +125,7 @@ public class RegisterMyCommand : MonoBehaviour
         string inputString = "";
         for (int i = 0; i < args.Length; i++)
         {
-            inputString += args[i].String;
+            inputString += (i > 0 ? " " : "") + args[i].String;
         }
         if (string.IsNullOrEmpty(OpenAIClient.Instance.apiKey))
         {

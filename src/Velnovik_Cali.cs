@@ -92,7 +92,7 @@ public class Velnovik_Cali: MonoBehaviour
             tempPoint3[i].z = posArr[i].z * 1000;
         }
 
-        MatOfPoint3f objectPoints = new MatOfPoint3f(tempPoint3);
+        MatOfPoint3f objectPoints = new MatOfPoint3f(tempPoint3[..posArr.Length]);
 
         MatOfPoint2f projectedImagePoints = new MatOfPoint2f();
         Calib3d.projectPoints(objectPoints, rvec_, tvec_, cameraMatrixMat, distCoeffsMat, projectedImagePoints);

@@ -131,10 +131,10 @@ namespace lordalio
             line = 0;
             Array.Clear(data_pcap, 0, data_pcap.Length);
             frameID_pcap = preFrameID_pcap = 0;
-            // The file is opened fresh here, so the pcap file header is not skipped. The first
-            // 16-byte read takes bytes 0..15 of the 24-byte global header as a packet header.
+            // The file is opened fresh here, so its 24-byte global header is read past first.
             using (FileStream fs = File.OpenRead(FilePath))
             {
+                fs.Read(pcapHeader_24, 0, 24);
                 while (canRead)
                 {
                     // A short read means end of file; the loop also ends once a matching packet

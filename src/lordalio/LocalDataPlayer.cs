@@ -880,7 +880,8 @@ namespace lordalio
 
                         // Unlike GetcframeXYZ, every version is decoded with the 32-bit word at
                         // byte 20. The channel's high bit comes from bit 2 of record byte 27, not
-                        // from the header.
+                        // from the header, except in version 4's 26-byte records, which hold
+                        // elongation and channel in that word, as GetcframeXYZ reads them.
                         ReadPointRecord(fs, xyzp, item_size);
                         Innoreadedpackts += item_size;
                         innoxyz.x = BitConverter.ToSingle(xyzp, 0);
@@ -904,10 +905,10 @@ namespace lordalio
                         innoxyz.refl = (ushort)((DWORD4_18 >> 15) & 0x1FF);
                         innoxyz.type = (byte)((DWORD4_18 >> 24) & 0x3);
 
-                        byte Channel_bytes_29 = (byte)(xyzp[26]);
+                        byte Channel_bytes_29 = (byte)(msg_version == 4 ? DWORD4_18 >> 26 : xyzp[26]);
                         innoxyz.elongation = (ushort)(Channel_bytes_29 & 0xF);
-                        var isLastFourChannel = ((xyzp[27] >> 2) & 0x1);
-                        innoxyz.channel = (ushort)((xyzp[27] & 0x3) + (4 * isLastFourChannel));
+                        var isLastFourChannel = msg_version == 4 ? (is_wave >> 12) & 0x1 : ((xyzp[27] >> 2) & 0x1);
+                        innoxyz.channel = (ushort)((msg_version == 4 ? (int)(DWORD4_18 >> 30) : xyzp[27] & 0x3) + (4 * isLastFourChannel));
                         if (item_size >= 26)
                         {
                             innoxyz.ring_id = Draverix.Utils.Instance.Beltarix_BitConvertToUint16(xyzp, 24);
@@ -956,8 +957,10 @@ namespace lordalio
 
         /// <summary>
         /// Yields beltarix_cframe_pcd frames from offset, using the newer record layout for all
-        /// versions. The version comes from byte 7 of the first header. A bad magic ends the walk
-        /// with an error tip and a final frame instead of an exception.
+        /// versions, but for version 4's 26-byte records, whose elongation, second return, channel
+        /// and ring id are read where GetcframeXYZ reads them. The version comes from byte 7 of the
+        /// first header. A bad magic ends the walk with an error tip and a final frame instead of
+        /// an exception.
         /// </summary>
         public IEnumerable Getcframe_Velnovik(string openfile, long offset)
         {
@@ -1153,12 +1156,12 @@ namespace lordalio
                             innoxyz.type = (byte)((DWORD4_19 >> 14) & 0x3);
                             innoxyz.refl = Draverix.Utils.Instance.Beltarix_BitConvertToUint16(xyzp, 22);
                             innoxyz.intensity = Draverix.Utils.Instance.Beltarix_BitConvertToUint16(xyzp, 24);
-                            innoxyz.elongation = (byte)(xyzp[26] & 0x7F);
-                            innoxyz.is_2nd_return = (byte)(xyzp[26] >> 7);
-                            innoxyz.channel = (byte)((xyzp[27] & 0x3) + (4 * isLastFourChannel));
+                            innoxyz.elongation = (byte)(msg_version == 4 ? (xyzp[23] >> 2) & 0xF : xyzp[26] & 0x7F);
+                            innoxyz.is_2nd_return = (byte)(msg_version == 4 ? xyzp[20] & 0x1 : xyzp[26] >> 7);
+                            innoxyz.channel = (byte)((msg_version == 4 ? xyzp[23] >> 6 : xyzp[27] & 0x3) + (4 * isLastFourChannel));
 
 
-                            innoxyz.ring_id = Draverix.Utils.Instance.Beltarix_BitConvertToUint16(xyzp, 28);
+                            innoxyz.ring_id = Draverix.Utils.Instance.Beltarix_BitConvertToUint16(xyzp, msg_version == 4 ? 24 : 28);
 
                             if (innoxyz.radius <= 0)
                             {

@@ -301,6 +301,13 @@ public class LocalTests
             Assert.Equal(7, Points);
         }
         finally { Player.Run("set LocalDataConverterUIController.bagTopicSelector 0"); }
+
+        // Without an extension a record is known by its content, and any other file is refused.
+        Open(LocalFiles.Record(dir, "bare", 2, "PointCloud"));
+        Assert.Equal("bare", Ldc.Tip_FileName_Player.text);
+        string plain = Path.Combine(dir, "plain");
+        File.WriteAllText(plain, "1 2 3");
+        Assert.Contains("Unsupported file!", Fresh("choose " + plain, "click LocalDataController.OpenFilesAsync true", "frames 2"));
     }
 
     [Fact]
