@@ -1778,11 +1778,12 @@ public class Global : MonoBehaviour
 
     public void Net_PointCloudBuffer()
     {
-        // The flag is checked before TryParse, so while it is set maxBufferSize is left untouched.
+        // The flag is checked before TryParse, so while it is set maxBufferSize is left untouched,
+        // as it is when the text is no number.
         // The field holds megabytes and is scaled to bytes below, e.g. 16 becomes 16 777 216.
-        if (!string.IsNullOrWhiteSpace(GlobalRef.Instance.PointCloudBufferInputField.text) && !DontUpdatePCBufferTextAgain && int.TryParse(GlobalRef.Instance.PointCloudBufferInputField.text, out GlobalRef.Instance.WebSocket_Default.maxBufferSize))
+        if (!string.IsNullOrWhiteSpace(GlobalRef.Instance.PointCloudBufferInputField.text) && !DontUpdatePCBufferTextAgain && int.TryParse(GlobalRef.Instance.PointCloudBufferInputField.text, out int maxBufferSize))
         {
-            GlobalRef.Instance.WebSocket_Default.maxBufferSize *= (1024 * 1024);
+            GlobalRef.Instance.WebSocket_Default.maxBufferSize = maxBufferSize * (1024 * 1024);
             Debug.Log("WebSockets.maxBufferSize: " + GlobalRef.Instance.WebSocket_Default.maxBufferSize);
             switch (MultiLanguage.Instance.CurrentLanguage)
             {

@@ -146,20 +146,26 @@ public class LiveDataController : MonoBehaviour
                 Debug.Log("Nothing recorded, No details");
                 return;
             }
-            // Starts at -1 so the first header line moves it to index 0. Any line containing '#'
-            // counts as a header, including a note that contains '#'.
+            // Starts at -1 so the first header line moves it to index 0. A line starting with '#'
+            // counts as a header; a note may hold '#'.
             int detailNumber = -1;
             for (int i = 0; i < DetailFileString.Length; i++)
             {
-                if (DetailFileString[i].Contains("#"))
+                if (DetailFileString[i].StartsWith("#"))
                 {
                     detailNumber++;
                     continue;
                 }
-                // Only the text before the first '=' and the text between the first and second '='
-                // are kept. A note holding '=' is cut short, and a line with no '=' throws on
-                // tempString[1].
-                string[] tempString = DetailFileString[i].Split('=');
+                // The key is the text before the first '=', the value all after it, so a note may
+                // hold '='. A line with no '=' goes on the value of the line before (a note's line
+                // break).
+                string[] tempString = DetailFileString[i].Split('=', 2);
+                if (tempString.Length < 2)
+                {
+                    DetailValue[DetailValue.Count - 1] += "\n" + tempString[0];
+                    DetailsCheckAndSync(detailNumber, DetailType[DetailType.Count - 1], DetailValue[DetailValue.Count - 1]);
+                    continue;
+                }
                 DetailType.Add(tempString[0]);
                 DetailValue.Add(tempString[1]);
                 DetailsCheckAndSync(detailNumber, DetailType[DetailType.Count - 1], DetailValue[DetailValue.Count - 1]);

@@ -798,9 +798,8 @@ public class LocalDataController : MonoBehaviour
         // toggle have landed before the list is written.
         yield return new WaitForSeconds(0.1f);
         FileStream FS_Stream = new FileStream(Application.streamingAssetsPath + "/LocalFileDetails.txt", FileMode.Create);
-        // Uses Encoding.Default while the immediate writer uses UTF-8, so non-ASCII notes may be
-        // encoded differently depending on which path last wrote the file.
-        StreamWriter SW_DetailFile = new StreamWriter(FS_Stream, Encoding.Default);
+        // UTF-8, as the immediate writer uses and as the file is read back.
+        StreamWriter SW_DetailFile = new StreamWriter(FS_Stream, Encoding.UTF8);
         if (PointCloudFileList.Count > 0)
         {
             SW_DetailFile.WriteLine("TotalFileDetails=" + PointCloudFileList.Count.ToString());
@@ -855,15 +854,22 @@ public class LocalDataController : MonoBehaviour
             {
                 // A "####File Detail n####" header re-arms newExistFile, so a block whose file was
                 // found missing (which cleared the flag) does not stop later blocks from loading.
-                if (DetailFileString[i].Contains("#"))
+                // Only a line starting with '#' is a header; a path or note may hold '#'.
+                if (DetailFileString[i].StartsWith("#"))
                 {
                     newExistFile = true;
                     continue;
                 }
 
-                // Splits on '=' and keeps only the first two parts, so a value containing '=' is
-                // cut short. A line without '=' throws on strings[1].
-                string[] strings = DetailFileString[i].Split('=');
+                // Splits at the first '=' only, so a value may hold '='. A line without '=' goes on
+                // the value of the line before (a note's line break).
+                string[] strings = DetailFileString[i].Split('=', 2);
+                if (strings.Length < 2)
+                {
+                    DetailValue[DetailValue.Count - 1] += "\n" + strings[0];
+                    DetailsCheckAndSync(ref Index, DetailType[DetailType.Count - 1], DetailValue[DetailValue.Count - 1]);
+                    continue;
+                }
                 DetailType.Add(strings[0]);
                 DetailValue.Add(strings[1]);
 

@@ -1453,9 +1453,8 @@ public partial class LocalDataConvertor : MonoBehaviour
                         List<int> totallenthList = new List<int>();
                         foreach (var item in lordalio.LocalDataPlayer.Instance.Getcframe_Bag(ConvertTargetPath, 1, true))
                         {
-                            // Each frame gets a fixed 7600000-byte buffer, which holds 200000
-                            // records of 38 bytes. Only SeqLength bytes of it are written later.
-                            byte[] SeqString = new byte[7600000];
+                            // Each frame gets a buffer of its own size, 38 bytes a record.
+                            byte[] SeqString = new byte[(int)item.item_number * 38];
                             // Each record is 38 bytes: 4+4+4+2, eight single bytes, 8, 2, 2 and 4,
                             // in the order of the SIZE line below.
                             int SeqLength = (int)item.item_number * 38;
@@ -1536,8 +1535,7 @@ public partial class LocalDataConvertor : MonoBehaviour
                         fs.Write(chdata, 0, chdata.Length);
                         for (int i = 0; i < totalpointList.Count; i++)
                         {
-                            // Only the filled part of each frame buffer is written, so the padding
-                            // never reaches the file.
+                            // Each frame buffer is written to its filled length.
                             fs.Write(totalpointList[i], 0, totallenthList[i]);
                         }
                         write.Close();

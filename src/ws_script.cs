@@ -562,7 +562,8 @@ public class ws_script : MonoBehaviour
     {
         // The running receive loop would start its own reconnect as well.
         StopCoroutine(Coroutine_ReceiveMessages);
-        StopCoroutine(Coroutine_Protocol);
+        if (Coroutine_Protocol != null)
+            StopCoroutine(Coroutine_Protocol);
         connected = false;
         frame.Clear();
         format = Protocols.Unknown;
@@ -2418,7 +2419,9 @@ public class ws_script : MonoBehaviour
                 if (connected)
                 {
                     StopCoroutine(Coroutine_ReceiveMessages);
-                    StopCoroutine(Coroutine_Protocol);
+                    // The protocol loader starts only once the stream has told its protocol.
+                    if (Coroutine_Protocol != null)
+                        StopCoroutine(Coroutine_Protocol);
                     connected = false;
                     ws.Close();
                     frame.Clear();
@@ -2515,7 +2518,8 @@ public class ws_script : MonoBehaviour
             if (connected)
             {
                 StopCoroutine(Coroutine_ReceiveMessages);
-                StopCoroutine(Coroutine_Protocol);
+                if (Coroutine_Protocol != null)
+                    StopCoroutine(Coroutine_Protocol);
                 connected = false;
                 ws.Close();
                 frame.Clear();

@@ -339,8 +339,8 @@ namespace lordalio
                     item_size = (ushort)(data[42] | data[43] << 8);
                     uint itemCount = (uint)(data[38] | data[39] << 8 | (data[40] | data[41] << 8) << 16) >> 8;
                     temp = new byte[realCount];
-                    // These item types use a 70-byte header. On a length mismatch, a zero-filled
-                    // buffer of realCount bytes is returned rather than a trimmed copy.
+                    // These item types use a 70-byte header. On a length mismatch the packet is
+                    // trimmed to whole items as for type 1.
                     if (realCount == (item_size * itemCount + 70))
                     {
                         Array.Copy(data, temp, realCount);
@@ -351,6 +351,16 @@ namespace lordalio
                         return new byte[0];
                     }
 
+                    new_size = (uint)(realCount - (realCount - 70) % item_size);
+                    new_itemnumber = (uint)(new_size - 70u) / item_size;
+                    ConvertHex(new_size).CopyTo(data, 10);
+                    itemNum = ConvertHex(new_itemnumber << 8);
+                    data[39] = itemNum[1];
+                    data[40] = itemNum[2];
+                    data[41] = itemNum[3];
+
+                    temp = new byte[new_size];
+                    Array.Copy(data, temp, new_size);
                     return temp;
                 default:
                     return new byte[0];
@@ -360,9 +370,8 @@ namespace lordalio
         #endregion
 
         /// <summary>
-        /// Yields a single frame converted from the first matching pcap packet. The offset seek on
-        /// fs does not affect what is read, because the packet comes from a separate stream over
-        /// the same file.
+        /// Yields a single frame converted from the first pcap packet handed on once the reading
+        /// has passed byte offset.
         /// </summary>
         public IEnumerable<beltarix_cframe_pcd> Getcframe_Pcd(string openfile, long offset)
         {
@@ -375,9 +384,10 @@ namespace lordalio
                 while (true)
                 {
 
-                    // Each pass re-enumerates from the start of the file, so this always returns
-                    // the same packet. The loop runs once and then exits at the break below.
-                    byte[] arr = (byte[])Pcap_GetBytesFromReadFiles(openfile).First();
+                    // Each pass re-enumerates from the start of the file and takes the first packet
+                    // handed on once the reading has passed offset. The loop runs once and then
+                    // exits at the break below.
+                    byte[] arr = (byte[])Pcap_GetBytesFromReadFiles(openfile).First(packet => alreadyReadLength > offset);
                     if (arr.Length == 0)
                         if (fs.Position == fs.Length)
                             break;
@@ -456,13 +466,14 @@ namespace lordalio
             using (FileStream fs = new FileStream(openfile, FileMode.Open, FileAccess.Read))
             {
                 // Small files are walked frame by frame from the start. The target id is the first
-                // id plus frameidx. The loop never ends if that id is never found.
+                // id plus frameidx. If the end of the file comes first, the method returns 0.
                 if (fs.Length < 2400)
                 {
                     do
                     {
 
-                        fs.Read(data, 0, length);
+                        if (fs.Read(data, 0, length) < length)
+                            return 0;
                         points = (int)Utils.Instance.Beltarix_BitConvertToUint32(data, 10);
 
                         frameidone = (int)Utils.Instance.Beltarix_BitConvertToUint64(data, 26);
@@ -537,7 +548,8 @@ namespace lordalio
                                 {
 
                                     // Landed before the target, so it walks forward whole frames
-                                    // from the matched header until the id equals round.
+                                    // from the matched header until the id equals round, or
+                                    // returns 0 at the end of the file.
                                     if (frameidone < round)
                                     {
                                         offset += points;
@@ -545,7 +557,8 @@ namespace lordalio
                                         fs.Seek(offset, SeekOrigin.Begin);
                                         while (true)
                                         {
-                                            fs.Read(data, 0, length);
+                                            if (fs.Read(data, 0, length) < length)
+                                                return 0;
                                             points = (int)Utils.Instance.Beltarix_BitConvertToUint32(data, 10);
 
                                             frameidone = (int)Utils.Instance.Beltarix_BitConvertToUint64(data, 26);

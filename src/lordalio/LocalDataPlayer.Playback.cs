@@ -79,6 +79,8 @@ namespace lordalio
                             reflectance_POINTs = new int[iNumber];
                             int[] extra0 = new int[iNumber * 4];
                             int[] extra1 = null;
+                            int[] reflectance1 = null;
+                            PointAttributes pa1 = null;
 
                             // The second buffers exist only in ROI mode. Outside that mode cbf1
                             // has no bytes, and it is never indexed because the routing test below
@@ -87,6 +89,8 @@ namespace lordalio
                             {
                                 message1 = new byte[iNumber * 16];
                                 extra1 = new int[iNumber * 4];
+                                reflectance1 = new int[iNumber];
+                                pa1 = new PointAttributes(SysConfig.Instance.MAXPOINTS);
                             }
 
                             ConverterByteFloat cbf0 = new ConverterByteFloat { mybytes = message0 };
@@ -144,15 +148,16 @@ namespace lordalio
                                 }
                             }
                             // Points are split by ROI mark into two buffers, each with its own
-                            // running index. The facet/intensity/is_2nd_return attributes and
-                            // reflectance_POINTs are indexed by the original point index i, not by
-                            // the buffer index.
+                            // running index. Each buffer has its own facet/intensity/is_2nd_return
+                            // attributes and reflectance, indexed by the buffer index.
                             for (int i = 0; i < iNumber; i++)
                             {
                                 var roi_mark = pcd.pcd_cpoints[i].roi;
                                 ConverterByteFloat target_byte_float;
                                 int target_byte_index;
                                 int[] extra;
+                                int[] reflectance;
+                                PointAttributes attributes;
 
                                 if (falcon_roi_mode && roi_mark != 0)
                                 {
@@ -161,6 +166,8 @@ namespace lordalio
 
                                     target_idx_1++;
                                     extra = extra1;
+                                    reflectance = reflectance1;
+                                    attributes = pa1;
                                 }
                                 else
                                 {
@@ -169,6 +176,8 @@ namespace lordalio
 
                                     target_idx_0++;
                                     extra = extra0;
+                                    reflectance = reflectance_POINTs;
+                                    attributes = pa;
                                 }
 
                                 var ref_i = pcd.pcd_cpoints[i].refl;
@@ -177,11 +186,11 @@ namespace lordalio
                                 var y = pcd.pcd_cpoints[i].y;
                                 var z = pcd.pcd_cpoints[i].z;
 
-                                pa.byteAttributeDic["facet"][i] = pcd.pcd_cpoints[i].facet;
-                                pa.intAttributeDic["intensity"][i] = pcd.pcd_cpoints[i].intensity;
-                                pa.intAttributeDic["is_2nd_return"][i] = pcd.pcd_cpoints[i].is_2nd_return;
+                                attributes.byteAttributeDic["facet"][target_byte_index / 4] = pcd.pcd_cpoints[i].facet;
+                                attributes.intAttributeDic["intensity"][target_byte_index / 4] = pcd.pcd_cpoints[i].intensity;
+                                attributes.intAttributeDic["is_2nd_return"][target_byte_index / 4] = pcd.pcd_cpoints[i].is_2nd_return;
 
-                                reflectance_POINTs[i] = (ushort)ref_i;
+                                reflectance[target_byte_index / 4] = (ushort)ref_i;
                                 target_byte_float.myfloats[target_byte_index] = x;
                                 target_byte_float.myfloats[target_byte_index + 1] = y;
                                 target_byte_float.myfloats[target_byte_index + 2] = z;
@@ -203,9 +212,9 @@ namespace lordalio
                             }
                             if (target_idx_1 > 0)
                             {
-                                pa.timestamp = pcd.ts_us_start;
+                                pa1.timestamp = pcd.ts_us_start;
                                 PointCloud.Instance.LoadMeshFromWSWithTopic(
-                                    message1, target_idx_1 * 16, extra1, target_idx_1 * 4, 0, 1, (int)pcd.frame_id, reflectance_POINTs, false, pa);
+                                    message1, target_idx_1 * 16, extra1, target_idx_1 * 4, 0, 1, (int)pcd.frame_id, reflectance1, false, pa1);
                             }
 
                             // Dragging ends this coroutine without touching the slider, leaving
@@ -256,11 +265,15 @@ namespace lordalio
                             reflectance_POINTs = new int[target_idx];
                             int[] extra1 = new int[target_idx * 4];
                             int[] extra0 = null;
+                            int[] reflectance0 = null;
+                            PointAttributes pa0 = null;
 
                             if (falcon_roi_mode)
                             {
                                 message0 = new byte[target_idx * 16];
                                 extra0 = new int[target_idx * 4];
+                                reflectance0 = new int[target_idx];
+                                pa0 = new PointAttributes(SysConfig.Instance.MAXPOINTS);
                             }
 
                             ConverterByteFloat cbf1 = new ConverterByteFloat { mybytes = message1 };
@@ -321,6 +334,8 @@ namespace lordalio
                                 ConverterByteFloat target_byte_float;
                                 int target_byte_index;
                                 int[] extra;
+                                int[] reflectance;
+                                PointAttributes attributes;
 
                                 if (falcon_roi_mode && roi_mark != 0)
                                 {
@@ -329,6 +344,8 @@ namespace lordalio
 
                                     target_idx_0 = target_idx_0 + 1;
                                     extra = extra0;
+                                    reflectance = reflectance0;
+                                    attributes = pa0;
                                 }
                                 else
                                 {
@@ -337,6 +354,8 @@ namespace lordalio
 
                                     target_idx_1 = target_idx_1 + 1;
                                     extra = extra1;
+                                    reflectance = reflectance_POINTs;
+                                    attributes = pa;
                                 }
 
                                 var ref_i = pcd.pcd_cpoints[i].refl;
@@ -346,11 +365,11 @@ namespace lordalio
                                 var z = pcd.pcd_cpoints[i].z;
 
 
-                                pa.byteAttributeDic["facet"][i] = pcd.pcd_cpoints[i].facet;
-                                pa.intAttributeDic["intensity"][i] = pcd.pcd_cpoints[i].intensity;
-                                pa.intAttributeDic["is_2nd_return"][i] = pcd.pcd_cpoints[i].is_2nd_return;
+                                attributes.byteAttributeDic["facet"][target_byte_index / 4] = pcd.pcd_cpoints[i].facet;
+                                attributes.intAttributeDic["intensity"][target_byte_index / 4] = pcd.pcd_cpoints[i].intensity;
+                                attributes.intAttributeDic["is_2nd_return"][target_byte_index / 4] = pcd.pcd_cpoints[i].is_2nd_return;
 
-                                reflectance_POINTs[i] = (ushort)ref_i;
+                                reflectance[target_byte_index / 4] = (ushort)ref_i;
                                 target_byte_float.myfloats[target_byte_index] = x;
                                 target_byte_float.myfloats[target_byte_index + 1] = y;
                                 target_byte_float.myfloats[target_byte_index + 2] = z;
@@ -369,9 +388,9 @@ namespace lordalio
                             }
                             if (target_idx_0 > 0)
                             {
-                                pa.timestamp = pcd.ts_us_start;
+                                pa0.timestamp = pcd.ts_us_start;
                                 PointCloud.Instance.LoadMeshFromWSWithTopic(
-                                    message0, target_idx_0 * 16, extra0, target_idx_0 * 4, 0, 1, (int)pcd.frame_id, reflectance_POINTs, false, pa);
+                                    message0, target_idx_0 * 16, extra0, target_idx_0 * 4, 0, 1, (int)pcd.frame_id, reflectance0, false, pa0);
                             }
 
                             if (!StepByStepFrame)
@@ -546,11 +565,15 @@ namespace lordalio
                                 reflectance_POINTs = new int[iNumber];
                                 int[] extra0 = new int[iNumber * 4];
                                 int[] extra1 = null;
+                                int[] reflectance1 = null;
+                                PointAttributes pa1 = null;
 
                                 if (falcon_roi_mode)
                                 {
                                     message1 = new byte[iNumber * 16];
                                     extra1 = new int[iNumber * 4];
+                                    reflectance1 = new int[iNumber];
+                                    pa1 = new PointAttributes(SysConfig.Instance.MAXPOINTS);
                                 }
 
                                 ConverterByteFloat cbf0 = new ConverterByteFloat { mybytes = message0 };
@@ -604,6 +627,8 @@ namespace lordalio
                                     ConverterByteFloat target_byte_float;
                                     int target_byte_index;
                                     int[] extra;
+                                    int[] reflectance;
+                                    PointAttributes attributes;
 
                                     if (falcon_roi_mode && roi_mark != 0)
                                     {
@@ -612,6 +637,8 @@ namespace lordalio
 
                                         target_idx_1++;
                                         extra = extra1;
+                                        reflectance = reflectance1;
+                                        attributes = pa1;
                                     }
                                     else
                                     {
@@ -620,6 +647,8 @@ namespace lordalio
 
                                         target_idx_0++;
                                         extra = extra0;
+                                        reflectance = reflectance_POINTs;
+                                        attributes = pa;
                                     }
 
 
@@ -628,11 +657,11 @@ namespace lordalio
                                     var y = pcd.pcd_cpoints[i].y;
                                     var z = pcd.pcd_cpoints[i].z;
 
-                                    pa.byteAttributeDic["facet"][i] = pcd.pcd_cpoints[i].facet;
-                                    pa.intAttributeDic["intensity"][i] = pcd.pcd_cpoints[i].intensity;
-                                    pa.intAttributeDic["is_2nd_return"][i] = pcd.pcd_cpoints[i].is_2nd_return;
+                                    attributes.byteAttributeDic["facet"][target_byte_index / 4] = pcd.pcd_cpoints[i].facet;
+                                    attributes.intAttributeDic["intensity"][target_byte_index / 4] = pcd.pcd_cpoints[i].intensity;
+                                    attributes.intAttributeDic["is_2nd_return"][target_byte_index / 4] = pcd.pcd_cpoints[i].is_2nd_return;
 
-                                    reflectance_POINTs[i] = (ushort)ref_i;
+                                    reflectance[target_byte_index / 4] = (ushort)ref_i;
                                     target_byte_float.myfloats[target_byte_index] = x;
                                     target_byte_float.myfloats[target_byte_index + 1] = y;
                                     target_byte_float.myfloats[target_byte_index + 2] = z;
@@ -652,9 +681,9 @@ namespace lordalio
                                 }
                                 if (target_idx_1 > 0)
                                 {
-                                    pa.timestamp = pcd.ts_us_start;
+                                    pa1.timestamp = pcd.ts_us_start;
                                     PointCloud.Instance.LoadMeshFromWSWithTopic(
-                                        message1, target_idx_1 * 16, extra1, target_idx_1 * 4, 0, 1, (int)pcd.frame_id, reflectance_POINTs, false, pa);
+                                        message1, target_idx_1 * 16, extra1, target_idx_1 * 4, 0, 1, (int)pcd.frame_id, reflectance1, false, pa1);
                                 }
 
                                 if (!IsDraging)
@@ -696,11 +725,15 @@ namespace lordalio
                                 reflectance_POINTs = new int[target_idx];
                                 int[] extra1 = new int[target_idx * 4];
                                 int[] extra0 = null;
+                                int[] reflectance0 = null;
+                                PointAttributes pa0 = null;
 
                                 if (falcon_roi_mode)
                                 {
                                     message0 = new byte[target_idx * 16];
                                     extra0 = new int[target_idx * 4];
+                                    reflectance0 = new int[target_idx];
+                                    pa0 = new PointAttributes(SysConfig.Instance.MAXPOINTS);
                                 }
 
                                 ConverterByteFloat cbf1 = new ConverterByteFloat { mybytes = message1 };
@@ -761,6 +794,8 @@ namespace lordalio
                                     ConverterByteFloat target_byte_float;
                                     int target_byte_index;
                                     int[] extra;
+                                    int[] reflectance;
+                                    PointAttributes attributes;
 
                                     if (falcon_roi_mode && roi_mark != 0)
                                     {
@@ -769,6 +804,8 @@ namespace lordalio
 
                                         target_idx_0 = target_idx_0 + 1;
                                         extra = extra0;
+                                        reflectance = reflectance0;
+                                        attributes = pa0;
                                     }
                                     else
                                     {
@@ -777,6 +814,8 @@ namespace lordalio
 
                                         target_idx_1 = target_idx_1 + 1;
                                         extra = extra1;
+                                        reflectance = reflectance_POINTs;
+                                        attributes = pa;
                                     }
 
                                     var ref_i = pcd.pcd_cpoints[i].refl;
@@ -785,11 +824,11 @@ namespace lordalio
                                     var y = pcd.pcd_cpoints[i].y;
                                     var z = pcd.pcd_cpoints[i].z;
 
-                                    pa.byteAttributeDic["facet"][i] = pcd.pcd_cpoints[i].facet;
-                                    pa.intAttributeDic["intensity"][i] = pcd.pcd_cpoints[i].intensity;
-                                    pa.intAttributeDic["is_2nd_return"][i] = pcd.pcd_cpoints[i].is_2nd_return;
+                                    attributes.byteAttributeDic["facet"][target_byte_index / 4] = pcd.pcd_cpoints[i].facet;
+                                    attributes.intAttributeDic["intensity"][target_byte_index / 4] = pcd.pcd_cpoints[i].intensity;
+                                    attributes.intAttributeDic["is_2nd_return"][target_byte_index / 4] = pcd.pcd_cpoints[i].is_2nd_return;
 
-                                    reflectance_POINTs[i] = (ushort)ref_i;
+                                    reflectance[target_byte_index / 4] = (ushort)ref_i;
                                     target_byte_float.myfloats[target_byte_index] = x;
                                     target_byte_float.myfloats[target_byte_index + 1] = y;
                                     target_byte_float.myfloats[target_byte_index + 2] = z;
@@ -808,9 +847,9 @@ namespace lordalio
                                 }
                                 if (target_idx_0 > 0)
                                 {
-                                    pa.timestamp = pcd.ts_us_start;
+                                    pa0.timestamp = pcd.ts_us_start;
                                     PointCloud.Instance.LoadMeshFromWSWithTopic(
-                                        message0, target_idx_0 * 16, extra0, target_idx_0 * 4, 0, 1, (int)pcd.frame_id, reflectance_POINTs, false, pa);
+                                        message0, target_idx_0 * 16, extra0, target_idx_0 * 4, 0, 1, (int)pcd.frame_id, reflectance0, false, pa0);
                                 }
 
                                 if (!StepByStepFrame)

@@ -37,8 +37,8 @@ namespace lordalio
 
                     foreach (beltarix_cframe_pcd cframe_ in LoadCframePCD(FilePath, ReadFileOffset))
                     {
-                        // Per-point attributes are indexed by ipoint, the position in the source
-                        // frame, not by the split index used for the two mesh buffers below.
+                        // Per-point attributes are indexed by the point's place in its mesh buffer
+                        // below.
                         PointAttributes pointAttributes = new PointAttributes(SysConfig.Instance.MAXPOINTS);
                         int invalidpoints = 0, validpoints = 0, innoitemnumber = (int)cframe_.item_number;
                         // Each point takes 16 bytes, four floats: x, y, z and a fourth slot that
@@ -52,15 +52,19 @@ namespace lordalio
                         int[] extra = new int[innoitemnumber * 4];
  
                         int[] extra_1 = null;
+                        int[] reflectance_1 = null;
+                        PointAttributes pointAttributes_1 = null;
 
                         // In ROI mode, points with a nonzero roi go to a second buffer pair that
-                        // is sent as topic 1. Both pairs are sized for the whole frame because the
-                        // split is not known in advance.
+                        // is sent as topic 1, with reflectance and attributes of its own. Both are
+                        // sized for the whole frame because the split is not known in advance.
                         if (falcon_roi_mode)
                         {
                             mybytes_1 = new byte[innoitemnumber * 16];
                            
                             extra_1 = new int[innoitemnumber * 4];
+                            reflectance_1 = new int[innoitemnumber];
+                            pointAttributes_1 = new PointAttributes(SysConfig.Instance.MAXPOINTS);
                         }
 
                         // ConverterByteFloat exposes the byte buffer as floats, so writing
@@ -127,6 +131,8 @@ namespace lordalio
                             ConverterByteFloat convert_current;
                             int myindex;
                             int[] extra_current;
+                            int[] reflectance_current;
+                            PointAttributes attributes_current;
                             // Only points with a nonzero roi are diverted, and only in ROI mode.
                             // Everything else goes to the primary buffer, so arrayidx + arrayidx_1
                             // equals innoitemnumber.
@@ -136,6 +142,8 @@ namespace lordalio
                                 myindex = arrayidx_1 * 4;
                                 arrayidx_1++;
                                 extra_current = extra_1;
+                                reflectance_current = reflectance_1;
+                                attributes_current = pointAttributes_1;
                             }
                             else
                             {
@@ -143,6 +151,8 @@ namespace lordalio
                                 myindex = arrayidx * 4;
                                 arrayidx++;
                                 extra_current = extra;
+                                reflectance_current = reflectance_POINTs;
+                                attributes_current = pointAttributes;
                             }
 
                             uint refl = cframe_.pcd_cpoints[ipoint].refl;
@@ -153,12 +163,11 @@ namespace lordalio
                             float z = cframe_.pcd_cpoints[ipoint].z;
 
 
-                            pointAttributes.byteAttributeDic["facet"][ipoint] = cframe_.pcd_cpoints[ipoint].facet;
-                            pointAttributes.intAttributeDic["intensity"][ipoint] = cframe_.pcd_cpoints[ipoint].intensity;
-                            pointAttributes.intAttributeDic["is_2nd_return"][ipoint] = cframe_.pcd_cpoints[ipoint].is_2nd_return;
-                            // Reflectance is indexed by ipoint, like pointAttributes. After an ROI
-                            // split, these arrays stay in source order rather than buffer order.
-                            reflectance_POINTs[ipoint] = (ushort)refl;
+                            // Reflectance and attributes go where the point goes in its buffer.
+                            attributes_current.byteAttributeDic["facet"][myindex / 4] = cframe_.pcd_cpoints[ipoint].facet;
+                            attributes_current.intAttributeDic["intensity"][myindex / 4] = cframe_.pcd_cpoints[ipoint].intensity;
+                            attributes_current.intAttributeDic["is_2nd_return"][myindex / 4] = cframe_.pcd_cpoints[ipoint].is_2nd_return;
+                            reflectance_current[myindex / 4] = (ushort)refl;
 
                             convert_current.myfloats[myindex + 0] = x;
                             convert_current.myfloats[myindex + 1] = y;
@@ -180,10 +189,10 @@ namespace lordalio
 
                         if (arrayidx_1 > 0)
                         {
-                            pointAttributes.timestamp = cframe_.ts_us_start;
-                            // Topic 1 carries the ROI points. It gets the same attribute and
-                            // reflectance arrays as topic 0.
-                            PointCloud.Instance.LoadMeshFromWSWithTopic(mybytes_1, arrayidx_1 * 16, extra_1, arrayidx_1 * 4, 0, 1, (int)cframe_.frame_id, reflectance_POINTs, true, pointAttributes);
+                            pointAttributes_1.timestamp = cframe_.ts_us_start;
+                            // Topic 1 carries the ROI points, with their own attribute and
+                            // reflectance arrays.
+                            PointCloud.Instance.LoadMeshFromWSWithTopic(mybytes_1, arrayidx_1 * 16, extra_1, arrayidx_1 * 4, 0, 1, (int)cframe_.frame_id, reflectance_1, true, pointAttributes_1);
                         }
                         // Taken after the mesh load, so the next frame's wait subtracts the time
                         // spent parsing and rendering.

@@ -372,7 +372,7 @@ namespace UnityEngine
             }
             return EngineLoop.StartCoroutine(this, routine, methodName);
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
+        public void StopCoroutine(Coroutine routine) { if (routine == null) throw new NullReferenceException("routine is null"); routine.Stop(); }
         public void StopCoroutine(IEnumerator routine) { foreach (var c in m_Coroutines.ToArray()) if (c.Routine == routine) c.Stop(); }
         public void StopCoroutine(string methodName) { foreach (var c in m_Coroutines.ToArray()) if (c.MethodName == methodName) c.Stop(); }
         public void StopAllCoroutines() { foreach (var c in m_Coroutines.ToArray()) c.Stop(); }

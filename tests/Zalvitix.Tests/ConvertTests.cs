@@ -115,6 +115,7 @@ public class ConvertTests
             case "csv15": File.WriteAllText(path = Path.Combine(dir, "src15.csv"), Csv("x y z reflectance channel roi facet multi_return confid_level flag elongation timestamp scanline scan_idx frame_id".Split(' '))); break;
             case "pcap1": case "pcap5": path = LocalFiles.Pcap(dir, kind + ".pcap", Raw((byte)(kind[^1] - '0')), 1, false); break;
             case "bag": path = LocalFiles.Bag(dir, "src.bag", 2); break;
+            case "bag large": path = LocalFiles.Bag(dir, "large.bag", 1, 200001); break;
         }
         return path;
     }
@@ -212,15 +213,17 @@ public class ConvertTests
     [InlineData("bag", "csv")]
     [InlineData("bag", "pcd_ascii")]
     [InlineData("bag", "pcd_binary")]
+    [InlineData("bag large", "pcd_binary")]
     public void ConvertsFromThePlayerToTheSamePoints(string kind, string target)
     {
         string dir = Player.TempDir("convert"), source = Source(dir, kind);
         string output = Path.Combine(dir, "out." + (target.StartsWith("pcd") ? "pcd" : target));
         string printed = Convert(source, target, output);
 
-        // LocalFiles.Bag: frame f of f + 1 points (p + 1, f, 0.5) of intensity 10 p. Pcd and 17-column
-        // csv sources carry an intensity (reflectance + 100), the others none.
-        var expected = kind == "bag" ? Enumerable.Range(1, 2).SelectMany(f => Enumerable.Range(0, f + 1).Select(p => new beltarix_point_pcd { x = p + 1, y = f, z = 0.5f, intensity = (ushort)(10 * p), frame_id = (uint)f })).ToList()
+        // LocalFiles.Bag: frame f of f + 1 points (or one frame of 200001) (p + 1, f, 0.5) of intensity 10 p,
+        // at most 65535. Pcd and 17-column csv sources carry an intensity (reflectance + 100), the others none.
+        var expected = kind.StartsWith("bag") ? Enumerable.Range(1, kind == "bag" ? 2 : 1).SelectMany(f => Enumerable.Range(0, kind == "bag" ? f + 1 : 200001)
+            .Select(p => new beltarix_point_pcd { x = p + 1, y = f, z = 0.5f, intensity = (ushort)Math.Min(10 * p, ushort.MaxValue), frame_id = (uint)f })).ToList()
             : Points().Select(p => p with { intensity = kind.StartsWith("pcd") || kind == "csv" ? (ushort)(p.refl + 100) : (ushort)0 }).ToList();
         Assert.Equal(expected.Select(Key), ReadBack(output, expected[0].frame_id).Select(Key));
         Assert.StartsWith("100.0", Show("LocalDataConverterUIController.ProcessingValue"));

@@ -71,6 +71,22 @@ public class LiveTests
             Player.Until(() => d.Text.Split("WebSocket / opened").Length == opened + 2 && Player.Get<ws_script>().connected);
             Player.Run("set GlobalRef.NetSwitch 0");
             Assert.False(Player.Get<ws_script>().connected);
+
+            // A stream that drops and, reconnected, has not yet told its protocol is switched off all the same.
+            using var silent = new HttpListener();
+            int port = Device.FreePort(IPAddress.Loopback), accepted = 0;
+            silent.Prefixes.Add($"http://127.0.0.1:{port}/");
+            silent.Start();
+            _ = System.Threading.Tasks.Task.Run(async () =>
+            {
+                (await (await silent.GetContextAsync()).AcceptWebSocketAsync(null)).WebSocket.Abort();
+                await (await silent.GetContextAsync()).AcceptWebSocketAsync(null);
+                accepted = 2;
+            });
+            Player.Run("set GlobalRef.LiDARPortInputField " + port, "set GlobalRef.NetSwitch 1");
+            Player.Until(() => accepted == 2 && Player.Get<ws_script>().connected);
+            Player.Run("set GlobalRef.NetSwitch 0");
+            Assert.False(Player.Get<ws_script>().connected);
         });
         Assert.Contains("LIDAR Alarm from #0:  level=2 code=42 message='overheat", log);
     }
@@ -264,14 +280,15 @@ public class LiveTests
         Connect(d, false, () =>
         {
             Player.Run("click LiveDataController.LiveList_GenerateDataInfoList", $"set {row}.LiveDataIP 127.0.0.1", $"set {row}.LiveDataPort {d.Port}",
-                $"set {row}.LiveDataNote bench", $"set {row}.LiveDataMarker 1", "click LiveDataController.LiveList_RecordDetailInfoToLocal",
-                $"click LiveDataController.LiveList_CheckStabilityAfterChangeIP LiveDataDetialsList.{n}.LiveDataStability");
-            Assert.Contains($"LiveDataIP=127.0.0.1\nLiveDataPort={d.Port}\nLiveDataNote=bench\nLiveDataMarker=Yes", File.ReadAllText(file));
+                $"set {row}.LiveDataNote bench #2=3", $"set {row}.LiveDataMarker 1");
+            ld.LiveDataDetialsList[n].LiveDataNote.text += "\nline two";
+            Player.Run("click LiveDataController.LiveList_RecordDetailInfoToLocal", $"click LiveDataController.LiveList_CheckStabilityAfterChangeIP LiveDataDetialsList.{n}.LiveDataStability");
+            Assert.Contains($"LiveDataIP=127.0.0.1\nLiveDataPort={d.Port}\nLiveDataNote=bench #2=3\nline two\nLiveDataMarker=Yes", File.ReadAllText(file));
             Image icon = ld.LiveDataDetialsList[n].LiveDataStability.GetChild(0).GetComponent<Image>();
             Player.Until(() => icon.color == ld.Color3);
-            // The file is read back as written.
+            // The file is read back as written, a note's '#', '=' and line break kept.
             Player.Run("click LiveDataController.LiveList_ReadDetailInfoFromLocal");
-            Assert.Equal((n + 1, "bench", "True"), (ld.LiveDataDetialsList.Count, ld.LiveDataDetialsList[n].LiveDataNote.text, ld.LiveDataDetialsList[n].LiveDataMarker.UserValue));
+            Assert.Equal((n + 1, "bench #2=3\nline two", "True"), (ld.LiveDataDetialsList.Count, ld.LiveDataDetialsList[n].LiveDataNote.text, ld.LiveDataDetialsList[n].LiveDataMarker.UserValue));
 
             // Connecting takes the row's address; the device's frames come.
             Player.Run("set GlobalRef.LiDARPortInputField 1", $"click LiveDataController.LiveList_ConnectDataSource LiveDataDetialsList.{n}.LiveDataButtonObject", "wait 1");

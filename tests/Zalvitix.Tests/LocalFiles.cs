@@ -207,9 +207,10 @@ public static class LocalFiles
 
     /// <summary>
     /// A bag with one uncompressed chunk: topic /points (frames frames), topic /points_b (one
-    /// 7-point frame) and the image topic /camera (one image a frame).
+    /// 7-point frame) and the image topic /camera (one image a frame). A frame holds points points
+    /// when that is given.
     /// </summary>
-    public static string Bag(string dir, string name, int frames)
+    public static string Bag(string dir, string name, int frames, int points = 0)
     {
         var conns = new (uint id, string topic, string type)[] { (0, "/points", "sensor_msgs/PointCloud2"), (1, "/points_b", "sensor_msgs/PointCloud2"), (2, "/camera", "sensor_msgs/Image") };
         byte[] ConnRecord((uint id, string topic, string type) c) => Record(Op(7).Concat(Field("conn", U32(c.id))).Concat(Field("topic", c.topic)).ToArray(),
@@ -221,7 +222,7 @@ public static class LocalFiles
         for (int f = 1; f <= frames; f++)
         {
             chunk.AddRange(Message(2, f, ImageMsg(f)));
-            chunk.AddRange(Message(0, f, PointCloud2Msg(f, PointsOf(f), f)));
+            chunk.AddRange(Message(0, f, PointCloud2Msg(f, points > 0 ? points : PointsOf(f), f)));
         }
         chunk.AddRange(Message(1, 1, PointCloud2Msg(1, 7, 9)));
 

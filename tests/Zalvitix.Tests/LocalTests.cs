@@ -128,6 +128,36 @@ public class LocalTests
         Assert.Equal("1.75X", Ldc.Tip_PlaySpeed.text);
         Player.Run("click LocalDataController.Player_ResetPlaySpeed");
         Assert.Equal(1, Ldc.PlaySpeed);
+
+        // A frame id that the file skips: the seek ends, at the first frame.
+        var packets = LocalFiles.Packets(10, (id, n, ts) => LocalFiles.RawPacket(1, 1, id, n, ts));
+        packets.RemoveRange(2, 2);
+        Open(LocalFiles.PacketFile(dir, "gap.beltarix_pc", packets));
+        Assert.True(System.Threading.Tasks.Task.Run(() => Seek(2)).Wait(10000), "the seek does not end");
+        Assert.Equal(LocalFiles.PointsOf(1), Points);
+    }
+
+    [Fact]
+    public void InRoiModeTheRoiPointsAreShownApartWithTheirOwnReflectanceAndIntensity()
+    {
+        string file = Path.Combine(Player.TempDir("roi"), "roi.pcd");
+        File.WriteAllText(file, "# .PCD v0.7\nVERSION 0.7\nFIELDS x y z reflectance intensity roi\nSIZE 4 4 4 2 2 1\nTYPE F F F U U U\nCOUNT 1 1 1 1 1 1\n" +
+            "WIDTH 4\nHEIGHT 1\nVIEWPOINT 0 0 0 1 0 0 0\nPOINTS 4\nDATA ascii\n1 0 5 10 1 0\n2 0 5 20 2 1\n3 0 5 30 3 0\n4 0 5 40 4 1\n");
+        Player.Run("set lordalio.LocalDataPlayer.falcon_roi_mode true");
+        try
+        {
+            Open(file);
+            // The ROI points (the 2nd and 4th) come as the second mesh of the frame.
+            PointsMeshInstance View() => Player.Get<PointCloud>().CurrentFramePMI;
+            Player.Until(() => View().pointsNum == 2 && View().points[0].x == 2);
+            Player.Run("click lordalio.LocalDataPlayer.Player_Pause");
+            Assert.Equal(new[] { 20, 40 }, View().reflectances.Take(2));
+            Assert.Equal(new[] { 2, 4 }, View().intensities.Take(2));
+        }
+        finally
+        {
+            Player.Run("set lordalio.LocalDataPlayer.falcon_roi_mode false");
+        }
     }
 
     [Fact]
@@ -159,7 +189,7 @@ public class LocalTests
     [Fact]
     public void FileListDetailsSelectQuickPlayFiltersMarkersDeleteAndTheDetailsFile()
     {
-        string dir = Player.TempDir("list");
+        string dir = Player.TempDir("list#=");
         string pcd = LocalFiles.Pcd(dir, "one.pcd", 3, false), bag = LocalFiles.Bag(dir, "two.bag", 2);
         string pc = LocalFiles.PacketFile(dir, "three.beltarix_pc", LocalFiles.Packets(2, LocalFiles.XyzPacket));
         Fresh();
@@ -185,6 +215,13 @@ public class LocalTests
         Player.Until(() => Shown().SequenceEqual(new[] { true, true, false }));
         Player.Run("set FilterPCD 0", "set FilterBAG 0");
         Player.Until(() => Shown().All(s => s));
+
+        // Read back at a start: paths with '#' and '=' and a note's line break are kept.
+        Ldc.PointCloudFileList[1].PointCloudFileNote.text = "two\nlines";
+        Player.Run("click LocalDataController.FileList_RecordDetailInfoToLocal");
+        MainTests.Restart();
+        Assert.Equal(new[] { pcd, bag, pc }, Ldc.PointCloudFileList.Select(e => e.PointCloudFileFullPath));
+        Assert.Equal("two\nlines", Ldc.PointCloudFileList[1].PointCloudFileNote.text);
 
         Player.Run("click LocalDataController.FileList_DeleteThisFileStruct PointCloudFileList.0.PointCloudFileButtonObject");
         string details = File.ReadAllText(Path.Combine(UnityEngine.Application.streamingAssetsPath, "LocalFileDetails.txt"));

@@ -198,6 +198,9 @@ public class MainTests
             Assert.Equal(("127.0.0.6", "8300/stream", "127.0.0.6", "8300/stream"), (r.WebSocket_Default.ip, r.WebSocket_Default.port, c.RecordIP, c.RecordPort));
             Assert.Equal(("127.0.0.8", "127.0.0.8", true), (r.WebSocket_Zalvitix.Ip, c.O_RecordIP, r.WebSocket_Zalvitix.DelayReconnect));
             Assert.Equal(32 << 20, r.WebSocket_Default.maxBufferSize);
+            // Text that is no number leaves the size as it was.
+            Run("set GlobalRef.PointCloudBufferInputField abc");
+            Assert.Equal(32 << 20, r.WebSocket_Default.maxBufferSize);
             Run("set GlobalRef.NetTypeSelector 1", "set GlobalRef.LiDARIPInputField 127.0.0.7");
             Assert.False(Player.Get<Global>().isWebSocketConnectLidar);
             Assert.Equal("127.0.0.7", Player.Get<UDPClient>().lidarAMsg.LidarIP);
