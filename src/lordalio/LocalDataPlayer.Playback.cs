@@ -23,6 +23,8 @@ namespace lordalio
                 {
                     beforeDT = DateTime.Now;
                     PointAttributes pa = new PointAttributes(SysConfig.Instance.MAXPOINTS);
+                    // The ROI points' attributes, made on the first ROI frame and kept like pa.
+                    PointAttributes pa_roi = null;
                     foreach (var item in SwitchFrameType())
                     {
                         if (item == null)
@@ -80,7 +82,6 @@ namespace lordalio
                             int[] extra0 = new int[iNumber * 4];
                             int[] extra1 = null;
                             int[] reflectance1 = null;
-                            PointAttributes pa1 = null;
 
                             // The second buffers exist only in ROI mode. Outside that mode cbf1
                             // has no bytes, and it is never indexed because the routing test below
@@ -90,7 +91,7 @@ namespace lordalio
                                 message1 = new byte[iNumber * 16];
                                 extra1 = new int[iNumber * 4];
                                 reflectance1 = new int[iNumber];
-                                pa1 = new PointAttributes(SysConfig.Instance.MAXPOINTS);
+                                pa_roi ??= new PointAttributes(SysConfig.Instance.MAXPOINTS);
                             }
 
                             ConverterByteFloat cbf0 = new ConverterByteFloat { mybytes = message0 };
@@ -167,7 +168,7 @@ namespace lordalio
                                     target_idx_1++;
                                     extra = extra1;
                                     reflectance = reflectance1;
-                                    attributes = pa1;
+                                    attributes = pa_roi;
                                 }
                                 else
                                 {
@@ -212,9 +213,9 @@ namespace lordalio
                             }
                             if (target_idx_1 > 0)
                             {
-                                pa1.timestamp = pcd.ts_us_start;
+                                pa_roi.timestamp = pcd.ts_us_start;
                                 PointCloud.Instance.LoadMeshFromWSWithTopic(
-                                    message1, target_idx_1 * 16, extra1, target_idx_1 * 4, 0, 1, (int)pcd.frame_id, reflectance1, false, pa1);
+                                    message1, target_idx_1 * 16, extra1, target_idx_1 * 4, 0, 1, (int)pcd.frame_id, reflectance1, false, pa_roi);
                             }
 
                             // Dragging ends this coroutine without touching the slider, leaving
@@ -266,14 +267,13 @@ namespace lordalio
                             int[] extra1 = new int[target_idx * 4];
                             int[] extra0 = null;
                             int[] reflectance0 = null;
-                            PointAttributes pa0 = null;
 
                             if (falcon_roi_mode)
                             {
                                 message0 = new byte[target_idx * 16];
                                 extra0 = new int[target_idx * 4];
                                 reflectance0 = new int[target_idx];
-                                pa0 = new PointAttributes(SysConfig.Instance.MAXPOINTS);
+                                pa_roi ??= new PointAttributes(SysConfig.Instance.MAXPOINTS);
                             }
 
                             ConverterByteFloat cbf1 = new ConverterByteFloat { mybytes = message1 };
@@ -345,7 +345,7 @@ namespace lordalio
                                     target_idx_0 = target_idx_0 + 1;
                                     extra = extra0;
                                     reflectance = reflectance0;
-                                    attributes = pa0;
+                                    attributes = pa_roi;
                                 }
                                 else
                                 {
@@ -388,9 +388,9 @@ namespace lordalio
                             }
                             if (target_idx_0 > 0)
                             {
-                                pa0.timestamp = pcd.ts_us_start;
+                                pa_roi.timestamp = pcd.ts_us_start;
                                 PointCloud.Instance.LoadMeshFromWSWithTopic(
-                                    message0, target_idx_0 * 16, extra0, target_idx_0 * 4, 0, 1, (int)pcd.frame_id, reflectance0, false, pa0);
+                                    message0, target_idx_0 * 16, extra0, target_idx_0 * 4, 0, 1, (int)pcd.frame_id, reflectance0, false, pa_roi);
                             }
 
                             if (!StepByStepFrame)
@@ -521,6 +521,8 @@ namespace lordalio
                     {
                         beforeDT = DateTime.Now;
                         PointAttributes pa = new PointAttributes(SysConfig.Instance.MAXPOINTS);
+                        // The ROI points' attributes, made on the first ROI frame and kept like pa.
+                        PointAttributes pa_roi = null;
                         foreach (var item in OpenApolloFileAndRead())
                         {
                             if (item == null)
@@ -566,14 +568,13 @@ namespace lordalio
                                 int[] extra0 = new int[iNumber * 4];
                                 int[] extra1 = null;
                                 int[] reflectance1 = null;
-                                PointAttributes pa1 = null;
 
                                 if (falcon_roi_mode)
                                 {
                                     message1 = new byte[iNumber * 16];
                                     extra1 = new int[iNumber * 4];
                                     reflectance1 = new int[iNumber];
-                                    pa1 = new PointAttributes(SysConfig.Instance.MAXPOINTS);
+                                    pa_roi ??= new PointAttributes(SysConfig.Instance.MAXPOINTS);
                                 }
 
                                 ConverterByteFloat cbf0 = new ConverterByteFloat { mybytes = message0 };
@@ -638,7 +639,7 @@ namespace lordalio
                                         target_idx_1++;
                                         extra = extra1;
                                         reflectance = reflectance1;
-                                        attributes = pa1;
+                                        attributes = pa_roi;
                                     }
                                     else
                                     {
@@ -681,9 +682,9 @@ namespace lordalio
                                 }
                                 if (target_idx_1 > 0)
                                 {
-                                    pa1.timestamp = pcd.ts_us_start;
+                                    pa_roi.timestamp = pcd.ts_us_start;
                                     PointCloud.Instance.LoadMeshFromWSWithTopic(
-                                        message1, target_idx_1 * 16, extra1, target_idx_1 * 4, 0, 1, (int)pcd.frame_id, reflectance1, false, pa1);
+                                        message1, target_idx_1 * 16, extra1, target_idx_1 * 4, 0, 1, (int)pcd.frame_id, reflectance1, false, pa_roi);
                                 }
 
                                 if (!IsDraging)
@@ -726,14 +727,13 @@ namespace lordalio
                                 int[] extra1 = new int[target_idx * 4];
                                 int[] extra0 = null;
                                 int[] reflectance0 = null;
-                                PointAttributes pa0 = null;
 
                                 if (falcon_roi_mode)
                                 {
                                     message0 = new byte[target_idx * 16];
                                     extra0 = new int[target_idx * 4];
                                     reflectance0 = new int[target_idx];
-                                    pa0 = new PointAttributes(SysConfig.Instance.MAXPOINTS);
+                                    pa_roi ??= new PointAttributes(SysConfig.Instance.MAXPOINTS);
                                 }
 
                                 ConverterByteFloat cbf1 = new ConverterByteFloat { mybytes = message1 };
@@ -805,7 +805,7 @@ namespace lordalio
                                         target_idx_0 = target_idx_0 + 1;
                                         extra = extra0;
                                         reflectance = reflectance0;
-                                        attributes = pa0;
+                                        attributes = pa_roi;
                                     }
                                     else
                                     {
@@ -847,9 +847,9 @@ namespace lordalio
                                 }
                                 if (target_idx_0 > 0)
                                 {
-                                    pa0.timestamp = pcd.ts_us_start;
+                                    pa_roi.timestamp = pcd.ts_us_start;
                                     PointCloud.Instance.LoadMeshFromWSWithTopic(
-                                        message0, target_idx_0 * 16, extra0, target_idx_0 * 4, 0, 1, (int)pcd.frame_id, reflectance0, false, pa0);
+                                        message0, target_idx_0 * 16, extra0, target_idx_0 * 4, 0, 1, (int)pcd.frame_id, reflectance0, false, pa_roi);
                                 }
 
                                 if (!StepByStepFrame)

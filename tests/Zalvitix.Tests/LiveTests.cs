@@ -74,17 +74,18 @@ public class LiveTests
 
             // A stream that drops and, reconnected, has not yet told its protocol is switched off all the same.
             using var silent = new HttpListener();
-            int port = Device.FreePort(IPAddress.Loopback), accepted = 0;
+            int port = Device.FreePort(IPAddress.Loopback);
+            bool reconnected = false;
             silent.Prefixes.Add($"http://127.0.0.1:{port}/");
             silent.Start();
             _ = System.Threading.Tasks.Task.Run(async () =>
             {
                 (await (await silent.GetContextAsync()).AcceptWebSocketAsync(null)).WebSocket.Abort();
                 await (await silent.GetContextAsync()).AcceptWebSocketAsync(null);
-                accepted = 2;
+                reconnected = true;
             });
             Player.Run("set GlobalRef.LiDARPortInputField " + port, "set GlobalRef.NetSwitch 1");
-            Player.Until(() => accepted == 2 && Player.Get<ws_script>().connected);
+            Player.Until(() => reconnected && Player.Get<ws_script>().connected);
             Player.Run("set GlobalRef.NetSwitch 0");
             Assert.False(Player.Get<ws_script>().connected);
         });
