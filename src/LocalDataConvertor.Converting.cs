@@ -1453,11 +1453,11 @@ public partial class LocalDataConvertor : MonoBehaviour
                         List<int> totallenthList = new List<int>();
                         foreach (var item in lordalio.LocalDataPlayer.Instance.Getcframe_Bag(ConvertTargetPath, 1, true))
                         {
-                            // Each frame gets a buffer of its own size, 38 bytes a record.
-                            byte[] SeqString = new byte[(int)item.item_number * 38];
                             // Each record is 38 bytes: 4+4+4+2, eight single bytes, 8, 2, 2 and 4,
                             // in the order of the SIZE line below.
                             int SeqLength = (int)item.item_number * 38;
+                            // Each frame gets a buffer of its own size.
+                            byte[] SeqString = new byte[SeqLength];
                             for (int i = 0; i < item.item_number; i++)
                             {
                                 byte[] b = BitConverter.GetBytes(item.pcd_cpoints[i].x);
